@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace LeTai.Asset.TranslucentImage.Demo
+{
+    [System.Serializable]
+	public struct Preset
+	{
+		public RuntimePlatform platform;
+		public float           size;
+		public int             iteration;
+		public int             downsample;
+		public float           maxUpdateRate;
+	}
+}
