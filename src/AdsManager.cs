@@ -187,7 +187,7 @@ public class AdsManager : DLSingleton<AdsManager>
             payload.adPid_ = pid;
             payload.adFinishCallback_ = playVideoFinishedCallback;
             var status = DLSingleton<brivario.sdk.SdkController>.Instance.ShowAd(brivario.sdk.AdType.Rewarded, adTag, payload);
-            if(brivario.sdk.AdStatus.Success == status)
+            if(brivario.sdk.ShowAdResult.Success == status)
             {
                 if (musicWasOn && null != UIManager.MusicAudioSource)
                 {

@@ -176,7 +176,7 @@ public class MissionManager
 
             if (missionData.MissionLevel > 2 && (UnityEngine.Random.Range(0, 100) < 10 || a || b || c || d))
             {
-                int code = GameSettings.GET_SCENE_AND_WAY_CODE().sceneCode;
+                int code = GameSettings.GET_SCENE_AND_WAY_CODE().Item2;
 
                 if (code == 1)
                 {

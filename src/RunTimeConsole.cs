@@ -127,11 +127,11 @@ public class RuntimeConsole : MonoBehaviour
         // Zero takes the CutGold branch with an amount of 0.
         if (valueInt > 0)
         {
-            SaveData.GOLD.AddGold((uint)valueInt, popIcon: false, playMusic: true);
+            SaveData.GOLD.AddGold((uint)valueInt, showTip: false, sendMessage: true);
         }
         else
         {
-            SaveData.GOLD.CutGold((uint)Mathf.Abs(valueInt), popIcon: false, playMusic: true);
+            SaveData.GOLD.CutGold((uint)Mathf.Abs(valueInt), showTip: false, sendMessage: true);
         }
     }
 
@@ -270,7 +270,7 @@ public class RuntimeConsole : MonoBehaviour
         int valueInt = Convert.ToInt32(value);
         if (valueInt > 0)
         {
-            foreach (CardsData.Data droppedCardData in GameSettings.DROP_CARD(hasDropMoreCards: false, isBackToArchery: false, amount: valueInt))
+            foreach (CardsData.Data droppedCardData in GameSettings.DROP_CARD(editorAssignAmount: valueInt))
             {
                 // Cards are saved as unopened before their icons are spawned.
                 droppedCardData.isOpened = false;

@@ -257,7 +257,7 @@ public class SaveData
     }
 
 
-    public static int[] GetIntArray(int ikey, int[] fallback)
+    public static int[] GetIntArray(int ikey, int[] fallback = null)
     {
         if (fallback == null)
         {

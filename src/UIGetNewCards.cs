@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Stores;
 using Opencoding.Console;
 using DoozyUI;
 using brivario.sdk;

@@ -3,7 +3,6 @@ using DG.Tweening;
 using DoozyUI;
 using brivario.achievement;
 using brivario.sdk;
-using brivario.store;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;

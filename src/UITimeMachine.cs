@@ -72,7 +72,7 @@ public class UITimeMachine : MonoBehaviour
         int totalCardAmount = 0;
         foreach (var card in DLSingleton<DataManager>.Instance.CardsData.m_Data)
         {
-            totalCardAmount += SaveData.CARD.LOAD(card.type, card.quality);
+            totalCardAmount += SaveData.CARD.LOAD(card.type, card.quality, false);
         }
         // Cards already placed in the 3D container are subtracted from the saved total.
         if (null != DLSingleton<GameManager>.Instance.Card3DContainer) totalCardAmount -= DLSingleton<GameManager>.Instance.Card3DContainer.childCount;

@@ -1,6 +1,4 @@
-using brivario.common;
 using System;
-using brivario.stage;
 
 namespace brivario.achievement
 {

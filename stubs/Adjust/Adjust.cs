@@ -1,0 +1,82 @@
+// Stand-in for the Adjust SDK (com.adjust.sdk): start and tracked events, each event printed through the collector as service "Adjust".
+using System;
+using System.Collections.Generic;
+
+namespace com.adjust.sdk
+{
+    /// <summary>
+    /// environment: the project's own com.adjust.sdk.AdjustEnvironment value (declared in src, so taken here
+    /// as an Enum).
+    /// </summary>
+    public class AdjustConfig
+    {
+        public string appToken;
+        public Enum environment;
+
+        public AdjustConfig(string appToken, Enum environment)
+        {
+            this.appToken = appToken;
+            this.environment = environment;
+        }
+    }
+
+    public class AdjustEvent
+    {
+        public string eventToken;
+        internal readonly List<KeyValuePair<string, string>> parameters = new List<KeyValuePair<string, string>>();
+
+        public AdjustEvent(string eventToken)
+        {
+            this.eventToken = eventToken;
+        }
+
+        public void addCallbackParameter(string key, string value)
+        {
+            parameters.Add(new KeyValuePair<string, string>(key, value));
+        }
+
+        public void addPartnerParameter(string key, string value)
+        {
+            parameters.Add(new KeyValuePair<string, string>(key, value));
+        }
+    }
+
+    public static class Adjust
+    {
+        private static AdjustConfig config;
+        private static bool paused;
+
+        public static void start(AdjustConfig adjustConfig)
+        {
+            config = adjustConfig;
+        }
+
+        /// <summary>
+        /// Prints "[analytics] Adjust TOKEN k=v&amp;k2=v2" (parameters in the order added); an event tracked
+        /// before start is not sent.
+        /// </summary>
+        public static void trackEvent(AdjustEvent adjustEvent)
+        {
+            if (config == null || adjustEvent == null)
+            {
+                return;
+            }
+            var pairs = new List<string>();
+            foreach (var p in adjustEvent.parameters)
+            {
+                pairs.Add(p.Key + "=" + p.Value);
+            }
+            Services.Collector.Track("Adjust", adjustEvent.eventToken, string.Join("&", pairs));
+        }
+
+        public static void onPause()
+        {
+            paused = true;
+        }
+
+        public static void onResume()
+        {
+            paused = false;
+        }
+    }
+}

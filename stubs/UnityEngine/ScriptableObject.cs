@@ -1,0 +1,7 @@
+// Stand-in for Unity's ScriptableObject (data assets; Resources.Load fills them from JSON).
+namespace UnityEngine
+{
+    public class ScriptableObject : Object
+    {
+    }
+}
