@@ -77,8 +77,10 @@ namespace Play
                     break;
                 case "console":
                     Start();
-                    Console.WriteLine(Opencoding.Console.DebugConsole.RunCommand(rest));
-                    Engine.Step();
+                    if (Opencoding.Console.DebugConsole.RunCommand(rest))
+                    {
+                        Engine.Step();
+                    }
                     break;
                 case "clock":
                     Engine.ClockOffset += ParseClock(rest);
@@ -106,8 +108,9 @@ namespace Play
         }
 
         /// <summary>
-        /// "Main/Canvas/..." or "Battle/ContainerOnMerge/3": a scene name, a root object of that scene,
-        /// then a path below it (inactive objects included). Null when there is none.
+        /// "Main/Canvas/..." or "Battle/ContainerOnMerge/3": a scene name, a root object of that scene
+        /// (or one it was built with that went to DontDestroyOnLoad), then a path below it (inactive
+        /// objects included). Null when there is none.
         /// </summary>
         public static GameObject Find(string path)
         {
@@ -116,14 +119,20 @@ namespace Play
             {
                 return null;
             }
+            var roots = new List<GameObject>();
             Scene scene = SceneManager.GetSceneByName(parts[0]);
-            if (!scene.IsValid())
+            if (scene.IsValid())
             {
-                return null;
+                roots.AddRange(scene.GetRootGameObjects());
             }
-            foreach (GameObject root in scene.GetRootGameObjects())
+            List<GameObject> built;
+            if (Scenes.BuiltRoots.TryGetValue(parts[0], out built))
             {
-                if (root.name != parts[1])
+                roots.AddRange(built);
+            }
+            foreach (GameObject root in roots)
+            {
+                if (root == null || root.name != parts[1])
                 {
                     continue;
                 }

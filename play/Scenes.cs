@@ -24,6 +24,9 @@ namespace Play
 
         static Transform canvas;
 
+        /// <summary>The root objects each scene was built with (some may have moved to DontDestroyOnLoad).</summary>
+        public static readonly Dictionary<string, List<GameObject>> BuiltRoots = new Dictionary<string, List<GameObject>>();
+
         public static void Register()
         {
             Prefabs();
@@ -41,22 +44,20 @@ namespace Play
         static void BuildMain()
         {
             var roots = new List<GameObject>();
-            // Managers, in Awake order: DoozyUI's first, as GameManager's Start already asks it.
-            roots.Add(At(null, "UIManager", typeof(UIManager)));
-            roots.Add(At(null, "GameManager", typeof(GameManager)));
-            roots.Add(At(null, "SdkController", typeof(SdkController)));
-            roots.Add(At(null, "DataManager", typeof(DataManager)));
-            roots.Add(At(null, "CacheController", typeof(CacheController)));
-            roots.Add(At(null, "AdsManager", typeof(AdsManager)));
-            roots.Add(At(null, "AchievementController", typeof(AchievementController)));
-            roots.Add(At(null, "DailySignController", typeof(DailySignController)));
-            roots.Add(At(null, "IAPManager", typeof(IAPManager)));
-            roots.Add(At(null, "OfflineManager", typeof(OfflineManager)));
-            roots.Add(At(null, "TutorialController", typeof(TutorialController)));
-            roots.Add(At(null, "PlayerController", typeof(PlayerController)));
-            roots.Add(At(null, "VideoEffectManager", typeof(VideoEffectManager)));
-            roots.Add(At(null, "RuntimeConsole", typeof(RuntimeConsole)));
-            Set(roots[10].GetComponent<TutorialController>(), "fingerPrefab", finger);
+            // The managers, in Awake order: DoozyUI's first, as GameManager's Start already asks it.
+            System.Type[] managers =
+            {
+                typeof(UIManager), typeof(GameManager), typeof(SdkController), typeof(DataManager),
+                typeof(CacheController), typeof(AdsManager), typeof(AchievementController),
+                typeof(DailySignController), typeof(IAPManager), typeof(OfflineManager),
+                typeof(TutorialController), typeof(PlayerController), typeof(VideoEffectManager),
+                typeof(RuntimeConsole)
+            };
+            foreach (System.Type manager in managers)
+            {
+                roots.Add(At(null, manager.Name, manager));
+            }
+            Set(Object.FindObjectOfType<TutorialController>(true), "fingerPrefab", finger);
 
             // The game camera looks down on the board from far away (its field of view is 4.5 to 6.45).
             GameObject camera = At(null, "Main Camera", typeof(Camera), Tagged("MainCamera"));
@@ -73,6 +74,7 @@ namespace Play
             Popups();
             Tutorial();
             Finish(roots);
+            BuiltRoots["Main"] = roots;
         }
 
         /// <summary>The battle screen: HUD panels, the buttons along the bottom, gems, ad boosts.</summary>
@@ -121,10 +123,12 @@ namespace Play
             Ui("MainUI/Ads/AdsButtons/autoMergeToggle", F, Anchored("automerge-toggle"), To("btnAutoMerge", typeof(TutorialController)));
             Ui("MainUI/Ads/AdsButtons/attackX2Button", F, Anchored("attackx2-btn"), To("btnAttackX2", typeof(TutorialController)));
             Ui("MainUI/Ads/AdsButtons/coinX2Button", F);
+            Ui("MainUI/Ads/AdsButtons/attackX2Button/Icon", To("ui_attackx2_icon", typeof(PlayerController)));
+            Ui("MainUI/Ads/AdsButtons/coinX2Button/Icon", To("ui_coinx2_icon", typeof(PlayerController)));
             string[] boosts = { "speedX2", "autoMerge", "attackX2", "coinX2" };
             string[] boostButtons = { "speedX2Toggle", "autoMergeToggle", "attackX2Button", "coinX2Button" };
             string[] panels = { "UIE - SpeedX2", "UIE - AutoMerge", "UIE - AttackX2", "UIE - CoinX2" };
-            string[] anchors = { null, "automerge", null, "attackx2" };
+            string[] anchors = { null, "automerge", "attackx2", null };
             for (int i = 0; i < boosts.Length; i++)
             {
                 Ui("MainUI/Ads/AdsButtons/" + boostButtons[i] + "/TimeText", To(boosts[i] + "TimeText"));
@@ -223,6 +227,9 @@ namespace Play
 
             GameObject options = Ui("Popup/Options", Element("Options", "Popup"), typeof(UIOptions), Off);
             Ui("Popup/Options/closeButton", Opens(new[] { "Popup/Options" }));
+            // Music and sound start on, as the switches do.
+            Ui("Popup/Options/musicToggle", F).GetComponent<Toggle>().isOn = true;
+            Ui("Popup/Options/soundToggle", F).GetComponent<Toggle>().isOn = true;
             Dropdown languages = Ui("Popup/Options/languageDropDown", F).GetComponent<Dropdown>();
             foreach (string language in I2.Loc.LocalizationManager.GetAllLanguages(true))
             {
@@ -300,6 +307,7 @@ namespace Play
             roots.Add(Point("ContainerOnAshcan", new Vector3(8f, 0f, -4.75f)));
             roots.Add(At(null, "WorldTag", typeof(WorldTagLabel)));
             Finish(roots);
+            BuiltRoots["Battle"] = roots;
         }
 
         static GameObject Point(string tag, Vector3 position)
@@ -319,7 +327,7 @@ namespace Play
         /// <summary>Everything src/ loads with Resources.Load, and the templates its lists clone.</summary>
         static void Prefabs()
         {
-            Prefab("GemIcon", null, typeof(RectTransform), typeof(Image));
+            Prefab(GameSettings.RES_GEM_ICON, null, typeof(RectTransform), typeof(Image));
             Prefab(GameSettings.RES_UFO, ufo => At(ufo.transform, "CardIcon3D")).layer = LayerMask.NameToLayer(GameSettings.LAYER_UFO);
             Prefab(GameSettings.RES_GOLD_3D, null, typeof(GoldUnit));
             Prefab("enemies/enemy_1", null, typeof(Enemy));
@@ -342,7 +350,11 @@ namespace Play
             upgradeItem = Prefab("play/UpgradeItem", item => At(item.transform, "Upgrade_BT", To("upgradeButton")),
                 typeof(RectTransform), typeof(UpgradeListItem), typeof(LoopListViewItem2));
             taskItem = Prefab("play/TaskListItem", null, typeof(RectTransform), typeof(TaskListItem));
-            achieveItem = Prefab("play/AchieveListItem", null, typeof(RectTransform), typeof(AchieveListItem));
+            achieveItem = Prefab("play/AchieveListItem", item =>
+            {
+                At(item.transform, "rewardButton", F);
+                At(item.transform, "rewardButton/Text", typeof(Text));
+            }, typeof(RectTransform), typeof(AchieveListItem));
             finger = Prefab("play/Finger", null, typeof(RectTransform), typeof(Image));
         }
     }
