@@ -77,7 +77,11 @@ namespace Play
                     break;
                 case "console":
                     Start();
-                    if (Opencoding.Console.DebugConsole.RunCommand(rest))
+                    if (rest == "close")
+                    {
+                        Opencoding.Console.DebugConsole.Hide();
+                    }
+                    else if (Opencoding.Console.DebugConsole.RunCommand(rest))
                     {
                         Engine.Step();
                     }
@@ -140,7 +144,7 @@ namespace Play
                 {
                     return root;
                 }
-                Transform t = root.transform.Find(parts[2]);
+                Transform t = FindBelow(root.transform, parts[2]);
                 if (t != null)
                 {
                     return t.gameObject;
@@ -149,11 +153,38 @@ namespace Play
             return null;
         }
 
+        /// <summary>Transform.Find, where a step "Name[N]" is the N-th child of that name (list items cloned from one prefab).</summary>
+        static Transform FindBelow(Transform t, string path)
+        {
+            foreach (string step in path.Split('/'))
+            {
+                int bracket = step.EndsWith("]") ? step.LastIndexOf('[') : -1;
+                int n = bracket < 0 ? 0 : int.Parse(step.Substring(bracket + 1, step.Length - bracket - 2), CultureInfo.InvariantCulture);
+                Transform next = bracket < 0 ? t.Find(step) : null;
+                for (int i = 0; i < t.childCount && next == null && n > 0; i++)
+                {
+                    if (t.GetChild(i).name == step.Substring(0, bracket) && --n == 0)
+                    {
+                        next = t.GetChild(i);
+                    }
+                }
+                if (next == null)
+                {
+                    return null;
+                }
+                t = next;
+            }
+            return t;
+        }
+
         // ---- Finger
 
         static void Tap(string rest)
         {
-            string[] parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            // A path may hold spaces ("MainUI/Gem/UIB - Task"); only a last word that is a number is N.
+            int cut = rest.LastIndexOf(' ');
+            string[] parts = cut > 0 && int.TryParse(rest.Substring(cut + 1), out _)
+                ? new[] { rest.Substring(0, cut).TrimEnd(), rest.Substring(cut + 1) } : new[] { rest };
             GameObject go = Find(parts[0]);
             if (go == null)
             {
@@ -373,6 +404,12 @@ namespace Play
                 {
                     Console.WriteLine(RelativePath(go.transform, c.transform) + ": " + text);
                 }
+            }
+            // The FPS counter draws with OnGUI on its object, not in a text component.
+            ShowFPS_OnGUI fps = go.GetComponent<ShowFPS_OnGUI>();
+            if (fps != null && fps.enabled)
+            {
+                Console.WriteLine("OnGUI: " + string.Join(", ", GUI.Labels));
             }
         }
 

@@ -27,6 +27,9 @@ namespace Play
         /// <summary>The root objects each scene was built with (some may have moved to DontDestroyOnLoad).</summary>
         public static readonly Dictionary<string, List<GameObject>> BuiltRoots = new Dictionary<string, List<GameObject>>();
 
+        /// <summary>UIMainButtons' scene setting: the game ships "Buy"; a test may set "Click" before the start.</summary>
+        public static string CubeCreaterMode = "Buy";
+
         public static void Register()
         {
             Prefabs();
@@ -58,6 +61,11 @@ namespace Play
                 roots.Add(At(null, manager.Name, manager));
             }
             Set(Object.FindObjectOfType<TutorialController>(true), "fingerPrefab", finger);
+            // The weather and map effects are looping particle systems, off until MissionManager or the console turns one on.
+            foreach (string effect in new[] { "wind", "leaves", "snow", "portal", "rain", "fog", "motes", "lightning", "flamethrower" })
+            {
+                Set(At(Object.FindObjectOfType<VideoEffectManager>(true).transform, effect, F, typeof(ParticleSystem), Off).GetComponent<ParticleSystem>(), "m_Looping", true);
+            }
 
             // The game camera looks down on the board from far away (its field of view is 4.5 to 6.45).
             GameObject camera = At(null, "Main Camera", typeof(Camera), Tagged("MainCamera"));
@@ -94,7 +102,7 @@ namespace Play
             Ui("MainUI/Gem/UIB - Task/NewIcon");
 
             Ui("MainUI/MainButtons", typeof(UIMainButtons));
-            Set(Ui("MainUI/MainButtons").GetComponent<UIMainButtons>(), "cubeCreaterMode", "Buy");
+            Set(Ui("MainUI/MainButtons").GetComponent<UIMainButtons>(), "cubeCreaterMode", CubeCreaterMode);
             Ui("MainUI/MainButtons/buyCubeButton", F, Anchored("button_buy_cube")).transform.localPosition = new Vector3(0f, -800f, 0f);
             Ui("MainUI/MainButtons/buyCubeButton/cubeCreaterContainer_Buy", F);
             Ui("MainUI/MainButtons/buyCubeButton/cubeCreaterContainer_Click", F);
@@ -112,8 +120,10 @@ namespace Play
             Ui("MainUI/MainButtons/getGoldTip", F, typeof(CanvasGroup));
             Ui("MainUI/MainButtons/getCardTip", F, typeof(CanvasGroup));
             Ui("MainUI/MainButtons/lockedTip", F, typeof(CanvasGroup));
-            Ui("MainUI/CheckinEntry", typeof(UICheckinEntry));
-            Ui("MainUI/CheckinEntry/checkinButton", F, Opens(new string[0], "Popup/DailyCheckin"), Anchored("CheckInTutorial"));
+            // The check-in anchor sits on the entry, in the button's place: the button is hidden from
+            // Awake, so an anchor on it would register only after TryStartCheckInTutor has looked it up.
+            Ui("MainUI/CheckinEntry", typeof(UICheckinEntry), Anchored("CheckInTutorial"));
+            Ui("MainUI/CheckinEntry/checkinButton", F, Opens(new string[0], "Popup/DailyCheckin"));
 
             // UIAds stays on; its buttons are the "AdsButtons" element, its panels are its own elements.
             // TutorialController finds the watch buttons' images by path from the UIAds object.
@@ -242,13 +252,13 @@ namespace Play
             Ui("Popup/DailyCheckin/daysContainer", F);
             for (int day = 1; day <= 7; day++)
             {
-                Ui("Popup/DailyCheckin/daysContainer/Day" + day, typeof(DailyCheckInItem));
+                CheckInItem("Popup/DailyCheckin/daysContainer/Day" + day);
             }
             Ui("Popup/DailyCheckin/Bonus/bonusOptView", F);
             Ui("Popup/DailyCheckin/Bonus/bonusOptView/bonusOptItemsContainer", F);
             for (int i = 1; i <= 3; i++)
             {
-                Ui("Popup/DailyCheckin/Bonus/bonusOptView/bonusOptItemsContainer/Option" + i, typeof(DailyCheckInItem));
+                CheckInItem("Popup/DailyCheckin/Bonus/bonusOptView/bonusOptItemsContainer/Option" + i);
                 Ui("Popup/DailyCheckin/Bonus/bonusOptView/bonusOptItemsContainer/Option" + i + "/btnOpt" + i, F);
             }
             Ui("Popup/DailyCheckin/Bonus/NotificationRequest", Off);
@@ -262,6 +272,21 @@ namespace Play
             for (int i = 1; i <= 3; i++)
             {
                 Ui("Popup/TaskAndAchieve/TaskList/Task" + i, typeof(TaskListItem));
+            }
+        }
+
+        /// <summary>A check-in cell: its title in a holder (an option hides the holder), its marks in checkMark, its reward in bonusContent.</summary>
+        static void CheckInItem(string path)
+        {
+            Ui(path, typeof(DailyCheckInItem));
+            Ui(path + "/title/titleNormal", F);
+            Ui(path + "/checkMark", F);
+            Ui(path + "/checkMark/checkMarkNormal", F);
+            Ui(path + "/checkMark/checkMarkMissed", F);
+            Ui(path + "/bonusContent", F);
+            foreach (string part in new[] { "gemIcon", "cardIcon", "amountLabel" })
+            {
+                Ui(path + "/bonusContent/" + part, F);
             }
         }
 

@@ -614,8 +614,18 @@ public class MissionManager
         }
     }
 
+    /// <summary>
+    /// The rating prompt shows after a won wave, at most once a run, until the player has rated.
+    /// </summary>
+    private static bool ratingTipShown;
+
     private void TryToShowRatingTip()
     {
+        if (!ratingTipShown && !SaveData.RATING_HISTORY_1.VALUE)
+        {
+            ratingTipShown = true;
+            UICaller.SHOW_RATING_TIP();
+        }
     }
 
     public List<Enemy> enemyList;

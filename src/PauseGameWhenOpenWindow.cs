@@ -44,6 +44,7 @@ public class PauseGameWhenOpenWindow : MonoBehaviour
     void OnInAnimationsStart_listener()
     {
         SetPausing(true);
+        SwitchBuyCubeButton(false);
         Messenger<string, GameObject>.Broadcast("panel-will-open", panelName, gameObject);
     }
 
@@ -60,7 +61,21 @@ public class PauseGameWhenOpenWindow : MonoBehaviour
     void OnOutAnimationsFinish_listener()
     {
         SetPausing(false);
+        SwitchBuyCubeButton(true);
         Messenger<string, GameObject>.Broadcast("panel-closed", panelName, gameObject);
+    }
+
+    /// <summary>
+    /// A main window swaps the buy button for the close button; the buy button comes back only
+    /// when no other main window stays open.
+    /// </summary>
+    void SwitchBuyCubeButton(bool showBuyButton)
+    {
+        if (element.elementCategory == "MainWindow" && (!showBuyButton
+            || !UIManager.GetVisibleUIElements().Exists(e => e != element && e.elementCategory == "MainWindow")))
+        {
+            Messenger<bool>.Broadcast(DLEvents.UI_SWITCH_BUY_CUBE_BUTTON, showBuyButton);
+        }
     }
 
     /// <summary>

@@ -161,6 +161,11 @@ public static class UICaller
         UIManager.HideUiElement("Premium", CATEGORY_POPUP);
     }
 
+    public static void SHOW_RATING_TIP()
+    {
+        UIManager.ShowUiElement("RatingTip", CATEGORY_POPUP);
+    }
+
     public static void HIDE_RATING_TIP()
     {
         UIManager.HideUiElement("RatingTip", CATEGORY_POPUP);

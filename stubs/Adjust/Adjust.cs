@@ -1,4 +1,4 @@
-// Stand-in for the Adjust SDK (com.adjust.sdk): start and tracked events, each event printed through the collector as service "Adjust".
+// Stand-in for the Adjust SDK (com.adjust.sdk): start, pause, resume and tracked events, each printed through the collector as service "Adjust".
 using System;
 using System.Collections.Generic;
 
@@ -44,11 +44,11 @@ namespace com.adjust.sdk
     public static class Adjust
     {
         private static AdjustConfig config;
-        private static bool paused;
 
         public static void start(AdjustConfig adjustConfig)
         {
             config = adjustConfig;
+            Services.Collector.Track("Adjust", "start", "appToken=" + adjustConfig.appToken);
         }
 
         /// <summary>
@@ -71,12 +71,12 @@ namespace com.adjust.sdk
 
         public static void onPause()
         {
-            paused = true;
+            Services.Collector.Track("Adjust", "pause", null);
         }
 
         public static void onResume()
         {
-            paused = false;
+            Services.Collector.Track("Adjust", "resume", null);
         }
     }
 }

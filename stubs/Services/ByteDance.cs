@@ -1,4 +1,4 @@
-// Stand-in for ByteDance's AppLog (Toutiao log statistics) and BU (Pangle) ad SDKs: start-up, events and preloads, printed through the collector as services "TTAppLog" and "BUAD".
+// Stand-in for ByteDance's AppLog (Toutiao log statistics) and BU (Pangle) ad SDKs: start-up, pause, resume, events and preloads, printed through the collector as services "TTAppLog" and "BUAD".
 namespace Services
 {
     public static class TTAppLog
@@ -17,6 +17,16 @@ namespace Services
         public static void Track(string evt, string parameters)
         {
             Collector.Track("TTAppLog", evt, parameters);
+        }
+
+        public static void OnPause()
+        {
+            Collector.Track("TTAppLog", "pause", null);
+        }
+
+        public static void OnResume()
+        {
+            Collector.Track("TTAppLog", "resume", null);
         }
     }
 

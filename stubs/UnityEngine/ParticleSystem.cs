@@ -1,4 +1,4 @@
-// Stand-in for Unity's ParticleSystem: plays for one second of scaled frame time; stop action Destroy removes the object.
+// Stand-in for Unity's ParticleSystem: plays for one second of scaled frame time (a looping one until stopped); stop action Destroy removes the object.
 using System.Collections.Generic;
 using StubEngine;
 
@@ -15,7 +15,7 @@ namespace UnityEngine
     /// <summary>
     /// Every system plays on awake: it starts at the first frame its object is active in the
     /// hierarchy, and again after its object was deactivated (which stops it). It stops when its
-    /// one-second duration has run, or at once on Stop; then the stop action Destroy destroys its object.
+    /// one-second duration has run (a looping one plays on), or at once on Stop; then the stop action Destroy destroys its object.
     /// </summary>
     public sealed class ParticleSystem : Component
     {
@@ -41,6 +41,7 @@ namespace UnityEngine
         private const float Duration = 1f;
 
         [SerializeField] private ParticleSystemStopAction m_StopAction;
+        [SerializeField] private bool m_Looping;
 
         private bool awoken;
         private bool playing;
@@ -59,6 +60,8 @@ namespace UnityEngine
         }
 
         public MainModule main => new MainModule(this);
+
+        public bool isPlaying => playing;
 
         public float time
         {
@@ -132,7 +135,11 @@ namespace UnityEngine
                 if (ps.playing)
                 {
                     ps.elapsed += deltaTime;
-                    if (ps.elapsed >= Duration)
+                    if (ps.elapsed >= Duration && ps.m_Looping)
+                    {
+                        ps.elapsed -= Duration;
+                    }
+                    else if (ps.elapsed >= Duration)
                     {
                         ps.Finish();
                     }

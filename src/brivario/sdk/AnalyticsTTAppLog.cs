@@ -20,6 +20,16 @@ namespace brivario.sdk
             }
         }
 
+        public override void OnAppPaused()
+        {
+            TTAppLog.OnPause();
+        }
+
+        public override void OnAppResume()
+        {
+            TTAppLog.OnResume();
+        }
+
         public override void TrackSimpleEvent(string name, string data)
         {
             TTAppLog.Track(name, data);

@@ -1,0 +1,372 @@
+using System;
+using System.IO;
+using DoozyUI;
+using Opencoding.Console;
+using Play;
+using Services;
+using UnityEngine;
+using Xunit;
+using Text = UnityEngine.UI.Text;
+using Toggle = UnityEngine.UI.Toggle;
+
+namespace Game.Tests
+{
+    // Issue 8: premium, the store, options, rating, the cheat console, FPS.
+    public class StoreAndOptionsTests
+    {
+        const string Store = "Main/Canvas/Windows/Store/";
+        const string Opts = "Main/Canvas/Popup/Options/";
+        const string Rating = "Main/Canvas/Popup/RatingTip/";
+        const string Buttons = "Main/Canvas/MainUI/MainButtons/";
+        const string Window = "Main/Canvas/Popup/Premium";
+        const string Tip = "Main/Canvas/Popup/Tip/contentText";
+
+        static int shopRefreshes;
+
+        static bool Shown(string path) => Host.Find(path).activeInHierarchy;
+
+        static string TextAt(string path) => Host.Find(path).GetComponent<Text>().text;
+
+        static void CheatTaps()
+        {
+            string tap = Opts + "cheatButton";
+            Tap(Buttons + "optionsButton", tap, tap, tap, tap, tap, tap);
+        }
+
+        static void Tap(params string[] paths)
+        {
+            foreach (string path in paths)
+            {
+                Host.Do("tap " + path);
+            }
+        }
+
+        static void Boot()
+        {
+            Host.Boot();
+            Host.Do("wait 3");
+        }
+
+        static string Printed(params string[] actions)
+        {
+            TextWriter console = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            foreach (string action in actions)
+            {
+                Host.Do(action);
+            }
+            Console.SetOut(console);
+            return output.ToString();
+        }
+
+        // Six taps on the cheat button, the server serves the password, one is typed.
+        static void TypeCheatPassword(string typed)
+        {
+            string remote = Path.GetTempFileName();
+            File.WriteAllText(remote, "CheatPassWord=open123\n");
+            Environment.SetEnvironmentVariable("REMOTE_SETTINGS_FILE", remote);
+            CheatTaps();
+            Assert.True(Shown(Opts + "passwordTip"));
+            Host.Do("type " + Opts + "passwordTip " + typed);
+            Tap(Opts + "passwordTip/confirmButton");
+        }
+
+        // The tutorial's board steps, up to the first wave won.
+        static void WinFirstWave()
+        {
+            for (int turn = 0; turn < 2; turn++)
+            {
+                Tap(Buttons + "buyCubeButton", Buttons + "buyCubeButton");
+                Host.Do("drag Battle/ContainerOnMerge/0 Battle/ContainerOnMerge/1");
+                Host.Do("drag Battle/ContainerOnMerge/1 Battle/ContainerOnTurret/0");
+            }
+            WaitForLevel(2);
+        }
+
+        static void WaitForLevel(int level)
+        {
+            for (int i = 0; i < 40 && SaveData.MISSION_LEVEL.VALUE < level; i++)
+            {
+                Host.Do("wait 1");
+            }
+            Assert.Equal(level, SaveData.MISSION_LEVEL.VALUE);
+        }
+
+        // The tutorial's next step, the turret moved to the new slot, and the second wave won.
+        static void WinNextWave()
+        {
+            Host.Do("wait 5");
+            Host.Do("drag Battle/ContainerOnTurret/0 Battle/ContainerOnTurret/1");
+            WaitForLevel(3);
+        }
+
+        [Fact]
+        public void Premium()
+        {
+            Fresh.Run(() =>
+            {
+                Boot();
+                Tap(Buttons + "shopButton", Store + "buyPremiumUserButton");
+                Assert.True(Shown(Window));
+                Tap(Window + "/buyButton");
+                Host.Do("wait 0.5");
+                Assert.False(SaveData.IS_PREMIUM_USER.VALUE);
+                Assert.Equal("The purchase failed.", TextAt(Tip));
+                Assert.True(Shown(Window));
+
+                AppStore.AnswerPaidForTest(true);
+                Tap(Window + "/buyButton");
+                Host.Do("wait 0.5");
+                Assert.True(SaveData.IS_PREMIUM_USER.VALUE && SaveData.PREMIUM_ACTIVED_BEFORE.VALUE);
+                Assert.NotEqual(0L, SaveData.PREMIUM_ACTIVE_TIME.VALUE);
+                Assert.False(Shown(Window));
+                Assert.Equal(100, SaveData.GEM.VALUE);
+                Assert.True(Shown("Main/Canvas/Popup/PremiumBonus"));
+
+                Tap(Store + "isPremiumUserButton");
+                Assert.Contains("[url] https://buy.itunes.apple.com/", Printed("tap Main/Canvas/Popup/ManagementPremium/managementPremiumButton"));
+            });
+        }
+
+        [Fact]
+        public void StoreWindow()
+        {
+            Fresh.Run(() =>
+            {
+                Boot();
+                Tap(Buttons + "shopButton");
+                Host.Do("wait 1");
+                Assert.StartsWith("00:59:5", TextAt(Store + "flushCardShopTimerText"));
+                Assert.True(Shown(Store + "noCardShop") && Shown(Store + "cardShop") && Shown(Store + "gemsShopAD"));
+                Assert.False(Shown(Store + "boxesShop") || Shown(Store + "gemsShop"));
+                Host.Do("quit");
+            });
+            Fresh.Restart(() =>
+            {
+                Messenger.AddListener(DLEvents.UI_FLUSH_CARD_SHOP, () => shopRefreshes++);
+                Host.Do("clock +20m");
+                Host.Do("wait 3");
+                Tap(Buttons + "shopButton");
+                Host.Do("wait 1");
+                Assert.StartsWith("00:39:5", TextAt(Store + "flushCardShopTimerText"));
+                Assert.Equal(0, shopRefreshes);
+                Host.Do("clock +1h");
+                Host.Do("wait 1");
+                Assert.Equal(1, shopRefreshes);
+                Assert.StartsWith("00:39:5", TextAt(Store + "flushCardShopTimerText"));
+            });
+        }
+
+        [Fact]
+        public void Options()
+        {
+            Fresh.Run(() =>
+            {
+                Boot();
+                Tap(Buttons + "optionsButton");
+                Assert.Equal("Version " + Application.version, TextAt(Opts + "versionLabel"));
+                Tap(Opts + "musicToggle", Opts + "soundToggle");
+                Assert.False(UIManager.Instance.isMusicOn || UIManager.Instance.isSoundOn);
+                Tap(Opts + "languageDropDown 1", Buttons + "upgradesButton");
+                Assert.Contains("方块制造机", Printed("print Main/Canvas/Windows/Upgrades"));
+
+                // Without the server's answer the six taps open nothing.
+                CheatTaps();
+                Assert.False(Shown(Opts + "passwordTip"));
+                Tap(Opts + "closeButton");
+
+                TypeCheatPassword("open123");
+                Assert.True(DebugConsole.IsVisible);
+                Host.Do("quit");
+            });
+            Fresh.Restart(() =>
+            {
+                Host.Do("wait 3");
+                Tap(Buttons + "optionsButton");
+                Assert.False(Host.Find(Opts + "musicToggle").GetComponent<Toggle>().isOn);
+                Assert.False(Host.Find(Opts + "soundToggle").GetComponent<Toggle>().isOn);
+                Assert.Equal("Chinese (Simplified)", I2.Loc.LocalizationManager.CurrentLanguage);
+            });
+        }
+
+        [Fact]
+        public void RatingPrompt()
+        {
+            Fresh.Run(() =>
+            {
+                Boot();
+                WinFirstWave();
+                Assert.True(Shown(Rating));
+                Tap(Rating + "step1/notNowButton");
+                Assert.False(Shown(Rating));
+                Assert.False(SaveData.RATING_HISTORY_1.VALUE);
+                // Once a run of the game: the next won wave shows nothing.
+                WinNextWave();
+                Assert.False(Shown(Rating));
+            });
+            Fresh.Run(() =>
+            {
+                Boot();
+                WinFirstWave();
+                int gems = SaveData.GEM.VALUE;
+                Tap(Rating + "step1/notBadButton");
+                Assert.True(Shown(Rating + "step2"));
+                Assert.Contains("[url] itms-apps://", Printed("tap " + Rating + "step2/rateButton", "wait 1"));
+                Assert.True(SaveData.RATING_HISTORY_1.VALUE);
+                Assert.Equal(gems + 10, SaveData.GEM.VALUE);
+                Assert.False(Shown(Rating));
+                Host.Do("quit");
+            });
+            Fresh.Restart(() =>
+            {
+                // Rated: a new run's won wave shows nothing.
+                Host.Do("wait 3");
+                WinNextWave();
+                Assert.False(Shown(Rating));
+            });
+        }
+
+        [Fact]
+        public void CheatConsole()
+        {
+            Fresh.Run(() =>
+            {
+                Boot();
+                Tap(Buttons + "buyCubeButton");
+                TypeCheatPassword("open123");
+                Host.Do("console 显示方块 false");
+                Assert.False(GameManager.Instance.CubeManager.cubeList[0].gameObject.activeSelf);
+                Host.Do("console 修改金币 +1000");
+                Assert.Equal(1016u, SaveData.GOLD.GetGold());
+                Host.Do("console 修改紫宝石 +100");
+                Assert.Equal(100, SaveData.GEM.VALUE);
+                Host.Do("console 修改关卡号 -20-");
+                Host.Do("wait 3");
+                Assert.Equal(20, SaveData.MISSION_LEVEL.VALUE);
+                Host.Do("console 修改世界号 -3-");
+                Host.Do("wait 3");
+                Assert.Equal(2, SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE);
+                Assert.Equal(91, SaveData.MISSION_LEVEL.VALUE);
+                Host.Do("console 添加未翻开的卡片 5");
+                Assert.Equal(5, GameManager.Instance.Card3DContainer.GetComponentsInChildren<CardIcon3D>().Length);
+
+                VideoEffectManager effects = VideoEffectManager.Instance;
+                string[] switches = { "天气：龙卷风", "天气：落叶", "天气：下雪", "天气：下雨", "天气：雾", "特效：萤火虫", "特效：传送门", "特效：闪电", "特效：喷火器" };
+                GameObject[] shown = { effects.wind, effects.leaves, effects.snow, effects.rain, effects.fog, effects.motes, effects.portal, effects.lightning, effects.flamethrower };
+                for (int i = 0; i < switches.Length; i++)
+                {
+                    Host.Do("console " + switches[i] + " true");
+                    Assert.True(shown[i].activeSelf, switches[i]);
+                }
+                Host.Do("console 开关阴影 false");
+                Assert.Equal(ShadowQuality.Disable, QualitySettings.shadows);
+                Host.Do("console 显示地图 false");
+                Assert.False(Host.Find("Battle/map").GetComponent<MeshRenderer>().enabled);
+                Host.Do("console 低品质模式 true");
+                Assert.True(GameSettings.LOW_QUALITY_MODE);
+                Host.Do("console 增加累积方块 -10");
+                Assert.Equal(0, SaveData.NUMBER_OF_OVERAGE_CUBE.VALUE);
+                Host.Do("console 速度调节器 true");
+                Assert.True(Host.Find("Main/PlayerController/speedSlider").activeSelf);
+                Host.Do("console 清除游戏存档 true");
+                Assert.False(PlayerPrefs.HasKey("GOLD"));
+            });
+        }
+
+        [Fact]
+        public void FpsCounter()
+        {
+            Fresh.Run(() =>
+            {
+                Boot();
+                Assert.Contains("OnGUI: FPS: 30", Printed("print Main/UICamera"));
+                TypeCheatPassword("open123");
+                Host.Do("console FPS开关 false");
+                GUI.Labels.Clear();
+                Host.Do("wait 1");
+                Assert.Empty(GUI.Labels);
+                Host.Do("console FPS开关 true");
+                Assert.Equal(new[] { "FPS: 30" }, GUI.Labels);
+            });
+        }
+
+        [Fact]
+        public void UnpaidStoreLeavesPremiumKeysUnset()
+        {
+            Fresh.Run(() =>
+            {
+                Boot();
+                Tap(Buttons + "shopButton", Store + "restoreButton");
+                Host.Do("wait 0.5");
+                Assert.Equal("No purchase to restore.", TextAt(Tip));
+                Tap(Store + "buyPremiumUserButton", Window + "/buyButton");
+                Host.Do("wait 0.5");
+                foreach (string key in new[] { "IS_PREMIUM_USER", "PREMIUM_ACTIVED_BEFORE", "PREMIUM_ACTIVE_TIME" })
+                {
+                    Assert.False(PlayerPrefs.HasKey(key), key);
+                }
+            });
+        }
+
+        [Fact]
+        public void PremiumBonusComesOnceADay()
+        {
+            Fresh.Run(() =>
+            {
+                Boot();
+                AppStore.AnswerPaidForTest(true);
+                Tap(Buttons + "shopButton", Store + "buyPremiumUserButton", Window + "/buyButton");
+                Host.Do("wait 0.5");
+                Assert.Equal(100, SaveData.GEM.VALUE);
+                // A restore the same day tells the game again: no second bonus.
+                Tap(Store + "restoreButton");
+                Host.Do("wait 0.5");
+                Assert.Equal(100, SaveData.GEM.VALUE);
+                Host.Do("clock +1d");
+                Tap(Store + "restoreButton");
+                Host.Do("wait 0.5");
+                Assert.Equal(200, SaveData.GEM.VALUE);
+            });
+        }
+
+        [Fact]
+        public void WrongPasswordOpensNothing()
+        {
+            Fresh.Run(() =>
+            {
+                Boot();
+                TypeCheatPassword("guess");
+                Assert.False(DebugConsole.IsVisible);
+                Assert.False(Shown(Opts + "passwordTip"));
+                Host.Do("console 修改金币 +1000");
+                Assert.Equal(20u, SaveData.GOLD.GetGold());
+            });
+        }
+
+        [Fact]
+        public void AdTimeCommandsCapAtFourTimesTheBonus()
+        {
+            Fresh.Run(() =>
+            {
+                Boot();
+                TypeCheatPassword("open123");
+                // No frames between: the boosts tick down each second.
+                foreach (string command in new[] { "自动合并时间增加", "双倍金币时间增加", "双倍攻击时间增加", "双倍游戏速度时间增加" })
+                {
+                    for (int i = 0; i < 10; i++)
+                    {
+                        DebugConsole.RunCommand(command + " +600");
+                    }
+                }
+                AdsManager ads = DLSingleton<AdsManager>.Instance;
+                Assert.Equal(ads.ads_auto_merge_bonus_time * 4, SaveData.ADS_AUTO_MERGE_TIME.VALUE);
+                Assert.Equal(ads.ads_double_coin_bonus_time * 4, SaveData.ADS_DOUBLE_COIN_TIME.VALUE);
+                Assert.Equal(ads.ads_double_attack_bonus_time * 4, SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE);
+                Assert.Equal(ads.ads_double_game_speed_bonus_time * 4, SaveData.ADS_DOUBLE_GAME_SPEED_TIME.VALUE);
+                Host.Do("console 自动合并时间增加 -100000");
+                Assert.Equal(0, SaveData.ADS_AUTO_MERGE_TIME.VALUE);
+            });
+        }
+    }
+}

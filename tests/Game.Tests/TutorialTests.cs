@@ -1,0 +1,221 @@
+using System;
+using System.IO;
+using DoozyUI;
+using I2.Loc;
+using Play;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Issue 9: the tutorial, from a new player on, played with taps and drags.</summary>
+    public class TutorialTests
+    {
+        const string Buy = "tap Main/Canvas/MainUI/MainButtons/buyCubeButton";
+        const string Merge = "drag Battle/ContainerOnMerge/0 Battle/ContainerOnMerge/1";
+        const string ToTurret = "drag Battle/ContainerOnMerge/1 Battle/ContainerOnTurret/0";
+        const string MoveTurret = "drag Battle/ContainerOnTurret/0 Battle/ContainerOnTurret/1";
+
+        /// <summary>The walk 100 → 600: each step's hint, then the first wave.</summary>
+        [Fact]
+        public void WalkFrom100To600()
+        {
+            Fresh.Run(() =>
+            {
+                Host.Boot();
+                Host.Do("wait 3");
+                Step(Buy, 100);
+                Step(Buy, 200);
+                Assert.Equal(ScriptLocalization.GuideTipMerge, Tip("MergeOrMoveTip"));
+                Assert.False(UIManager.IsClickable);
+                Step(Merge, 300);
+                Assert.Equal(ScriptLocalization.GuideTipMoveToTurret, Tip("MergeOrMoveTip"));
+                Step(ToTurret, 400);
+                AssertMaskOn("Main/Canvas/MainUI/MainButtons/buyCubeButton");
+                Assert.True(UIManager.IsClickable);
+                Step(Buy, 400);
+                Step(Buy, 450);
+                Assert.Equal(ScriptLocalization.GuideTipMerge, Tip("MergeOrMoveTip"));
+                Step(Merge, 500);
+                Assert.Equal(ScriptLocalization.GuideTipCubeAndTurret, Tip("MergeOrMoveTip"));
+                Assert.Empty(GameManager.Instance.MissionManager.enemyList);
+                Step(ToTurret, 600);
+                Assert.Equal(3, GameManager.Instance.CubeManager.ContainerOnTurretList[0].Cube.CubeLevel);
+
+                // The first wave walks in; no turret slot is free yet, so nothing halts it.
+                Host.Do("wait 6");
+                Assert.NotEmpty(GameManager.Instance.MissionManager.enemyList);
+                Assert.False(GameManager.Instance.HaltTroops);
+                Assert.Equal(1, SaveData.MISSION_LEVEL.VALUE);
+                Host.Do("quit");
+            });
+        }
+
+        /// <summary>A restart at 200 brings the merge hint and the blocked buttons back; the merge goes on to 300.</summary>
+        [Fact]
+        public void RestartAt200()
+        {
+            Fresh.Run(() =>
+            {
+                Host.Boot();
+                Host.Do("wait 3");
+                Step(Buy, 100);
+                Step(Buy, 200);
+                Host.Do("quit");
+            });
+            Fresh.Restart(() =>
+            {
+                Host.Boot();
+                Host.Do("wait 3");
+                Assert.Equal(200, SaveData.TUTORIAL_PHASE.VALUE);
+                Assert.Equal(ScriptLocalization.GuideTipMerge, Tip("MergeOrMoveTip"));
+                Assert.False(UIManager.IsClickable);
+                Assert.False(GameManager.Instance.CubeManager.EnableTurretBuild);
+                // The buy button stays shut.
+                Host.Do(Buy);
+                Assert.Equal(2, GameManager.Instance.CubeManager.cubeList.Count);
+                Step(Merge, 300);
+                Assert.Equal(ScriptLocalization.GuideTipMoveToTurret, Tip("MergeOrMoveTip"));
+            });
+        }
+
+        /// <summary>
+        /// Phase 600: after the first wave the turret unlock window pauses the game; once it closes the
+        /// troops halt for the move hint. A restart there brings the hint and the halt back, and the move
+        /// goes on to 700.
+        /// </summary>
+        [Fact]
+        public void RestartAt600()
+        {
+            Fresh.Run(() =>
+            {
+                WalkTo600();
+                WaitFor(() => UIManager.GetUiElements("TurretUnlocked", "Popup")[0].isVisible);
+                Assert.Equal(2, SaveData.MISSION_LEVEL.VALUE);
+                Assert.True(GameSettings.GAME_PAUSED_UI);
+                Assert.False(GameManager.Instance.HaltTroops);
+                WaitFor(() => !UIManager.GetUiElements("TurretUnlocked", "Popup")[0].isVisible);
+                Host.Do("wait 0.5");
+                Assert.False(GameSettings.GAME_PAUSED_UI);
+                Assert.True(GameManager.Instance.HaltTroops);
+                Assert.Equal(ScriptLocalization.GuideTipMoveTurret, Tip("MergeOrMoveTip"));
+                Host.Do("quit");
+            });
+            Fresh.Restart(() =>
+            {
+                Host.Boot();
+                Host.Do("wait 3");
+                Assert.Equal(600, SaveData.TUTORIAL_PHASE.VALUE);
+                Assert.Equal(ScriptLocalization.GuideTipMoveTurret, Tip("MergeOrMoveTip"));
+                Assert.True(GameManager.Instance.HaltTroops);
+                Assert.False(PlayerController.Instance.CubesPickable);
+                Host.Do("wait 8");
+                Assert.Empty(GameManager.Instance.MissionManager.enemyList);
+
+                Step(MoveTurret, 700);
+                Assert.False(GameManager.Instance.HaltTroops);
+                Assert.True(UIManager.IsClickable);
+                Host.Do("wait 3");
+                Assert.NotEmpty(GameManager.Instance.MissionManager.enemyList);
+            });
+        }
+
+        /// <summary>
+        /// Mission 6 (reached with the console's level cheat) starts the crystal upgrade side tutorial:
+        /// the game pauses, the mask leads to the upgrades, the yellow crystal and the close button.
+        /// </summary>
+        [Fact]
+        public void CrystalUpgradeAtMission6()
+        {
+            Fresh.Run(() =>
+            {
+                string remote = Path.Combine(Path.GetTempPath(), "remote-" + Guid.NewGuid().ToString("N") + ".txt");
+                File.WriteAllText(remote, "CheatPassWord=pw\n");
+                Environment.SetEnvironmentVariable("REMOTE_SETTINGS_FILE", remote);
+                WalkTo600();
+                WaitFor(() => GameManager.Instance.HaltTroops);
+                Step(MoveTurret, 700);
+
+                Host.Do("tap Main/Canvas/MainUI/MainButtons/optionsButton");
+                for (int i = 0; i < 6; i++)
+                {
+                    Host.Do("tap Main/Canvas/Popup/Options/cheatButton");
+                }
+                Host.Do("wait 0.5");
+                Host.Do("type Main/Canvas/Popup/Options/passwordTip/passwordInput pw");
+                Host.Do("tap Main/Canvas/Popup/Options/passwordTip/confirmButton");
+                Host.Do("console ModifyLevel 6");
+                Host.Do("console close");
+                Host.Do("tap Main/Canvas/Popup/Options/cheatBlockButton");
+                Host.Do("tap Main/Canvas/Popup/Options/closeButton");
+                Host.Do("wait 6");
+
+                Assert.Equal(6, SaveData.MISSION_LEVEL.VALUE);
+                Assert.True(GameSettings.GAME_PAUSED_UI);
+                Assert.Equal(ScriptLocalization.GuideTipUpgrade, Tip("MainButtonTip"));
+                AssertMaskOn("Main/Canvas/MainUI/MainButtons/upgradesButton");
+
+                Host.Do("tap Main/Canvas/MainUI/MainButtons/upgradesButton");
+                Host.Do("wait 1");
+                Assert.True(UIManager.GetUiElements("Upgrades", "MainWindow")[0].isVisible);
+                TutorialAnchor yellow = TutorialController.Instance.GetAnchor("Upgrade_BT_Yellow");
+                Assert.Equal(UpgradeData.UpgradeDataType.YellowCrystal, yellow.GetComponentInParent<UpgradeListItem>().ItemData.upgradeDataType);
+                Assert.Equal(yellow.transform.position, Host.Find("Main/Canvas/TutorialCanvas/Mask/hole").transform.position);
+
+                Host.Do("tap Main/Canvas/Windows/Upgrades/mLoopListView/Viewport/Content/" + yellow.transform.parent.name + "/Upgrade_BT");
+                Host.Do("wait 0.5");
+                Assert.True(SaveData.UPGRADE_BEFORE.VALUE);
+                Host.Do("tap Main/Canvas/MainUI/MainButtons/mainWindowCloseButton");
+                Host.Do("wait 0.5");
+                Assert.Equal(1, SaveData.TUTORIAL_UPGRADE_CRYSTAL.VALUE);
+                Assert.False(GameSettings.GAME_PAUSED_UI);
+                Assert.False(Host.Find("Main/Canvas/TutorialCanvas").activeSelf);
+                Environment.SetEnvironmentVariable("REMOTE_SETTINGS_FILE", null);
+            });
+        }
+
+        static void WalkTo600()
+        {
+            Host.Boot();
+            Host.Do("wait 3");
+            foreach (string step in new[] { Buy, Buy, Merge, ToTurret, Buy, Buy, Merge, ToTurret })
+            {
+                Host.Do(step);
+                Host.Do("wait 1");
+            }
+            Assert.Equal(600, SaveData.TUTORIAL_PHASE.VALUE);
+        }
+
+        /// <summary>Plays on, a second at a time, until the condition holds (a minute at most).</summary>
+        static void WaitFor(Func<bool> condition)
+        {
+            for (int i = 0; i < 60 && !condition(); i++)
+            {
+                Host.Do("wait 1");
+            }
+            Assert.True(condition());
+        }
+
+        /// <summary>One player's action, a second to settle, then the phase it leads to.</summary>
+        static void Step(string action, int phase)
+        {
+            Host.Do(action);
+            Host.Do("wait 1");
+            Assert.Equal(phase, SaveData.TUTORIAL_PHASE.VALUE);
+        }
+
+        /// <summary>The text of a visible tutorial tip, null when hidden.</summary>
+        static string Tip(string name)
+        {
+            UIElement tip = UIManager.GetUiElements(name, "Tutorial")[0];
+            return tip.isVisible ? tip.GetComponentInChildren<Text>(true).text : null;
+        }
+
+        static void AssertMaskOn(string path)
+        {
+            Assert.True(Host.Find("Main/Canvas/TutorialCanvas").activeSelf);
+            Assert.Equal(Host.Find(path).transform.position, Host.Find("Main/Canvas/TutorialCanvas/Mask/hole").transform.position);
+        }
+    }
+}
