@@ -93,22 +93,16 @@ public class PlayerController : DLSingleton<PlayerController>
     {
         CubeContainer nearest = null;
         distance = GameSettings.CONTAINER_RANGE;
-        foreach (CubeContainer c in cubeMgr.ContainerOnMergeList)
+        foreach (var list in new[] { cubeMgr.ContainerOnMergeList, cubeMgr.ContainerOnTurretList })
         {
-            float d = FingerDistance(screenPos, c.transform);
-            if (d < distance)
+            foreach (CubeContainer c in list)
             {
-                distance = d;
-                nearest = c;
-            }
-        }
-        foreach (CubeContainer c in cubeMgr.ContainerOnTurretList)
-        {
-            float d = FingerDistance(screenPos, c.transform);
-            if (d < distance)
-            {
-                distance = d;
-                nearest = c;
+                float d = FingerDistance(screenPos, c.transform);
+                if (d < distance)
+                {
+                    distance = d;
+                    nearest = c;
+                }
             }
         }
         return nearest;

@@ -11,12 +11,10 @@ namespace com.adjust.sdk
     public class AdjustConfig
     {
         public string appToken;
-        public Enum environment;
 
         public AdjustConfig(string appToken, Enum environment)
         {
             this.appToken = appToken;
-            this.environment = environment;
         }
     }
 
@@ -31,11 +29,6 @@ namespace com.adjust.sdk
         }
 
         public void addCallbackParameter(string key, string value)
-        {
-            parameters.Add(new KeyValuePair<string, string>(key, value));
-        }
-
-        public void addPartnerParameter(string key, string value)
         {
             parameters.Add(new KeyValuePair<string, string>(key, value));
         }

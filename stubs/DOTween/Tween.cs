@@ -30,7 +30,6 @@ namespace DG.Tweening
         public TweenCallback onComplete;
         public TweenCallback onUpdate;
         public TweenCallback onStepComplete;
-        public TweenCallback onKill;
 
         internal object target;
         internal float duration;
@@ -150,7 +149,6 @@ namespace DG.Tweening
                 Fire(onComplete);
             }
             active = false;
-            Fire(onKill);
         }
 
         internal static void Fire(TweenCallback callback)
@@ -418,12 +416,6 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onKill = action;
-            return t;
-        }
-
         public static T From<T>(this T t) where T : Tweener
         {
             t.SetFrom();
@@ -460,16 +452,6 @@ namespace DG.Tweening
                 t.playing = true;
             }
             return t;
-        }
-
-        public static bool IsActive(this Tween t)
-        {
-            return t != null && t.active;
-        }
-
-        public static bool IsPlaying(this Tween t)
-        {
-            return t != null && t.active && t.playing;
         }
     }
 }

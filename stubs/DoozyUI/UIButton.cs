@@ -7,9 +7,6 @@ namespace DoozyUI
 {
     public class UIButton : MonoBehaviour
     {
-        public string buttonName = "";
-        public string buttonCategory = "";
-
         /// <summary>
         /// Elements hidden, then shown, on click: "Name" (any category) or "Category/Name".
         /// </summary>

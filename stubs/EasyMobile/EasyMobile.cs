@@ -5,7 +5,6 @@ namespace EasyMobile
 {
     public class NotificationContent
     {
-        public string title;
         public string body;
     }
 
@@ -26,29 +25,10 @@ namespace EasyMobile
 
     public class RatingDialogContent
     {
-        public string title;
-        public string content;
-        public string lowRatingTip;
-        public string highRatingTip;
-        public string notNowButtonText;
-        public string dontAskAgainButtonText;
-        public string rateButtonText;
-        public string cancelButtonText;
-        public string feedbackButtonText;
-
         public RatingDialogContent(string title, string content, string lowRatingTip, string highRatingTip,
             string notNowButtonText, string dontAskAgainButtonText, string rateButtonText,
             string cancelButtonText, string feedbackButtonText)
         {
-            this.title = title;
-            this.content = content;
-            this.lowRatingTip = lowRatingTip;
-            this.highRatingTip = highRatingTip;
-            this.notNowButtonText = notNowButtonText;
-            this.dontAskAgainButtonText = dontAskAgainButtonText;
-            this.rateButtonText = rateButtonText;
-            this.cancelButtonText = cancelButtonText;
-            this.feedbackButtonText = feedbackButtonText;
         }
     }
 

@@ -1,5 +1,4 @@
 // Stand-in for I2 Localization's LocalizationManager and LanguageSourceData (I2.Loc): terms from the Resources text asset "I2Languages".
-using System;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;

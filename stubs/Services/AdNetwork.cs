@@ -7,8 +7,6 @@ namespace Services
     public static class AdNetwork
     {
         private static readonly HashSet<string> loaded = new HashSet<string>();
-        private static readonly List<Action> pending = new List<Action>();
-        private static bool hooked;
         private static bool skipNext;
 
         /// <summary>
@@ -35,15 +33,10 @@ namespace Services
             {
                 return false;
             }
-            if (!hooked)
-            {
-                hooked = true;
-                StubEngine.Engine.OnFrame += RunPending;
-            }
             bool skipped = skipNext;
             skipNext = false;
             onEvent("opening");
-            pending.Add(() =>
+            Collector.Later(() =>
             {
                 if (!skipped)
                 {
@@ -60,16 +53,6 @@ namespace Services
         public static void SkipNextForTest()
         {
             skipNext = true;
-        }
-
-        private static void RunPending(float scaledDelta, float unscaledDelta)
-        {
-            Action[] due = pending.ToArray();
-            pending.Clear();
-            foreach (Action a in due)
-            {
-                a();
-            }
         }
     }
 }

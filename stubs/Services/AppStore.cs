@@ -6,9 +6,7 @@ namespace Services
 {
     public static class AppStore
     {
-        private static readonly List<Action> pending = new List<Action>();
         private static readonly List<string> owned = new List<string>();
-        private static bool hooked;
         private static bool paidForTest;
 
         /// <summary>
@@ -31,7 +29,7 @@ namespace Services
             {
                 owned.Add(productId);
             }
-            Later(() => onResult(paid, paid ? null : "payment declined"));
+            Collector.Later(() => onResult(paid, paid ? null : "payment declined"));
         }
 
         /// <summary>
@@ -41,27 +39,7 @@ namespace Services
         public static void Restore(Action<string[]> onRestored)
         {
             string[] ids = owned.ToArray();
-            Later(() => onRestored(ids));
-        }
-
-        private static void Later(Action action)
-        {
-            if (!hooked)
-            {
-                hooked = true;
-                StubEngine.Engine.OnFrame += RunPending;
-            }
-            pending.Add(action);
-        }
-
-        private static void RunPending(float scaledDelta, float unscaledDelta)
-        {
-            Action[] due = pending.ToArray();
-            pending.Clear();
-            foreach (Action a in due)
-            {
-                a();
-            }
+            Collector.Later(() => onRestored(ids));
         }
     }
 }

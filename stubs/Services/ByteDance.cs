@@ -3,11 +3,8 @@ namespace Services
 {
     public static class TTAppLog
     {
-        public static bool IsInitialized { get; private set; }
-
         public static void Init(string appId)
         {
-            IsInitialized = true;
             Collector.Track("TTAppLog", "init", "appId=" + appId);
         }
 
@@ -32,11 +29,8 @@ namespace Services
 
     public static class BUAd
     {
-        public static bool IsInitialized { get; private set; }
-
         public static void Init(string appId)
         {
-            IsInitialized = true;
             Collector.Track("BUAD", "init", "appId=" + appId);
         }
 

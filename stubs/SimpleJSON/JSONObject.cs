@@ -14,11 +14,6 @@ namespace SimpleJSON
         /// </summary>
         public object this[string key]
         {
-            get
-            {
-                int i = items.FindIndex(p => p.Key == key);
-                return i < 0 ? null : items[i].Value;
-            }
             set
             {
                 int i = items.FindIndex(p => p.Key == key);
@@ -31,11 +26,6 @@ namespace SimpleJSON
                     items[i] = new KeyValuePair<string, object>(key, value);
                 }
             }
-        }
-
-        public int Count
-        {
-            get { return items.Count; }
         }
 
         public override string ToString()

@@ -17,7 +17,6 @@ namespace SuperScrollView
         public int ItemIndex { get; set; }
         public LoopListView2 ParentListView { get; set; }
         public bool IsInitHandlerCalled { get; set; }
-        public object UserObjectData { get; set; }
         public string ItemPrefabName { get; set; }
     }
 
@@ -48,11 +47,6 @@ namespace SuperScrollView
         public int ShownItemCount
         {
             get { return shownItems.Count; }
-        }
-
-        public int ItemTotalCount
-        {
-            get { return itemTotalCount; }
         }
 
         /// <summary>
@@ -94,24 +88,6 @@ namespace SuperScrollView
                 Place(item, i);
                 shownItems.Add(item);
             }
-        }
-
-        public void RefreshItemByItemIndex(int itemIndex)
-        {
-            int pos = shownItems.FindIndex(x => x.ItemIndex == itemIndex);
-            if (pos < 0)
-            {
-                return;
-            }
-            Recycle(shownItems[pos]);
-            LoopListViewItem2 item = onGetItemByIndex(this, itemIndex);
-            if (item == null)
-            {
-                shownItems.RemoveAt(pos);
-                return;
-            }
-            Place(item, itemIndex);
-            shownItems[pos] = item;
         }
 
         public LoopListViewItem2 GetShownItemByIndex(int index)

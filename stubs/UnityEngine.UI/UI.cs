@@ -109,11 +109,8 @@ namespace UnityEngine.UI
     {
         public class OptionData
         {
-            public string text;
-
             public OptionData(string text)
             {
-                this.text = text;
             }
         }
 

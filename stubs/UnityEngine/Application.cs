@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application: version of the built game, a desktop platform, OpenURL printed, Quit through the engine.
+// Stand-in for Unity's Application: version of the built game, OpenURL printed.
 using System;
 using System.Reflection;
 using System.Runtime.Loader;
@@ -36,8 +36,6 @@ namespace UnityEngine
             }
         }
 
-        public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
-
         public static bool isPlaying => true;
 
         public static int targetFrameRate { get; set; } = -1;
@@ -45,11 +43,6 @@ namespace UnityEngine
         public static void OpenURL(string url)
         {
             Console.WriteLine("[url] " + url);
-        }
-
-        public static void Quit()
-        {
-            StubEngine.Engine.Quit();
         }
     }
 }

@@ -84,10 +84,5 @@ namespace UnityEngine
             get => m_Direction;
             set => m_Direction = value.normalized;
         }
-
-        public Vector3 GetPoint(float distance)
-        {
-            return origin + m_Direction * distance;
-        }
     }
 }

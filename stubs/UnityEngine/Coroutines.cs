@@ -23,23 +23,9 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>
-    /// Waits on unscaled time.
-    /// </summary>
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float seconds;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            seconds = time;
-        }
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator routine;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal StubEngine.Coroutines.Wait kind;
         internal double until;
@@ -50,7 +36,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            this.routine = routine;
             stack.Push(routine);
         }
     }
@@ -68,7 +53,6 @@ namespace StubEngine
         {
             NextFrame,
             ScaledTime,
-            RealTime,
             Routine,
             Operation
         }
@@ -90,26 +74,6 @@ namespace StubEngine
             running.Add(c);
             Advance(c);
             return c;
-        }
-
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in running)
-            {
-                if (!c.done && ReferenceEquals(c.owner, owner) && c.routine == routine)
-                {
-                    c.done = true;
-                    return;
-                }
-            }
-        }
-
-        internal static void Stop(MonoBehaviour owner, Coroutine c)
-        {
-            if (c != null && ReferenceEquals(c.owner, owner))
-            {
-                c.done = true;
-            }
         }
 
         internal static void StopAll(MonoBehaviour owner)
@@ -149,8 +113,6 @@ namespace StubEngine
             {
                 case Wait.ScaledTime:
                     return Time.timeD + 1e-6 >= c.until;
-                case Wait.RealTime:
-                    return Time.unscaledD + 1e-6 >= c.until;
                 case Wait.Routine:
                     return ((Coroutine)c.waitOn).done;
                 case Wait.Operation:
@@ -210,12 +172,6 @@ namespace StubEngine
                 {
                     c.kind = Wait.ScaledTime;
                     c.until = Time.timeD + w.seconds;
-                    return;
-                }
-                if (y is WaitForSecondsRealtime r)
-                {
-                    c.kind = Wait.RealTime;
-                    c.until = Time.unscaledD + r.seconds;
                     return;
                 }
                 if (y is Coroutine other)

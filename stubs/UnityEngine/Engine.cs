@@ -25,7 +25,6 @@ namespace StubEngine
 
         internal static readonly Dictionary<int, KeyValuePair<string, Action>> sceneBuilds = new Dictionary<int, KeyValuePair<string, Action>>();
         internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>(StringComparer.OrdinalIgnoreCase);
-        internal static readonly Dictionary<string, UnityEngine.Object> assets = new Dictionary<string, UnityEngine.Object>(StringComparer.OrdinalIgnoreCase);
         private static GameObject prefabHolder;
 
         public static int FrameCount => Time.frameCount;
@@ -93,11 +92,6 @@ namespace StubEngine
             prefab.transform.SetParent(prefabHolder.transform, false);
             prefab.SetActive(true);
             prefabs[path] = prefab;
-        }
-
-        public static void RegisterAsset(string path, UnityEngine.Object asset)
-        {
-            assets[path] = asset;
         }
 
         public static void SetPaused(bool paused)

@@ -16,10 +16,6 @@ namespace UnityEngine
 
         public int layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, false)
         {
         }
@@ -71,8 +67,6 @@ namespace UnityEngine
             get => tagValue;
             set => tagValue = value;
         }
-
-        public Scene scene => new Scene(transform.root.go.rootScene);
 
         public bool CompareTag(string tag)
         {
@@ -235,20 +229,10 @@ namespace UnityEngine
             return false;
         }
 
-        public T GetComponentInParent<T>()
-        {
-            return GetComponentInParent<T>(false);
-        }
-
         public T GetComponentInParent<T>(bool includeInactive)
         {
             T[] found = GetComponentsInParent<T>(includeInactive);
             return found.Length > 0 ? found[0] : default(T);
-        }
-
-        public T[] GetComponentsInParent<T>()
-        {
-            return GetComponentsInParent<T>(false);
         }
 
         public T[] GetComponentsInParent<T>(bool includeInactive)
@@ -311,19 +295,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> found = new List<GameObject>();
-            foreach (GameObject go in SceneManager.AllSceneObjects())
-            {
-                if (go.tagValue == tag && go.activeInHierarchy)
-                {
-                    found.Add(go);
-                }
-            }
-            return found.ToArray();
         }
     }
 }

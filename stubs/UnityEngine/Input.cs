@@ -8,8 +8,7 @@ namespace UnityEngine
         Began = 0,
         Moved = 1,
         Stationary = 2,
-        Ended = 3,
-        Canceled = 4
+        Ended = 3
     }
 
     public struct Touch
@@ -37,15 +36,6 @@ namespace UnityEngine
         public static Touch[] touches => down ? new[] { finger } : new Touch[0];
 
         public static Vector3 mousePosition => finger.position;
-
-        public static Touch GetTouch(int index)
-        {
-            if (!down || index != 0)
-            {
-                throw new System.ArgumentException("Index out of bounds.");
-            }
-            return finger;
-        }
 
         public static bool GetMouseButtonDown(int button)
         {

@@ -27,21 +27,6 @@ namespace UnityEngine
         {
             return StubEngine.Coroutines.Start(this, routine);
         }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            StubEngine.Coroutines.Stop(this, routine);
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            StubEngine.Coroutines.Stop(this, routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            StubEngine.Coroutines.StopAll(this);
-        }
     }
 }
 

@@ -109,15 +109,6 @@ namespace UnityEngine
             Lifecycle.QueueDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if ((object)obj == null || obj.destroyed)
-            {
-                return;
-            }
-            Lifecycle.DestroyNow(obj);
-        }
-
         /// <summary>
         /// Only root objects (or components on them) are kept, as in Unity.
         /// </summary>
@@ -205,11 +196,6 @@ namespace UnityEngine
             return Cloner.Clone(original, parent, Cloner.Placement.KeepLocal, default(Vector3), default(Quaternion));
         }
 
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Cloner.Clone(original, parent, instantiateInWorldSpace ? Cloner.Placement.AtOriginalWorld : Cloner.Placement.KeepLocal, default(Vector3), default(Quaternion));
-        }
-
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             return Cloner.Clone(original, null, Cloner.Placement.AtGivenWorld, position, rotation);
@@ -228,11 +214,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return (T)Instantiate((Object)original, parent);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Instantiate((Object)original, parent, worldPositionStays);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object

@@ -7,9 +7,7 @@ namespace UnityEngine
     public enum ParticleSystemStopAction
     {
         None,
-        Disable,
-        Destroy,
-        Callback
+        Destroy
     }
 
     /// <summary>

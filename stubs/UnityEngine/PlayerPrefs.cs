@@ -8,7 +8,7 @@ using System.Text;
 namespace UnityEngine
 {
     /// <summary>
-    /// File format: one value a line, "kind TAB key TAB value", kind i/f/s; backslash, tab and newline escaped.
+    /// File format: one value a line, "kind TAB key TAB value", kind i or s; backslash, tab and newline escaped.
     /// </summary>
     public static class PlayerPrefs
     {
@@ -48,39 +48,14 @@ namespace UnityEngine
             Values[key] = new KeyValuePair<char, string>('i', value.ToString(CultureInfo.InvariantCulture));
         }
 
-        public static void SetFloat(string key, float value)
-        {
-            Values[key] = new KeyValuePair<char, string>('f', value.ToString("R", CultureInfo.InvariantCulture));
-        }
-
         public static void SetString(string key, string value)
         {
             Values[key] = new KeyValuePair<char, string>('s', value ?? "");
         }
 
-        public static int GetInt(string key)
-        {
-            return GetInt(key, 0);
-        }
-
         public static int GetInt(string key, int defaultValue)
         {
             return Values.TryGetValue(key, out KeyValuePair<char, string> v) && v.Key == 'i' ? int.Parse(v.Value, CultureInfo.InvariantCulture) : defaultValue;
-        }
-
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            return Values.TryGetValue(key, out KeyValuePair<char, string> v) && v.Key == 'f' ? float.Parse(v.Value, CultureInfo.InvariantCulture) : defaultValue;
-        }
-
-        public static string GetString(string key)
-        {
-            return GetString(key, "");
         }
 
         public static string GetString(string key, string defaultValue)
@@ -91,11 +66,6 @@ namespace UnityEngine
         public static bool HasKey(string key)
         {
             return Values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
         }
 
         public static void DeleteAll()

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Resources, TextAsset and Sprite: registered prefabs and assets, text files from Resources/, ScriptableObjects from JSON.
+// Stand-in for Unity's Resources, TextAsset and Sprite: registered prefabs, text files from Resources/, ScriptableObjects from JSON.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,7 +25,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// A registered prefab (or the component of that type on its root), a registered asset, a TextAsset
+        /// A registered prefab (or the component of that type on its root), a TextAsset
         /// from Resources/&lt;path&gt;.csv|.txt|.json|.bytes, or a ScriptableObject of the type filled from
         /// Resources/&lt;path&gt;.json. The same object for the same path; null when nothing fits.
         /// </summary>
@@ -41,10 +41,6 @@ namespace UnityEngine
                 {
                     return prefab.GetComponent(systemTypeInstance);
                 }
-            }
-            if (Engine.assets.TryGetValue(path, out Object asset) && systemTypeInstance.IsInstanceOfType(asset))
-            {
-                return asset;
             }
             if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
             {
@@ -114,15 +110,6 @@ namespace UnityEngine
     {
         private readonly byte[] data;
 
-        public TextAsset() : this("")
-        {
-        }
-
-        public TextAsset(string text)
-        {
-            data = Encoding.UTF8.GetBytes(text);
-        }
-
         internal TextAsset(byte[] bytes)
         {
             data = bytes;
@@ -132,8 +119,6 @@ namespace UnityEngine
         /// UTF-8, a leading byte-order mark dropped.
         /// </summary>
         public string text => new UTF8Encoding(false).GetString(data).TrimStart('\uFEFF');
-
-        public byte[] bytes => data;
 
         public override string ToString()
         {

@@ -31,10 +31,6 @@ namespace UnityEngine.SceneManagement
             this.data = data;
         }
 
-        public string name => data?.name;
-
-        public int buildIndex => data != null ? data.buildIndex : -1;
-
         public bool isLoaded => data != null && data.loaded;
 
         public bool IsValid()
@@ -94,16 +90,9 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        public static int sceneCount => loaded.Count;
-
         public static Scene GetSceneAt(int index)
         {
             return new Scene(loaded[index]);
-        }
-
-        public static Scene GetActiveScene()
-        {
-            return new Scene(active);
         }
 
         public static bool SetActiveScene(Scene scene)

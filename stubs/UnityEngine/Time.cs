@@ -6,18 +6,11 @@ namespace UnityEngine
     public static class Time
     {
         internal static double timeD;
-        internal static double unscaledD;
         private static float scale = 1f;
-
-        public static float time => (float)timeD;
 
         public static float deltaTime { get; private set; }
 
-        public static float unscaledTime => (float)unscaledD;
-
         public static float unscaledDeltaTime { get; private set; }
-
-        public static float realtimeSinceStartup => (float)unscaledD;
 
         public static int frameCount { get; private set; }
 
@@ -32,7 +25,6 @@ namespace UnityEngine
             frameCount++;
             unscaledDeltaTime = frameTime;
             deltaTime = frameTime * scale;
-            unscaledD += frameTime;
             timeD += deltaTime;
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Transform (hierarchy, local and world position/rotation/scale, Find by path, sibling order).
+// Stand-in for Unity's Transform (hierarchy, local and world position/rotation/scale, Find by path).
 using System;
 using System.Collections.Generic;
 using StubEngine;
@@ -63,10 +63,6 @@ namespace UnityEngine
         }
 
         public Vector3 forward => rotation * new Vector3(0f, 0f, 1f);
-
-        public Vector3 right => rotation * new Vector3(1f, 0f, 0f);
-
-        public Vector3 up => rotation * new Vector3(0f, 1f, 0f);
 
         public Transform parent
         {
@@ -137,32 +133,6 @@ namespace UnityEngine
                 t = next;
             }
             return t;
-        }
-
-        public int GetSiblingIndex()
-        {
-            if (parentT != null)
-            {
-                return parentT.children.IndexOf(this);
-            }
-            SceneData scene = go.rootScene;
-            return scene == null ? 0 : scene.roots.IndexOf(go);
-        }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (parentT != null)
-            {
-                List<Transform> list = parentT.children;
-                list.Remove(this);
-                list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
-            }
-            else if (go.rootScene != null)
-            {
-                List<GameObject> list = go.rootScene.roots;
-                list.Remove(go);
-                list.Insert(Math.Max(0, Math.Min(index, list.Count)), go);
-            }
         }
 
         public void SetParent(Transform p)

@@ -1,8 +1,6 @@
-using DoozyUI;
 using Play;
 using Services;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -10,15 +8,8 @@ namespace Game.Tests
     /// <summary>Issue 7: rewarded-ad boosts, the UFO and offline earnings.</summary>
     public class AdsTests
     {
-        const string Ads = "Main/Canvas/MainUI/Ads/";
-        const string Buttons = "Main/Canvas/MainUI/Ads/AdsButtons/";
-        const string Buy = "tap Main/Canvas/MainUI/MainButtons/buyCubeButton";
-        const string Ufo = "Main/Canvas/MainUI/Ads/UFOWindow/";
-
-        static bool Shown(string element)
-        {
-            return UIManager.GetVisibleUIElements().Exists(e => e.elementName == element && e.gameObject.activeInHierarchy);
-        }
+        const string AdButtons = Scripts.Ads + "AdsButtons/";
+        const string Ufo = Scripts.Ads + "UFOWindow/";
 
         static int Counter(string key)
         {
@@ -31,32 +22,15 @@ namespace Game.Tests
         /// </summary>
         static void Boot(int level)
         {
-            Host.Boot();
-            SaveData.TUTORIAL_PHASE.VALUE = 2000;
+            Scripts.BootPastTheTutorial();
             SaveData.SetInt(8921, 1);
             SaveData.MISSION_LEVEL.VALUE = level;
             Host.Do("wait 3");
         }
 
-        /// <summary>The panel's watch button; the ad plays (the waiting layer, then the ad).</summary>
-        static void Watch(string panel)
-        {
-            Host.Do("tap " + Ads + "UIE - " + panel + "/Container/Background/WachAd_BT");
-            Host.Do("wait 0.6");
-        }
-
-        static void Close(string panel)
-        {
-            Host.Do("tap " + Ads + "UIE - " + panel + "/Container/Background/Close_BT");
-        }
-
         static void WaitForUFO()
         {
-            for (int i = 0; i < 120 && Host.Find("Battle/UFO(Clone)") == null; i++)
-            {
-                Host.Do("wait 5");
-            }
-            Assert.NotNull(Host.Find("Battle/UFO(Clone)"));
+            Scripts.WaitFor(() => Host.Find("Battle/UFO(Clone)") != null, 600, 5);
         }
 
         /// <summary>Job 1: the boost buttons, their panels, the rewarded ad, the switches and the countdown.</summary>
@@ -66,55 +40,55 @@ namespace Game.Tests
             Fresh.Run(() =>
             {
                 Boot(11);
-                Host.Do(Buy);
+                Host.Do(Scripts.Buy);
                 Host.Do("drag Battle/ContainerOnMerge/0 Battle/ContainerOnTurret/0");
                 Cube turret = GameManager.Instance.CubeManager.ContainerOnTurretList[0].Cube;
                 double damage = turret.BaseProperty.AttackPower;
-                Assert.True(Shown("AdsButtons"));
-                Assert.True(Host.Find(Buttons + "attackX2Button/Finger").activeSelf);
+                Assert.True(Scripts.Visible("AdsButtons"));
+                Assert.True(Host.Find(AdButtons + "attackX2Button/Finger").activeSelf);
 
                 // Attack x2: the panel, the ad, 300 s, 290 ten seconds later, the damage doubled.
-                Host.Do("tap " + Buttons + "attackX2Button");
-                Assert.True(Shown("AttackX2Panel"));
-                Watch("AttackX2");
+                Host.Do("tap " + AdButtons + "attackX2Button");
+                Assert.True(Scripts.Visible("AttackX2Panel"));
+                Scripts.WatchAd("AttackX2");
                 Assert.Equal(300, SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE);
                 Assert.Equal(1, Counter("exwatchad"));
-                Close("AttackX2");
-                Assert.False(Shown("AttackX2Panel"));
+                Scripts.CloseAd("AttackX2");
+                Assert.False(Scripts.Visible("AttackX2Panel"));
                 Host.Do("wait 10");
                 Assert.Equal(290, SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE);
                 Assert.Equal(2 * damage, turret.BaseProperty.AttackPower);
-                Assert.Equal("00:04:50", Host.Find(Buttons + "attackX2Button/TimeText").GetComponent<Text>().text);
-                Assert.False(Host.Find(Buttons + "attackX2Button/Finger").activeSelf);
+                Assert.Equal("00:04:50", Scripts.TextAt(AdButtons + "attackX2Button/TimeText"));
+                Assert.False(Host.Find(AdButtons + "attackX2Button/Finger").activeSelf);
 
                 // Speed x2: without time the toggle opens its panel; with time it switches the speed.
-                Host.Do("tap " + Buttons + "speedX2Toggle");
-                Assert.True(Shown("SpeedX2Panel"));
+                Host.Do("tap " + AdButtons + "speedX2Toggle");
+                Assert.True(Scripts.Visible("SpeedX2Panel"));
                 Assert.False(SaveData.DOUBLE_GAME_SPEED_SWITCH.VALUE);
-                Watch("SpeedX2");
-                Close("SpeedX2");
-                Host.Do("tap " + Buttons + "speedX2Toggle");
+                Scripts.WatchAd("SpeedX2");
+                Scripts.CloseAd("SpeedX2");
+                Host.Do("tap " + AdButtons + "speedX2Toggle");
                 Assert.Equal(1.6f, Time.timeScale);
                 Assert.Equal(1, Counter(SaveData.KEY_ACTIVE_SPEEDX2));
-                Host.Do("tap " + Buttons + "speedX2Toggle");
+                Host.Do("tap " + AdButtons + "speedX2Toggle");
                 Assert.Equal(1f, Time.timeScale);
 
                 // Auto merge: switched on, it merges two equal cubes.
-                Host.Do("tap " + Buttons + "autoMergeToggle");
-                Watch("AutoMerge");
-                Close("AutoMerge");
-                Host.Do("tap " + Buttons + "autoMergeToggle");
+                Host.Do("tap " + AdButtons + "autoMergeToggle");
+                Scripts.WatchAd("AutoMerge");
+                Scripts.CloseAd("AutoMerge");
+                Host.Do("tap " + AdButtons + "autoMergeToggle");
                 Assert.True(SaveData.AUTO_MERGE_SWITCH.VALUE);
                 Assert.Equal(1, Counter(SaveData.KEY_ACTIVE_AUTOMERGE));
-                Host.Do(Buy);
-                Host.Do(Buy);
+                Host.Do(Scripts.Buy);
+                Host.Do(Scripts.Buy);
                 Host.Do("wait 2");
                 Assert.Single(GameManager.Instance.CubeManager.cubeList.FindAll(c => c.CubeLevel == 2));
 
                 // Coin x2: its time and the doubled gold drop while it lasts.
-                Host.Do("tap " + Buttons + "coinX2Button");
-                Watch("CoinX2");
-                Close("CoinX2");
+                Host.Do("tap " + AdButtons + "coinX2Button");
+                Scripts.WatchAd("CoinX2");
+                Scripts.CloseAd("CoinX2");
                 Host.Do("wait 1");
                 Assert.True(SaveData.ADS_DOUBLE_COIN.VALUE);
                 Assert.InRange(SaveData.ADS_DOUBLE_COIN_TIME.VALUE, 298, 300);
@@ -132,7 +106,7 @@ namespace Game.Tests
                 SaveData.SetInt(SaveData.KEY_CLICK_UFO, 1);
                 SaveData.SET_UPGRADES_LEVEL(UpgradeData.UpgradeDataType.YellowCrystal, 300);
                 Boot(30);
-                Host.Do(Buy);
+                Host.Do(Scripts.Buy);
                 Host.Do("drag Battle/ContainerOnMerge/0 Battle/ContainerOnTurret/0");
                 WaitForUFO();
                 Assert.False(AdsManager.Instance.FreeUFO);
@@ -143,18 +117,18 @@ namespace Game.Tests
                 Host.Do("wait 4");
                 uint gold = SaveData.GOLD.GetGold();
                 Host.Do("tap Battle/UFO(Clone)");
-                Assert.True(Shown("UFOWindow"));
+                Assert.True(Scripts.Visible("UFOWindow"));
                 Assert.Equal(2, Counter(SaveData.KEY_CLICK_UFO));
                 Host.Do("wait 0.1");
                 Assert.Null(Host.Find("Battle/UFO(Clone)"));
-                Assert.Equal("+120", Host.Find(Ufo + "ufoRewardText").GetComponent<Text>().text);
+                Assert.Equal("+120", Scripts.TextAt(Ufo + "ufoRewardText"));
                 Assert.False(Host.Find(Ufo + "ufoCollectButton").activeSelf);
 
                 Host.Do("tap " + Ufo + "ufoWatchButton");
                 Host.Do("wait 1");
                 Assert.Equal(gold + 120, SaveData.GOLD.GetGold());
                 Assert.Equal(1, Counter("exwatchad"));
-                Assert.False(Shown("UFOWindow"));
+                Assert.False(Scripts.Visible("UFOWindow"));
             });
         }
 
@@ -175,8 +149,8 @@ namespace Game.Tests
                 // Banked cubes placed on free merge slots are charged as purchases (UIMainButtons).
                 Assert.InRange(SaveData.GOLD.GetGold(), 500u, 520u);
                 Assert.Equal(24, SaveData.NUMBER_OF_OVERAGE_CUBE.VALUE + GameManager.Instance.CubeManager.cubeList.Count);
-                Assert.True(Shown("Tip"));
-                Assert.Equal("+500", Host.Find("Main/Canvas/Popup/Tip/valueText").GetComponent<Text>().text);
+                Assert.True(Scripts.Visible("Tip"));
+                Assert.Equal("+500", Scripts.TextAt(Scripts.Tip + "valueText"));
             });
         }
 
@@ -187,9 +161,9 @@ namespace Game.Tests
             Fresh.Run(() =>
             {
                 Boot(11);
-                Host.Do("tap " + Buttons + "attackX2Button");
+                Host.Do("tap " + AdButtons + "attackX2Button");
                 AdNetwork.SkipNextForTest();
-                Watch("AttackX2");
+                Scripts.WatchAd("AttackX2");
                 Host.Do("wait 1");
                 Assert.Equal(0, SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE);
                 Assert.Equal(0, Counter("exwatchad"));
@@ -203,15 +177,15 @@ namespace Game.Tests
             Fresh.Run(() =>
             {
                 Boot(11);
-                Host.Do("tap " + Buttons + "attackX2Button");
-                Watch("AttackX2");
-                Close("AttackX2");
-                Host.Do("tap Main/Canvas/MainUI/MainButtons/upgradesButton");
+                Host.Do("tap " + AdButtons + "attackX2Button");
+                Scripts.WatchAd("AttackX2");
+                Scripts.CloseAd("AttackX2");
+                Host.Do("tap " + Scripts.Buttons + "upgradesButton");
                 Host.Do("wait 1");
                 int left = SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE;
                 Host.Do("wait 10");
                 Assert.Equal(left, SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE);
-                Host.Do("tap Main/Canvas/MainUI/MainButtons/mainWindowCloseButton");
+                Host.Do("tap " + Scripts.Buttons + "mainWindowCloseButton");
                 Host.Do("wait 5");
                 Assert.InRange(SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE, left - 6, left - 4);
             });
@@ -231,7 +205,7 @@ namespace Game.Tests
                 Host.Boot();
                 Host.Do("clock +10h");
                 Host.Do("wait 4");
-                Assert.Equal("+1K", Host.Find("Main/Canvas/Popup/Tip/valueText").GetComponent<Text>().text);
+                Assert.Equal("+1K", Scripts.TextAt(Scripts.Tip + "valueText"));
                 Assert.Equal(48, SaveData.NUMBER_OF_OVERAGE_CUBE.VALUE + GameManager.Instance.CubeManager.cubeList.Count);
             });
         }
@@ -250,7 +224,7 @@ namespace Game.Tests
                 Host.Do("tap Battle/UFO(Clone)");
                 Assert.False(Host.Find(Ufo + "ufoWatchButton").activeSelf);
                 Host.Do("tap " + Ufo + "ufoCollectButton");
-                Assert.False(Shown("UFOWindow"));
+                Assert.False(Scripts.Visible("UFOWindow"));
                 Assert.Equal(0, Counter("exwatchad"));
                 Assert.Equal(1, Counter(SaveData.KEY_CLICK_UFO));
                 if (type == AdsManager.AdsType.Coin)

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using brivario.sdk;
 using brivario.sdk.adjust;
@@ -12,41 +11,22 @@ namespace Game.Tests
     /// <summary>Issue 10: analytics and the SDK layer, seen in the collectors' `[analytics]` lines.</summary>
     public class AnalyticsTests
     {
-        const string BuyCube = "tap Main/Canvas/MainUI/MainButtons/buyCubeButton";
-
         /// <summary>Runs the actions and returns the `[analytics]` lines they printed.</summary>
         static string[] Tracked(params string[] actions)
         {
-            return Tracked(() =>
-            {
-                foreach (string action in actions)
-                {
-                    Host.Do(action);
-                }
-            });
+            return Tracked(() => Scripts.Do(actions));
         }
 
         /// <summary>Runs the call and returns the `[analytics]` lines it printed.</summary>
         static string[] Tracked(Action call)
         {
-            TextWriter console = Console.Out;
-            var output = new StringWriter();
-            Console.SetOut(output);
-            try
-            {
-                call();
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            return output.ToString().Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith("[analytics] ")).ToArray();
+            return Scripts.Printed(call).Split('\n').Select(l => l.TrimEnd('\r')).Where(l => l.StartsWith("[analytics] ")).ToArray();
         }
 
         /// <summary>A tutorial cube bought; the line of the gold spent names the gold left.</summary>
         static void BuyACube()
         {
-            string[] lines = Tracked(BuyCube, "wait 1");
+            string[] lines = Tracked(Scripts.Buy, "wait 1");
             Assert.Equal("[analytics] Adjust ex28sw currency_type=金币&method=购买方块&amount=4&coin_amount=" + SaveData.GOLD.GetGold(), lines[0]);
         }
 
@@ -58,8 +38,8 @@ namespace Game.Tests
                 BuyACube();
                 BuyACube();
                 Assert.Contains("[analytics] Adjust 8a1vrk guide_name=合并方块" + turn,
-                    Tracked("drag Battle/ContainerOnMerge/0 Battle/ContainerOnMerge/1", "wait 1"));
-                Host.Do("drag Battle/ContainerOnMerge/1 Battle/ContainerOnTurret/0");
+                    Tracked(Scripts.Merge, "wait 1"));
+                Host.Do(Scripts.ToTurret);
                 Host.Do("wait 1");
             }
         }
@@ -125,11 +105,8 @@ namespace Game.Tests
                     PlaceTheTurret();
                     Host.Do("wait 40");
                     // The tutorial holds the next wave until the turret is moved.
-                    Host.Do("drag Battle/ContainerOnTurret/0 Battle/ContainerOnTurret/1");
-                    for (int i = 0; i < 60 && SaveData.LOST_COUNT_FOR_UFO.VALUE == 0; i++)
-                    {
-                        Host.Do("wait 10");
-                    }
+                    Host.Do(Scripts.MoveTurret);
+                    Scripts.WaitFor(() => SaveData.LOST_COUNT_FOR_UFO.VALUE != 0, 600, 10);
                 });
 
                 int lost = SaveData.HISTORY_MAX_MISSION_LEVEL.VALUE;

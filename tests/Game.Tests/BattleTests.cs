@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Play;
 using UnityEngine;
@@ -11,9 +10,7 @@ namespace Game.Tests
     /// <summary>Issue 4: the battle. Saves are made by playing the tutorial, then by console cheats.</summary>
     public class BattleTests
     {
-        const string Buttons = "tap Main/Canvas/MainUI/MainButtons/";
-        const string Options = "tap Main/Canvas/Popup/Options/";
-        const string Ads = "tap Main/Canvas/MainUI/Ads/";
+        const string Buttons = "tap " + Scripts.Buttons;
 
         // Broadcasts since Listen().
         static List<Enemy> spawned;
@@ -39,74 +36,43 @@ namespace Game.Tests
             lostWaves = 0;
         }
 
-        static void Do(params string[] lines)
-        {
-            Array.ForEach(lines, Host.Do);
-        }
-
-        /// <summary>The tutorial up to the first wave: two cubes merged onto the turret, twice.</summary>
+        /// <summary>The tutorial up to the first wave, heard from the start.</summary>
         static void FirstWave()
         {
-            Host.Boot();
-            Host.Do("wait 5");
             Listen();
-            for (int pair = 0; pair < 2; pair++)
-            {
-                Do(Buttons + "buyCubeButton", "wait 1", Buttons + "buyCubeButton", "wait 2",
-                    "drag Battle/ContainerOnMerge/0 Battle/ContainerOnMerge/1", "wait 1",
-                    "drag Battle/ContainerOnMerge/1 Battle/ContainerOnTurret/0");
-            }
+            Scripts.TutorialStart();
         }
 
-        /// <summary>The touch console: six taps on the hidden button, the password, the lines.</summary>
-        static void Cheat(params string[] lines)
-        {
-            string remote = Path.GetTempPath() + "battle-remote.txt";
-            File.WriteAllText(remote, "CheatPassWord=abc");
-            Environment.SetEnvironmentVariable("REMOTE_SETTINGS_FILE", remote);
-            Do(Buttons + "optionsButton");
-            Do(Enumerable.Repeat(Options + "cheatButton", 6).ToArray());
-            Do("wait 1", "type Main/Canvas/Popup/Options/passwordTip abc", Options + "passwordTip/confirmButton");
-            Do(lines.Select(line => "console " + line).ToArray());
-            Do("console close", Options + "cheatBlockButton", Options + "closeButton");
-        }
-
-        /// <summary>Turret moved (phase 700), level 15 brings the ad steps, both closed (1000); then the cheats.</summary>
+        /// <summary>At phase 700 level 15 brings the ad steps, both closed (1000); then the cheats.</summary>
         static void ToLevel(int level, params string[] more)
         {
-            Do("drag Battle/ContainerOnTurret/0 Battle/ContainerOnTurret/1", "wait 3");
-            Cheat("修改关卡号： 15");
-            Do("wait 8", Ads + "AdsButtons/attackX2Button", "wait 2", Ads + "UIE - AttackX2/Container/Background/Close_BT",
-                "wait 2", Ads + "AdsButtons/autoMergeToggle", "wait 2", Ads + "UIE - AutoMerge/Container/Background/Close_BT", "wait 1");
+            Scripts.Cheat("修改关卡号： 15");
+            Scripts.Do("wait 8", "tap " + Scripts.Ads + "AdsButtons/attackX2Button", "wait 2");
+            Scripts.CloseAd("AttackX2");
+            Scripts.Do("wait 2", "tap " + Scripts.Ads + "AdsButtons/autoMergeToggle", "wait 2");
+            Scripts.CloseAd("AutoMerge");
+            Host.Do("wait 1");
             Assert.Equal(1000, SaveData.TUTORIAL_PHASE.VALUE);
-            Cheat(new[] { "修改关卡号： " + level }.Concat(more).ToArray());
+            Scripts.Cheat(new[] { "修改关卡号： " + level }.Concat(more).ToArray());
             Listen();
             Host.Do("wait 2");
         }
 
         static void AtLevel(int level, params string[] more)
         {
-            FirstWave();
-            Host.Do("wait 30");
+            Scripts.TutorialTo700();
             ToLevel(level, more);
         }
 
         /// <summary>The yellow crystal raised in the upgrades window.</summary>
         static void UpgradeYellow(int levels)
         {
-            Do(Buttons + "upgradesButton", "wait 1");
-            Do(Enumerable.Repeat("tap Main/Canvas/Windows/Upgrades/mLoopListView/Viewport/Content/UpgradeItem_1/Upgrade_BT", levels).ToArray());
-            Do(Buttons + "mainWindowCloseButton");
+            Scripts.Do(Buttons + "upgradesButton", "wait 1");
+            Scripts.Do(Enumerable.Repeat("tap " + Scripts.UpgradeItems + "UpgradeItem_1/Upgrade_BT", levels).ToArray());
+            Scripts.Do(Buttons + "mainWindowCloseButton");
         }
 
-        static void WaitFor(Func<bool> condition, float seconds)
-        {
-            for (float t = 0; t < seconds && !condition(); t += 0.1f)
-            {
-                Host.Do("wait 0.1");
-            }
-            Assert.True(condition());
-        }
+        static void WaitFor(Func<bool> condition, float seconds) => Scripts.WaitFor(condition, seconds, 0.1f);
 
         static int Kills() => SaveData.GetInt("exmonster_kills") + SaveData.GetInt("exelite_kills");
 
@@ -200,8 +166,8 @@ namespace Game.Tests
                 Assert.False(Game.CubeManager.ContainerOnTurretList[1].Locked);
                 Assert.True(Host.Find("Main/Canvas/Popup/TurretUnlocked").activeInHierarchy);
 
-                Host.Do("wait 5");
-                // Far above what the turret kills.
+                // The turret moved (phase 700), then a level far above what the turret kills.
+                Scripts.Do("wait 5", Scripts.MoveTurret, "wait 3");
                 ToLevel(15);
                 int lost = SaveData.LOST_COUNT_FOR_UFO.VALUE;
                 WaitFor(() => lostWaves == 1, 20);
@@ -268,7 +234,7 @@ namespace Game.Tests
                     .Single(t => t.transform.parent.localScale.x == 1f).text);
 
                 // The turret moved, the level-2 wave comes; level 3 brings rain in world 1 for 40 to 60 s.
-                Host.Do("drag Battle/ContainerOnTurret/0 Battle/ContainerOnTurret/1");
+                Host.Do(Scripts.MoveTurret);
                 ParticleSystem rain = Host.Find("Main/VideoEffectManager/rain").GetComponent<ParticleSystem>();
                 Assert.False(rain.gameObject.activeSelf);
                 WaitFor(() => SaveData.MISSION_LEVEL.VALUE == 3, 30);

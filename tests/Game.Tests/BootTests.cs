@@ -33,8 +33,8 @@ namespace Game.Tests
             // The tutorial's mask sits on the buy button.
             TutorialAnchor anchor = TutorialController.Instance.GetAnchor("button_buy_cube");
             Assert.NotNull(anchor);
-            Assert.True(Host.Find("Main/Canvas/TutorialCanvas").activeInHierarchy);
-            Vector3 hole = Host.Find("Main/Canvas/TutorialCanvas/Mask/hole").transform.position;
+            Assert.True(Host.Find(Scripts.TutorialCanvas).activeInHierarchy);
+            Vector3 hole = Host.Find(Scripts.MaskHole).transform.position;
             Assert.Equal(anchor.transform.position, hole);
 
             Host.Do("quit");

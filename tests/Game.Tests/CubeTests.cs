@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using EnergyBarToolkit;
 using Play;
 using TMPro;
@@ -12,10 +10,6 @@ namespace Game.Tests
     /// <summary>Issue 3: cubes: buying, the cube maker, dragging, merging, turrets, selling, auto merge, the kept board.</summary>
     public class CubeTests
     {
-        const string Buy = "tap Main/Canvas/MainUI/MainButtons/buyCubeButton";
-        const string Ads = "Main/Canvas/MainUI/Ads/";
-        const string Options = "Main/Canvas/Popup/Options/";
-
         /// <summary>What the board broadcast; static, so it lives in the fresh engine.</summary>
         static readonly List<string> events = new List<string>();
 
@@ -53,32 +47,11 @@ namespace Game.Tests
 
         static int Merges(string colour = "") => SaveData.GetInt(SaveData.KEY_COUNT_CUBE_MERGES + colour, 0);
 
-        /// <summary>A new player's tutorial, played: buy two, merge, build the turret (400); buy two, merge,
-        /// merge into the turret (600); wait for the second turret slot and move the turret there (700).</summary>
-        static void PlayTutorial(int upTo)
-        {
-            Host.Boot();
-            Host.Do("wait 3");
-            for (int phase = 400; phase <= Math.Min(upTo, 600); phase += 200)
-            {
-                BuyTwo();
-                Drag(M(0), M(1));
-                Drag(M(1), T(0));
-                Assert.Equal(phase, SaveData.TUTORIAL_PHASE.VALUE);
-            }
-            if (upTo == 700)
-            {
-                Host.Do("wait 20");
-                Drag(T(0), T(1));
-                Assert.Equal(700, SaveData.TUTORIAL_PHASE.VALUE);
-            }
-        }
-
         static void Taps(int n)
         {
             for (int i = 0; i < n; i++)
             {
-                Host.Do(Buy);
+                Host.Do(Scripts.Buy);
             }
         }
 
@@ -94,10 +67,10 @@ namespace Game.Tests
             Fresh.Run(() =>
             {
                 // After the tutorial's four cubes (20 - 4 x 4) the player has one cube's price left.
-                PlayTutorial(600);
+                Scripts.TutorialStart();
                 Listen();
                 Assert.Equal(4u, SaveData.GOLD.GetGold());
-                Host.Do(Buy);
+                Host.Do(Scripts.Buy);
                 Assert.Equal("y1 - - - | y3 -", Board());
                 Assert.Equal(0u, SaveData.GOLD.GetGold());
                 Assert.Equal(new[] { "add-cube 1", "buycube 5" }, events);
@@ -105,7 +78,7 @@ namespace Game.Tests
                 Assert.Contains("cube-settled 1", events);
 
                 // Without the gold nothing is bought and the gold label flashes red.
-                Host.Do(Buy);
+                Host.Do(Scripts.Buy);
                 Host.Do("wait 0.2");
                 Assert.Equal("y1 - - - | y3 -", Board());
                 Assert.Equal(0u, SaveData.GOLD.GetGold());
@@ -114,47 +87,27 @@ namespace Game.Tests
             });
         }
 
-        /// <summary>Options, six taps on the hidden button, the password, the console lines, and back.</summary>
-        static void Cheat(string line)
-        {
-            string remote = Path.GetTempFileName();
-            File.WriteAllText(remote, "CheatPassWord=pw\n");
-            Environment.SetEnvironmentVariable("REMOTE_SETTINGS_FILE", remote);
-            Host.Do("tap Main/Canvas/MainUI/MainButtons/optionsButton");
-            for (int i = 0; i < 6; i++)
-            {
-                Host.Do("tap " + Options + "cheatButton");
-            }
-            Host.Do("type " + Options + "passwordTip pw");
-            Host.Do("tap " + Options + "passwordTip/confirmButton");
-            Host.Do("console " + line);
-            Host.Do("console close");
-            Host.Do("tap " + Options + "cheatBlockButton");
-            Host.Do("tap " + Options + "closeButton");
-        }
-
         [Fact]
         public void CubeMakerInClickModeAndTheBank()
         {
             Fresh.Run(() =>
             {
                 Scenes.CubeCreaterMode = "Click";
-                Host.Boot();
-                Host.Do("wait 3");
+                Scripts.Boot();
                 EnergyBar bar = Host.Find(Bar).GetComponent<EnergyBar>();
                 Assert.Equal(3, bar.valueMax);
                 Taps(3);
                 Assert.Equal(3, bar.valueCurrent);
                 Assert.Equal("- - - - | - -", Board());
                 // The full bar makes a cube; Click mode costs no gold.
-                Host.Do(Buy);
+                Host.Do(Scripts.Buy);
                 Assert.Equal(0, bar.valueCurrent);
                 Assert.Equal("y1 - - - | - -", Board());
                 Assert.Equal(20u, SaveData.GOLD.GetGold());
 
                 // Three cubes banked; the buying step holds the cube maker's timer, so they stay banked
                 // until a made cube takes one.
-                Cheat("增加累积方块： 3");
+                Scripts.Cheat("增加累积方块： 3");
                 Host.Do("wait 1");
                 Assert.Equal("y1 - - - | - -", Board());
                 Assert.Equal(3, SaveData.NUMBER_OF_OVERAGE_CUBE.VALUE);
@@ -168,8 +121,7 @@ namespace Game.Tests
             {
                 // Past the buying step the bank empties onto the free slots and the timer fills the bar.
                 Scenes.CubeCreaterMode = "Click";
-                Host.Boot();
-                Host.Do("wait 3");
+                Scripts.Boot();
                 Assert.Equal("y1 y1 y1 y1 | - -", Board());
                 Assert.Equal(0, SaveData.NUMBER_OF_OVERAGE_CUBE.VALUE);
                 EnergyBar bar = Host.Find(Bar).GetComponent<EnergyBar>();
@@ -243,7 +195,7 @@ namespace Game.Tests
                 Assert.Equal(700, SaveData.TUTORIAL_PHASE.VALUE);
 
                 // Onto the ashcan: sold.
-                Host.Do(Buy);
+                Host.Do(Scripts.Buy);
                 Host.Do("wait 0.5");
                 events.Clear();
                 Drag(M(0), Ashcan);
@@ -253,27 +205,17 @@ namespace Game.Tests
             });
         }
 
-        /// <summary>The boost's panel, its ad watched, closed.</summary>
-        static void WatchAd(string button, string panel)
-        {
-            Host.Do("tap " + Ads + "AdsButtons/" + button);
-            Host.Do("wait 1.5");
-            Host.Do("tap " + Ads + "UIE - " + panel + "/Container/Background/WachAd_BT");
-            Host.Do("tap " + Ads + "UIE - " + panel + "/Container/Background/Close_BT");
-            Host.Do("wait 1");
-        }
-
         [Fact]
         public void AutoMerge()
         {
             Fresh.Run(() =>
             {
                 // The tutorial's ad steps: a lost mission (the turret sold) brings attack x2, then auto merge.
-                PlayTutorial(700);
+                Scripts.TutorialTo700();
                 Drag(T(1), Ashcan);
                 Host.Do("wait 15");
-                WatchAd("attackX2Button", "AttackX2");
-                WatchAd("autoMergeToggle", "AutoMerge");
+                Scripts.BoostWithAd("attackX2Button", "AttackX2");
+                Scripts.BoostWithAd("autoMergeToggle", "AutoMerge");
                 Assert.True(SaveData.ADS_AUTO_MERGE_TIME.VALUE > 0);
 
                 // Switched off, equal cubes stay; switched on, they merge by themselves.
@@ -281,7 +223,7 @@ namespace Game.Tests
                 Host.Do("wait 1.5");
                 Assert.Equal("y1 y1 - - | - -", Board());
                 int merges = Merges();
-                Host.Do("tap " + Ads + "AdsButtons/autoMergeToggle");
+                Host.Do("tap " + Scripts.Ads + "AdsButtons/autoMergeToggle");
                 Assert.True(SaveData.AUTO_MERGE_SWITCH.VALUE);
                 Host.Do("wait 1.5");
                 Assert.Equal("y2 - - - | - -", Board());
@@ -294,15 +236,16 @@ namespace Game.Tests
         {
             Fresh.Run(() =>
             {
-                PlayTutorial(400);
+                Scripts.Boot();
+                Scripts.BuyMergePlace();
+                Assert.Equal(400, SaveData.TUTORIAL_PHASE.VALUE);
                 BuyTwo();
                 Assert.Equal("y1 y1 - - | y2 -", Board());
                 Host.Do("quit");
             });
             Fresh.Restart(() =>
             {
-                Host.Boot();
-                Host.Do("wait 3");
+                Scripts.Boot();
                 Assert.Equal("y1 y1 - - | y2 -", Board());
                 Assert.Equal(3, GameManager.Instance.CubeManager.cubeList.Count);
                 Assert.Equal(4u, SaveData.GOLD.GetGold());
@@ -315,7 +258,7 @@ namespace Game.Tests
         {
             Fresh.Run(() =>
             {
-                PlayTutorial(700);
+                Scripts.TutorialTo700();
                 Host.Do("quit");
             });
             Fresh.Restart(() =>
@@ -353,8 +296,7 @@ namespace Game.Tests
             });
             Fresh.Restart(() =>
             {
-                Host.Boot();
-                Host.Do("wait 3");
+                Scripts.Boot();
                 Assert.Equal("- y1 - y2 | y1 -", Board());
             });
         }

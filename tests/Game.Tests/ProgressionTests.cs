@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using DoozyUI;
 using Play;
 using UnityEngine;
@@ -14,43 +12,25 @@ namespace Game.Tests
     /// <summary>Issue 5: the main windows, crystal upgrades, cards and the time leap.</summary>
     public class ProgressionTests
     {
-        const string Buttons = "Main/Canvas/MainUI/MainButtons/";
-        const string Rows = "Main/Canvas/Windows/Upgrades/mLoopListView/Viewport/Content/UpgradeItem_";
-        const string LeapButton = "Main/Canvas/Windows/TimeMachine/Scroll/Viewport/Content/leaptThroughTimeButton";
+        const string Buttons = Scripts.Buttons;
+        const string Rows = Scripts.UpgradeItems + "UpgradeItem_";
         const string NewCards = "Main/Canvas/Popup/GetNewCards/";
-        const string Options = "Main/Canvas/Popup/Options/";
-
-        static bool Shown(string element)
-        {
-            return UIManager.GetVisibleUIElements().Exists(e => e.elementName == element && e.gameObject.activeInHierarchy);
-        }
 
         static T At<T>(string path) where T : Component
         {
             return Host.Find(path).GetComponent<T>();
         }
 
-        /// <summary>Options, six taps on the hidden button, the password, the console lines, and back.</summary>
+        /// <summary>The console lines, two seconds apart; five seconds for the game to take them.</summary>
         static void Cheat(params string[] lines)
         {
-            string remote = Path.Combine(Path.GetTempPath(), "remote-" + Guid.NewGuid().ToString("N") + ".txt");
-            File.WriteAllText(remote, "CheatPassWord=pw\n");
-            Environment.SetEnvironmentVariable("REMOTE_SETTINGS_FILE", remote);
-            Host.Do("tap " + Buttons + "optionsButton");
-            for (int i = 0; i < 6; i++)
-            {
-                Host.Do("tap " + Options + "cheatButton");
-            }
-            Host.Do("type " + Options + "passwordTip pw");
-            Host.Do("tap " + Options + "passwordTip/confirmButton");
+            Scripts.OpenConsole();
             foreach (string line in lines)
             {
                 Host.Do("console " + line);
                 Host.Do("wait 2");
             }
-            Host.Do("console close");
-            Host.Do("tap " + Options + "cheatBlockButton");
-            Host.Do("tap " + Options + "closeButton");
+            Scripts.CloseConsole();
             Host.Do("wait 5");
         }
 
@@ -60,20 +40,19 @@ namespace Game.Tests
         /// </summary>
         static void LeapWithBackCards()
         {
-            Host.Boot();
-            SaveData.TUTORIAL_PHASE.VALUE = 2000;
+            Scripts.BootPastTheTutorial();
             Host.Do("wait 3");
             Cheat("ModifyCoin 100000", "ModifyLevel 31", "AddARandomCard 1", "AddARandomCard 1");
             // Past level 18 the task tutorial holds the game until the task window has been seen.
-            Host.Do("tap Main/Canvas/MainUI/Gem/UIB - Task");
-            Host.Do("tap Main/Canvas/Popup/TaskAndAchieve/closeButton");
+            Host.Do("tap " + Scripts.TaskButton);
+            Host.Do("tap " + Scripts.Tasks + "closeButton");
             Host.Do("wait 5");
             Host.Do("tap " + Buttons + "timeMachineButton");
             Host.Do("wait 1");
             Assert.Equal("x2", At<Text>("Main/Canvas/Windows/TimeMachine/cardAmountLabel").text);
-            Host.Do("tap " + LeapButton);
-            Assert.True(Shown("Tip"));
-            Host.Do("tap Main/Canvas/Popup/Tip/confirmButton");
+            Host.Do("tap " + Scripts.LeapButton);
+            Assert.True(Scripts.Visible("Tip"));
+            Host.Do("tap " + Scripts.Tip + "confirmButton");
             Host.Do("wait 8");
         }
 
@@ -93,19 +72,19 @@ namespace Game.Tests
                 Host.Do("wait 3");
                 Host.Do("tap " + Buttons + "upgradesButton");
                 Host.Do("wait 1");
-                Assert.True(Shown("Upgrades"));
+                Assert.True(Scripts.Visible("Upgrades"));
                 AssertCloseButtonShown(true);
 
                 Host.Do("tap " + Buttons + "timeMachineButton");
                 Host.Do("wait 1");
-                Assert.True(Shown("TimeMachine"));
-                Assert.False(Shown("Upgrades"));
+                Assert.True(Scripts.Visible("TimeMachine"));
+                Assert.False(Scripts.Visible("Upgrades"));
                 AssertCloseButtonShown(true);
 
                 Host.Do("tap " + Buttons + "shopButton");
                 Host.Do("wait 1");
-                Assert.True(Shown("Store"));
-                Assert.False(Shown("TimeMachine"));
+                Assert.True(Scripts.Visible("Store"));
+                Assert.False(Scripts.Visible("TimeMachine"));
                 AssertCloseButtonShown(true);
 
                 Host.Do("tap " + Buttons + "mainWindowCloseButton");
@@ -174,7 +153,7 @@ namespace Game.Tests
             Fresh.Run(() =>
             {
                 LeapWithBackCards();
-                Assert.True(Shown("GetNewCards"));
+                Assert.True(Scripts.Visible("GetNewCards"));
                 // Saved and credited before the first card turns.
                 Assert.Equal(1, SaveData.CARD.LOAD(Card.CubeDamage, Quality.Legendary, true));
                 Assert.Equal(2, UICards.currentCardsList.Count);
@@ -194,11 +173,11 @@ namespace Game.Tests
                 }
                 Host.Do("tap " + NewCards + "collectButton");
                 Host.Do("wait 1");
-                Assert.False(Shown("GetNewCards"));
+                Assert.False(Scripts.Visible("GetNewCards"));
 
                 Host.Do("tap " + Buttons + "cardsButton");
                 Host.Do("wait 1");
-                Assert.True(Shown("Cards"));
+                Assert.True(Scripts.Visible("Cards"));
                 CardIcon[] shown = Host.Find("Main/Canvas/Windows/Cards").GetComponentsInChildren<CardIcon>();
                 Assert.Equal(2, shown.Length);
                 Assert.All(shown, c => Assert.True(c.front.activeSelf));
@@ -229,10 +208,10 @@ namespace Game.Tests
                 LeapWithBackCards();
                 Assert.Equal(1, SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE);
                 Assert.Equal(GameSettings.GET_NEXT_LEAPT_THROUGH_TIME_LEVEL(0) + 1, SaveData.MISSION_LEVEL.VALUE);
-                Assert.False(Shown("TimeMachine"));
-                Assert.False(Shown("LeaptThroughTime"));
+                Assert.False(Scripts.Visible("TimeMachine"));
+                Assert.False(Scripts.Visible("LeaptThroughTime"));
                 Assert.Equal("2", At<SuperTextMesh>("Battle/WorldTag/worldLabel").text);
-                Assert.True(Shown("GetNewCards"));
+                Assert.True(Scripts.Visible("GetNewCards"));
                 // The held cards left the back pile and came back opened.
                 Assert.Equal(0, SaveData.CARD.LOAD(Card.CubeDamage, Quality.Legendary, false));
                 Assert.Equal(1, SaveData.CARD.LOAD(Card.CubeUpgradeDiscount, Quality.Rare, true));
@@ -280,11 +259,11 @@ namespace Game.Tests
 
                 Cheat("ModifyLevel 30");
                 Host.Do("tap " + Buttons + "timeMachineButton");
-                Assert.False(At<Button>(LeapButton).interactable);
-                Assert.Equal(0.25f, At<CanvasGroup>(LeapButton).alpha);
+                Assert.False(At<Button>(Scripts.LeapButton).interactable);
+                Assert.Equal(0.25f, At<CanvasGroup>(Scripts.LeapButton).alpha);
                 Assert.Equal("The time machine opens after level 30.", At<Text>("Main/Canvas/Windows/TimeMachine/leaptDescriptionLabel").text);
-                Host.Do("tap " + LeapButton);
-                Assert.False(Shown("Tip"));
+                Host.Do("tap " + Scripts.LeapButton);
+                Assert.False(Scripts.Visible("Tip"));
             });
         }
 

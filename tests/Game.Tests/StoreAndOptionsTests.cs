@@ -1,12 +1,9 @@
-using System;
-using System.IO;
 using DoozyUI;
 using Opencoding.Console;
 using Play;
 using Services;
 using UnityEngine;
 using Xunit;
-using Text = UnityEngine.UI.Text;
 using Toggle = UnityEngine.UI.Toggle;
 
 namespace Game.Tests
@@ -15,23 +12,13 @@ namespace Game.Tests
     public class StoreAndOptionsTests
     {
         const string Store = "Main/Canvas/Windows/Store/";
-        const string Opts = "Main/Canvas/Popup/Options/";
+        const string Opts = Scripts.Options;
         const string Rating = "Main/Canvas/Popup/RatingTip/";
-        const string Buttons = "Main/Canvas/MainUI/MainButtons/";
+        const string Buttons = Scripts.Buttons;
         const string Window = "Main/Canvas/Popup/Premium";
-        const string Tip = "Main/Canvas/Popup/Tip/contentText";
+        const string Tip = Scripts.Tip + "contentText";
 
         static int shopRefreshes;
-
-        static bool Shown(string path) => Host.Find(path).activeInHierarchy;
-
-        static string TextAt(string path) => Host.Find(path).GetComponent<Text>().text;
-
-        static void CheatTaps()
-        {
-            string tap = Opts + "cheatButton";
-            Tap(Buttons + "optionsButton", tap, tap, tap, tap, tap, tap);
-        }
 
         static void Tap(params string[] paths)
         {
@@ -41,55 +28,16 @@ namespace Game.Tests
             }
         }
 
-        static void Boot()
-        {
-            Host.Boot();
-            Host.Do("wait 3");
-        }
-
-        static string Printed(params string[] actions)
-        {
-            TextWriter console = Console.Out;
-            var output = new StringWriter();
-            Console.SetOut(output);
-            foreach (string action in actions)
-            {
-                Host.Do(action);
-            }
-            Console.SetOut(console);
-            return output.ToString();
-        }
-
-        // Six taps on the cheat button, the server serves the password, one is typed.
-        static void TypeCheatPassword(string typed)
-        {
-            string remote = Path.GetTempFileName();
-            File.WriteAllText(remote, "CheatPassWord=open123\n");
-            Environment.SetEnvironmentVariable("REMOTE_SETTINGS_FILE", remote);
-            CheatTaps();
-            Assert.True(Shown(Opts + "passwordTip"));
-            Host.Do("type " + Opts + "passwordTip " + typed);
-            Tap(Opts + "passwordTip/confirmButton");
-        }
-
         // The tutorial's board steps, up to the first wave won.
         static void WinFirstWave()
         {
-            for (int turn = 0; turn < 2; turn++)
-            {
-                Tap(Buttons + "buyCubeButton", Buttons + "buyCubeButton");
-                Host.Do("drag Battle/ContainerOnMerge/0 Battle/ContainerOnMerge/1");
-                Host.Do("drag Battle/ContainerOnMerge/1 Battle/ContainerOnTurret/0");
-            }
+            Scripts.TutorialStart();
             WaitForLevel(2);
         }
 
         static void WaitForLevel(int level)
         {
-            for (int i = 0; i < 40 && SaveData.MISSION_LEVEL.VALUE < level; i++)
-            {
-                Host.Do("wait 1");
-            }
+            Scripts.WaitFor(() => SaveData.MISSION_LEVEL.VALUE >= level, 40);
             Assert.Equal(level, SaveData.MISSION_LEVEL.VALUE);
         }
 
@@ -97,7 +45,7 @@ namespace Game.Tests
         static void WinNextWave()
         {
             Host.Do("wait 5");
-            Host.Do("drag Battle/ContainerOnTurret/0 Battle/ContainerOnTurret/1");
+            Host.Do(Scripts.MoveTurret);
             WaitForLevel(3);
         }
 
@@ -106,26 +54,26 @@ namespace Game.Tests
         {
             Fresh.Run(() =>
             {
-                Boot();
+                Scripts.Boot();
                 Tap(Buttons + "shopButton", Store + "buyPremiumUserButton");
-                Assert.True(Shown(Window));
+                Assert.True(Scripts.Shown(Window));
                 Tap(Window + "/buyButton");
                 Host.Do("wait 0.5");
                 Assert.False(SaveData.IS_PREMIUM_USER.VALUE);
-                Assert.Equal("The purchase failed.", TextAt(Tip));
-                Assert.True(Shown(Window));
+                Assert.Equal("The purchase failed.", Scripts.TextAt(Tip));
+                Assert.True(Scripts.Shown(Window));
 
                 AppStore.AnswerPaidForTest(true);
                 Tap(Window + "/buyButton");
                 Host.Do("wait 0.5");
                 Assert.True(SaveData.IS_PREMIUM_USER.VALUE && SaveData.PREMIUM_ACTIVED_BEFORE.VALUE);
                 Assert.NotEqual(0L, SaveData.PREMIUM_ACTIVE_TIME.VALUE);
-                Assert.False(Shown(Window));
+                Assert.False(Scripts.Shown(Window));
                 Assert.Equal(100, SaveData.GEM.VALUE);
-                Assert.True(Shown("Main/Canvas/Popup/PremiumBonus"));
+                Assert.True(Scripts.Shown("Main/Canvas/Popup/PremiumBonus"));
 
                 Tap(Store + "isPremiumUserButton");
-                Assert.Contains("[url] https://buy.itunes.apple.com/", Printed("tap Main/Canvas/Popup/ManagementPremium/managementPremiumButton"));
+                Assert.Contains("[url] https://buy.itunes.apple.com/", Scripts.Printed("tap Main/Canvas/Popup/ManagementPremium/managementPremiumButton"));
             });
         }
 
@@ -134,12 +82,12 @@ namespace Game.Tests
         {
             Fresh.Run(() =>
             {
-                Boot();
+                Scripts.Boot();
                 Tap(Buttons + "shopButton");
                 Host.Do("wait 1");
-                Assert.StartsWith("00:59:5", TextAt(Store + "flushCardShopTimerText"));
-                Assert.True(Shown(Store + "noCardShop") && Shown(Store + "cardShop") && Shown(Store + "gemsShopAD"));
-                Assert.False(Shown(Store + "boxesShop") || Shown(Store + "gemsShop"));
+                Assert.StartsWith("00:59:5", Scripts.TextAt(Store + "flushCardShopTimerText"));
+                Assert.True(Scripts.Shown(Store + "noCardShop") && Scripts.Shown(Store + "cardShop") && Scripts.Shown(Store + "gemsShopAD"));
+                Assert.False(Scripts.Shown(Store + "boxesShop") || Scripts.Shown(Store + "gemsShop"));
                 Host.Do("quit");
             });
             Fresh.Restart(() =>
@@ -149,12 +97,12 @@ namespace Game.Tests
                 Host.Do("wait 3");
                 Tap(Buttons + "shopButton");
                 Host.Do("wait 1");
-                Assert.StartsWith("00:39:5", TextAt(Store + "flushCardShopTimerText"));
+                Assert.StartsWith("00:39:5", Scripts.TextAt(Store + "flushCardShopTimerText"));
                 Assert.Equal(0, shopRefreshes);
                 Host.Do("clock +1h");
                 Host.Do("wait 1");
                 Assert.Equal(1, shopRefreshes);
-                Assert.StartsWith("00:39:5", TextAt(Store + "flushCardShopTimerText"));
+                Assert.StartsWith("00:39:5", Scripts.TextAt(Store + "flushCardShopTimerText"));
             });
         }
 
@@ -163,20 +111,20 @@ namespace Game.Tests
         {
             Fresh.Run(() =>
             {
-                Boot();
+                Scripts.Boot();
                 Tap(Buttons + "optionsButton");
-                Assert.Equal("Version " + Application.version, TextAt(Opts + "versionLabel"));
+                Assert.Equal("Version " + Application.version, Scripts.TextAt(Opts + "versionLabel"));
                 Tap(Opts + "musicToggle", Opts + "soundToggle");
                 Assert.False(UIManager.Instance.isMusicOn || UIManager.Instance.isSoundOn);
                 Tap(Opts + "languageDropDown 1", Buttons + "upgradesButton");
-                Assert.Contains("方块制造机", Printed("print Main/Canvas/Windows/Upgrades"));
+                Assert.Contains("方块制造机", Scripts.Printed("print Main/Canvas/Windows/Upgrades"));
 
                 // Without the server's answer the six taps open nothing.
-                CheatTaps();
-                Assert.False(Shown(Opts + "passwordTip"));
+                Scripts.CheatTaps();
+                Assert.False(Scripts.Shown(Opts + "passwordTip"));
                 Tap(Opts + "closeButton");
 
-                TypeCheatPassword("open123");
+                Scripts.OpenConsole();
                 Assert.True(DebugConsole.IsVisible);
                 Host.Do("quit");
             });
@@ -195,27 +143,25 @@ namespace Game.Tests
         {
             Fresh.Run(() =>
             {
-                Boot();
                 WinFirstWave();
-                Assert.True(Shown(Rating));
+                Assert.True(Scripts.Shown(Rating));
                 Tap(Rating + "step1/notNowButton");
-                Assert.False(Shown(Rating));
+                Assert.False(Scripts.Shown(Rating));
                 Assert.False(SaveData.RATING_HISTORY_1.VALUE);
                 // Once a run of the game: the next won wave shows nothing.
                 WinNextWave();
-                Assert.False(Shown(Rating));
+                Assert.False(Scripts.Shown(Rating));
             });
             Fresh.Run(() =>
             {
-                Boot();
                 WinFirstWave();
                 int gems = SaveData.GEM.VALUE;
                 Tap(Rating + "step1/notBadButton");
-                Assert.True(Shown(Rating + "step2"));
-                Assert.Contains("[url] itms-apps://", Printed("tap " + Rating + "step2/rateButton", "wait 1"));
+                Assert.True(Scripts.Shown(Rating + "step2"));
+                Assert.Contains("[url] itms-apps://", Scripts.Printed("tap " + Rating + "step2/rateButton", "wait 1"));
                 Assert.True(SaveData.RATING_HISTORY_1.VALUE);
                 Assert.Equal(gems + 10, SaveData.GEM.VALUE);
-                Assert.False(Shown(Rating));
+                Assert.False(Scripts.Shown(Rating));
                 Host.Do("quit");
             });
             Fresh.Restart(() =>
@@ -223,7 +169,7 @@ namespace Game.Tests
                 // Rated: a new run's won wave shows nothing.
                 Host.Do("wait 3");
                 WinNextWave();
-                Assert.False(Shown(Rating));
+                Assert.False(Scripts.Shown(Rating));
             });
         }
 
@@ -232,9 +178,9 @@ namespace Game.Tests
         {
             Fresh.Run(() =>
             {
-                Boot();
+                Scripts.Boot();
                 Tap(Buttons + "buyCubeButton");
-                TypeCheatPassword("open123");
+                Scripts.OpenConsole();
                 Host.Do("console 显示方块 false");
                 Assert.False(GameManager.Instance.CubeManager.cubeList[0].gameObject.activeSelf);
                 Host.Do("console 修改金币 +1000");
@@ -279,9 +225,9 @@ namespace Game.Tests
         {
             Fresh.Run(() =>
             {
-                Boot();
-                Assert.Contains("OnGUI: FPS: 30", Printed("print Main/UICamera"));
-                TypeCheatPassword("open123");
+                Scripts.Boot();
+                Assert.Contains("OnGUI: FPS: 30", Scripts.Printed("print Main/UICamera"));
+                Scripts.OpenConsole();
                 Host.Do("console FPS开关 false");
                 GUI.Labels.Clear();
                 Host.Do("wait 1");
@@ -296,10 +242,10 @@ namespace Game.Tests
         {
             Fresh.Run(() =>
             {
-                Boot();
+                Scripts.Boot();
                 Tap(Buttons + "shopButton", Store + "restoreButton");
                 Host.Do("wait 0.5");
-                Assert.Equal("No purchase to restore.", TextAt(Tip));
+                Assert.Equal("No purchase to restore.", Scripts.TextAt(Tip));
                 Tap(Store + "buyPremiumUserButton", Window + "/buyButton");
                 Host.Do("wait 0.5");
                 foreach (string key in new[] { "IS_PREMIUM_USER", "PREMIUM_ACTIVED_BEFORE", "PREMIUM_ACTIVE_TIME" })
@@ -314,7 +260,7 @@ namespace Game.Tests
         {
             Fresh.Run(() =>
             {
-                Boot();
+                Scripts.Boot();
                 AppStore.AnswerPaidForTest(true);
                 Tap(Buttons + "shopButton", Store + "buyPremiumUserButton", Window + "/buyButton");
                 Host.Do("wait 0.5");
@@ -335,10 +281,10 @@ namespace Game.Tests
         {
             Fresh.Run(() =>
             {
-                Boot();
-                TypeCheatPassword("guess");
+                Scripts.Boot();
+                Scripts.OpenConsole("guess");
                 Assert.False(DebugConsole.IsVisible);
-                Assert.False(Shown(Opts + "passwordTip"));
+                Assert.False(Scripts.Shown(Opts + "passwordTip"));
                 Host.Do("console 修改金币 +1000");
                 Assert.Equal(20u, SaveData.GOLD.GetGold());
             });
@@ -349,8 +295,8 @@ namespace Game.Tests
         {
             Fresh.Run(() =>
             {
-                Boot();
-                TypeCheatPassword("open123");
+                Scripts.Boot();
+                Scripts.OpenConsole();
                 // No frames between: the boosts tick down each second.
                 foreach (string command in new[] { "自动合并时间增加", "双倍金币时间增加", "双倍攻击时间增加", "双倍游戏速度时间增加" })
                 {

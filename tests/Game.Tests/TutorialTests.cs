@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using DoozyUI;
 using I2.Loc;
 using Play;
@@ -12,35 +10,29 @@ namespace Game.Tests
     /// <summary>Issue 9: the tutorial, from a new player on, played with taps and drags.</summary>
     public class TutorialTests
     {
-        const string Buy = "tap Main/Canvas/MainUI/MainButtons/buyCubeButton";
-        const string Merge = "drag Battle/ContainerOnMerge/0 Battle/ContainerOnMerge/1";
-        const string ToTurret = "drag Battle/ContainerOnMerge/1 Battle/ContainerOnTurret/0";
-        const string MoveTurret = "drag Battle/ContainerOnTurret/0 Battle/ContainerOnTurret/1";
-
         /// <summary>The walk 100 → 600: each step's hint, then the first wave.</summary>
         [Fact]
         public void WalkFrom100To600()
         {
             Fresh.Run(() =>
             {
-                Host.Boot();
-                Host.Do("wait 3");
-                Step(Buy, 100);
-                Step(Buy, 200);
+                Scripts.Boot();
+                Step(Scripts.Buy, 100);
+                Step(Scripts.Buy, 200);
                 Assert.Equal(ScriptLocalization.GuideTipMerge, Tip("MergeOrMoveTip"));
                 Assert.False(UIManager.IsClickable);
-                Step(Merge, 300);
+                Step(Scripts.Merge, 300);
                 Assert.Equal(ScriptLocalization.GuideTipMoveToTurret, Tip("MergeOrMoveTip"));
-                Step(ToTurret, 400);
+                Step(Scripts.ToTurret, 400);
                 AssertMaskOn("Main/Canvas/MainUI/MainButtons/buyCubeButton");
                 Assert.True(UIManager.IsClickable);
-                Step(Buy, 400);
-                Step(Buy, 450);
+                Step(Scripts.Buy, 400);
+                Step(Scripts.Buy, 450);
                 Assert.Equal(ScriptLocalization.GuideTipMerge, Tip("MergeOrMoveTip"));
-                Step(Merge, 500);
+                Step(Scripts.Merge, 500);
                 Assert.Equal(ScriptLocalization.GuideTipCubeAndTurret, Tip("MergeOrMoveTip"));
                 Assert.Empty(GameManager.Instance.MissionManager.enemyList);
-                Step(ToTurret, 600);
+                Step(Scripts.ToTurret, 600);
                 Assert.Equal(3, GameManager.Instance.CubeManager.ContainerOnTurretList[0].Cube.CubeLevel);
 
                 // The first wave walks in; no turret slot is free yet, so nothing halts it.
@@ -58,24 +50,22 @@ namespace Game.Tests
         {
             Fresh.Run(() =>
             {
-                Host.Boot();
-                Host.Do("wait 3");
-                Step(Buy, 100);
-                Step(Buy, 200);
+                Scripts.Boot();
+                Step(Scripts.Buy, 100);
+                Step(Scripts.Buy, 200);
                 Host.Do("quit");
             });
             Fresh.Restart(() =>
             {
-                Host.Boot();
-                Host.Do("wait 3");
+                Scripts.Boot();
                 Assert.Equal(200, SaveData.TUTORIAL_PHASE.VALUE);
                 Assert.Equal(ScriptLocalization.GuideTipMerge, Tip("MergeOrMoveTip"));
                 Assert.False(UIManager.IsClickable);
                 Assert.False(GameManager.Instance.CubeManager.EnableTurretBuild);
                 // The buy button stays shut.
-                Host.Do(Buy);
+                Host.Do(Scripts.Buy);
                 Assert.Equal(2, GameManager.Instance.CubeManager.cubeList.Count);
-                Step(Merge, 300);
+                Step(Scripts.Merge, 300);
                 Assert.Equal(ScriptLocalization.GuideTipMoveToTurret, Tip("MergeOrMoveTip"));
             });
         }
@@ -90,12 +80,12 @@ namespace Game.Tests
         {
             Fresh.Run(() =>
             {
-                WalkTo600();
-                WaitFor(() => UIManager.GetUiElements("TurretUnlocked", "Popup")[0].isVisible);
+                Scripts.TutorialStart();
+                Scripts.WaitFor(() => UIManager.GetUiElements("TurretUnlocked", "Popup")[0].isVisible, 60);
                 Assert.Equal(2, SaveData.MISSION_LEVEL.VALUE);
                 Assert.True(GameSettings.GAME_PAUSED_UI);
                 Assert.False(GameManager.Instance.HaltTroops);
-                WaitFor(() => !UIManager.GetUiElements("TurretUnlocked", "Popup")[0].isVisible);
+                Scripts.WaitFor(() => !UIManager.GetUiElements("TurretUnlocked", "Popup")[0].isVisible, 60);
                 Host.Do("wait 0.5");
                 Assert.False(GameSettings.GAME_PAUSED_UI);
                 Assert.True(GameManager.Instance.HaltTroops);
@@ -104,8 +94,7 @@ namespace Game.Tests
             });
             Fresh.Restart(() =>
             {
-                Host.Boot();
-                Host.Do("wait 3");
+                Scripts.Boot();
                 Assert.Equal(600, SaveData.TUTORIAL_PHASE.VALUE);
                 Assert.Equal(ScriptLocalization.GuideTipMoveTurret, Tip("MergeOrMoveTip"));
                 Assert.True(GameManager.Instance.HaltTroops);
@@ -113,7 +102,7 @@ namespace Game.Tests
                 Host.Do("wait 8");
                 Assert.Empty(GameManager.Instance.MissionManager.enemyList);
 
-                Step(MoveTurret, 700);
+                Step(Scripts.MoveTurret, 700);
                 Assert.False(GameManager.Instance.HaltTroops);
                 Assert.True(UIManager.IsClickable);
                 Host.Do("wait 3");
@@ -130,25 +119,8 @@ namespace Game.Tests
         {
             Fresh.Run(() =>
             {
-                string remote = Path.Combine(Path.GetTempPath(), "remote-" + Guid.NewGuid().ToString("N") + ".txt");
-                File.WriteAllText(remote, "CheatPassWord=pw\n");
-                Environment.SetEnvironmentVariable("REMOTE_SETTINGS_FILE", remote);
-                WalkTo600();
-                WaitFor(() => GameManager.Instance.HaltTroops);
-                Step(MoveTurret, 700);
-
-                Host.Do("tap Main/Canvas/MainUI/MainButtons/optionsButton");
-                for (int i = 0; i < 6; i++)
-                {
-                    Host.Do("tap Main/Canvas/Popup/Options/cheatButton");
-                }
-                Host.Do("wait 0.5");
-                Host.Do("type Main/Canvas/Popup/Options/passwordTip/passwordInput pw");
-                Host.Do("tap Main/Canvas/Popup/Options/passwordTip/confirmButton");
-                Host.Do("console ModifyLevel 6");
-                Host.Do("console close");
-                Host.Do("tap Main/Canvas/Popup/Options/cheatBlockButton");
-                Host.Do("tap Main/Canvas/Popup/Options/closeButton");
+                Scripts.TutorialTo700();
+                Scripts.Cheat("ModifyLevel 6");
                 Host.Do("wait 6");
 
                 Assert.Equal(6, SaveData.MISSION_LEVEL.VALUE);
@@ -161,40 +133,17 @@ namespace Game.Tests
                 Assert.True(UIManager.GetUiElements("Upgrades", "MainWindow")[0].isVisible);
                 TutorialAnchor yellow = TutorialController.Instance.GetAnchor("Upgrade_BT_Yellow");
                 Assert.Equal(UpgradeData.UpgradeDataType.YellowCrystal, yellow.GetComponentInParent<UpgradeListItem>().ItemData.upgradeDataType);
-                Assert.Equal(yellow.transform.position, Host.Find("Main/Canvas/TutorialCanvas/Mask/hole").transform.position);
+                Assert.Equal(yellow.transform.position, Host.Find(Scripts.MaskHole).transform.position);
 
-                Host.Do("tap Main/Canvas/Windows/Upgrades/mLoopListView/Viewport/Content/" + yellow.transform.parent.name + "/Upgrade_BT");
+                Host.Do("tap " + Scripts.UpgradeItems + yellow.transform.parent.name + "/Upgrade_BT");
                 Host.Do("wait 0.5");
                 Assert.True(SaveData.UPGRADE_BEFORE.VALUE);
                 Host.Do("tap Main/Canvas/MainUI/MainButtons/mainWindowCloseButton");
                 Host.Do("wait 0.5");
                 Assert.Equal(1, SaveData.TUTORIAL_UPGRADE_CRYSTAL.VALUE);
                 Assert.False(GameSettings.GAME_PAUSED_UI);
-                Assert.False(Host.Find("Main/Canvas/TutorialCanvas").activeSelf);
-                Environment.SetEnvironmentVariable("REMOTE_SETTINGS_FILE", null);
+                Assert.False(Host.Find(Scripts.TutorialCanvas).activeSelf);
             });
-        }
-
-        static void WalkTo600()
-        {
-            Host.Boot();
-            Host.Do("wait 3");
-            foreach (string step in new[] { Buy, Buy, Merge, ToTurret, Buy, Buy, Merge, ToTurret })
-            {
-                Host.Do(step);
-                Host.Do("wait 1");
-            }
-            Assert.Equal(600, SaveData.TUTORIAL_PHASE.VALUE);
-        }
-
-        /// <summary>Plays on, a second at a time, until the condition holds (a minute at most).</summary>
-        static void WaitFor(Func<bool> condition)
-        {
-            for (int i = 0; i < 60 && !condition(); i++)
-            {
-                Host.Do("wait 1");
-            }
-            Assert.True(condition());
         }
 
         /// <summary>One player's action, a second to settle, then the phase it leads to.</summary>
@@ -214,8 +163,8 @@ namespace Game.Tests
 
         static void AssertMaskOn(string path)
         {
-            Assert.True(Host.Find("Main/Canvas/TutorialCanvas").activeSelf);
-            Assert.Equal(Host.Find(path).transform.position, Host.Find("Main/Canvas/TutorialCanvas/Mask/hole").transform.position);
+            Assert.True(Host.Find(Scripts.TutorialCanvas).activeSelf);
+            Assert.Equal(Host.Find(path).transform.position, Host.Find(Scripts.MaskHole).transform.position);
         }
     }
 }

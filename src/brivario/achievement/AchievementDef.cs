@@ -75,15 +75,7 @@ namespace brivario.achievement
         /// </summary>
         public static void CardTypeToString(CardsData.CardType type, out string str)
         {
-            str = null;
-            foreach (var pair in STRING_TO_CARDTYPE)
-            {
-                if (pair.Value == type)
-                {
-                    str = pair.Key;
-                    return;
-                }
-            }
+            str = NameOf(STRING_TO_CARDTYPE, type);
         }
 
         /// <summary>
@@ -91,15 +83,19 @@ namespace brivario.achievement
         /// </summary>
         public static void CardQualityToString(CardsData.Quality quality, out string str)
         {
-            str = null;
-            foreach (var pair in STRING_TO_QUALITY)
+            str = NameOf(STRING_TO_QUALITY, quality);
+        }
+
+        static string NameOf<T>(Dictionary<string, T> names, T value)
+        {
+            foreach (var pair in names)
             {
-                if (pair.Value == quality)
+                if (EqualityComparer<T>.Default.Equals(pair.Value, value))
                 {
-                    str = pair.Key;
-                    return;
+                    return pair.Key;
                 }
             }
+            return null;
         }
     }
 }
