@@ -245,6 +245,11 @@ namespace Play
             {
                 languages.options.Add(new Dropdown.OptionData(language));
             }
+            // The window's own labels carry I2's Localize component with their terms, as set in the editor.
+            foreach (string term in new[] { "Options", "Music", "Sound", "Language" })
+            {
+                Set(Ui("Popup/Options/" + term + "Label", typeof(Text), typeof(I2.Loc.Localize)).GetComponent<I2.Loc.Localize>(), "Term", term);
+            }
 
             GameObject checkin = Ui("Popup/DailyCheckin", Element("DailyCheckin", "Popup"), typeof(UIDailyCheckin), typeof(PauseGameWhenOpenWindow), Off);
             Set(checkin.GetComponent<PauseGameWhenOpenWindow>(), "panelName", "checkin");

@@ -118,6 +118,7 @@ namespace Game.Tests
                 Assert.False(UIManager.Instance.isMusicOn || UIManager.Instance.isSoundOn);
                 Tap(Opts + "languageDropDown 1", Buttons + "upgradesButton");
                 Assert.Contains("方块制造机", Scripts.Printed("print Main/Canvas/Windows/Upgrades"));
+                Assert.Equal("语言", Scripts.TextAt(Opts + "LanguageLabel"));
 
                 // Without the server's answer the six taps open nothing.
                 Scripts.CheatTaps();
