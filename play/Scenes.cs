@@ -101,13 +101,12 @@ namespace Play
             Ui("MainUI/Gem/UIB - Task", Opens(new string[0], "Popup/TaskAndAchieve"), Anchored("TaskTutorial"));
             Ui("MainUI/Gem/UIB - Task/NewIcon");
 
-            Ui("MainUI/MainButtons", typeof(UIMainButtons));
-            Set(Ui("MainUI/MainButtons").GetComponent<UIMainButtons>(), "cubeCreaterMode", CubeCreaterMode);
+            Set(Ui("MainUI/MainButtons", typeof(UIMainButtons)).GetComponent<UIMainButtons>(), "cubeCreaterMode", CubeCreaterMode);
             Ui("MainUI/MainButtons/buyCubeButton", F, Anchored("button_buy_cube")).transform.localPosition = new Vector3(0f, -800f, 0f);
             Ui("MainUI/MainButtons/buyCubeButton/cubeCreaterContainer_Buy", F);
             Ui("MainUI/MainButtons/buyCubeButton/cubeCreaterContainer_Click", F);
             Ui("MainUI/MainButtons/buyCubeButton/cubeCreaterContainer_Click/cubeCreaterBar", F, typeof(RepeatedRendererUGUI));
-            Ui("MainUI/MainButtons/mainWindowCloseButton", F, Anchored("btn-main-close"), CloseMainWindows());
+            Ui("MainUI/MainButtons/mainWindowCloseButton", F, Anchored("btn-main-close"), MainWindowButton(null));
             Ui("MainUI/MainButtons/cardsButton", F, Anchored("btn-cards"));
             Ui("MainUI/MainButtons/cardsButton/newTip_Cards", F);
             Ui("MainUI/MainButtons/shopButton", F, Anchored("Store_Button"));
@@ -161,6 +160,7 @@ namespace Play
             Ui("MainUI/Ads/UFOWindow/ufoCloseButton", F);
         }
 
+        /// <summary>Hides the other main windows and their labels, then shows the window and its label; null: hides them all.</summary>
         static Click MainWindowButton(string window)
         {
             var hide = new List<string>();
@@ -172,18 +172,7 @@ namespace Play
                     hide.Add("Others/" + w + "Label");
                 }
             }
-            return Opens(hide.ToArray(), "MainWindow/" + window, "Others/" + window + "Label");
-        }
-
-        static Click CloseMainWindows()
-        {
-            var hide = new List<string>();
-            foreach (string w in MainWindows)
-            {
-                hide.Add("MainWindow/" + w);
-                hide.Add("Others/" + w + "Label");
-            }
-            return Opens(hide.ToArray());
+            return window == null ? Opens(hide.ToArray()) : Opens(hide.ToArray(), "MainWindow/" + window, "Others/" + window + "Label");
         }
 
         /// <summary>The main windows ("MainWindow") and their title labels ("Others").</summary>
@@ -218,7 +207,6 @@ namespace Play
             Ui("Popup/ManagementPremium", Element("ManagementPremium", "Popup"), typeof(UIManagementPremium), Off);
             Ui("Popup/ManagementPremium/closeButton", Opens(new[] { "Popup/ManagementPremium" }));
             Ui("Popup/RatingTip", Element("RatingTip", "Popup"), typeof(UIRatingTip), Off);
-            Ui("Popup/RatingTip/closeButton", F);
             Ui("Popup/RatingTip/step1", F);
             Ui("Popup/RatingTip/step1/notNowButton", F);
             Ui("Popup/RatingTip/step1/notBadButton", F);

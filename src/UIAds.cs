@@ -180,7 +180,7 @@ public class UIAds : DLSingleton<UIAds>
         SaveData.DOUBLE_GAME_SPEED_SWITCH.VALUE = isOn;
         if (isOn)
         {
-            CountActivation(SaveData.KEY_ACTIVE_SPEEDX2, "active-speedx2");
+            CountGameEvent(SaveData.KEY_ACTIVE_SPEEDX2, "active-speedx2");
         }
     }
 
@@ -200,11 +200,11 @@ public class UIAds : DLSingleton<UIAds>
         SaveData.AUTO_MERGE_SWITCH.VALUE = isOn;
         if (isOn)
         {
-            CountActivation(SaveData.KEY_ACTIVE_AUTOMERGE, "active-automerge");
+            CountGameEvent(SaveData.KEY_ACTIVE_AUTOMERGE, "active-automerge");
         }
     }
 
-    static void CountActivation(string key, string eventName)
+    static void CountGameEvent(string key, string eventName)
     {
         int count = SaveData.GetInt(key, 0) + 1;
         SaveData.SetInt(key, count);
@@ -310,9 +310,7 @@ public class UIAds : DLSingleton<UIAds>
         bool free = ads.FreeUFO;
         ads.DestroyUFO();
 
-        int clicks = SaveData.GetInt(SaveData.KEY_CLICK_UFO, 0) + 1;
-        SaveData.SetInt(SaveData.KEY_CLICK_UFO, clicks);
-        Messenger<string, int>.Broadcast("game-event-0", "clickufo", clicks);
+        CountGameEvent(SaveData.KEY_CLICK_UFO, "clickufo");
 
         ufoRewardText.text = GetUFORewardText();
         ufoCollectButton.gameObject.SetActive(free);

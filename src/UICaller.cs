@@ -128,7 +128,14 @@ public static class UICaller
 
     public static void SHOW_ADS_BUTTONS(bool show)
     {
-        ShowOrHide("AdsButtons", "MainUI", show);
+        if (show)
+        {
+            UIManager.ShowUiElement("AdsButtons", "MainUI");
+        }
+        else
+        {
+            UIManager.HideUiElement("AdsButtons", "MainUI");
+        }
     }
 
     /// <summary>
@@ -255,18 +262,6 @@ public static class UICaller
     private static UIElement GetElement(string name, string category)
     {
         return UIManager.GetUiElements(name, category)[0];
-    }
-
-    private static void ShowOrHide(string name, string category, bool show)
-    {
-        if (show)
-        {
-            UIManager.ShowUiElement(name, category);
-        }
-        else
-        {
-            UIManager.HideUiElement(name, category);
-        }
     }
 
     /// <summary>
