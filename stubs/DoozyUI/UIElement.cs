@@ -43,8 +43,9 @@ namespace DoozyUI
         }
 
         /// <summary>
-        /// Raises OnOutAnimationsStart and OnOutAnimationsFinish, then deactivates the element. Nothing
-        /// happens when it is already hidden.
+        /// Raises OnOutAnimationsStart, deactivates the element (the out animation is instant), then
+        /// raises OnOutAnimationsFinish, so the element is hidden when that event fires. Nothing happens
+        /// when it is already hidden.
         /// </summary>
         public void Hide()
         {
@@ -53,8 +54,8 @@ namespace DoozyUI
                 return;
             }
             OnOutAnimationsStart.Invoke();
-            OnOutAnimationsFinish.Invoke();
             gameObject.SetActive(false);
+            OnOutAnimationsFinish.Invoke();
         }
     }
 }

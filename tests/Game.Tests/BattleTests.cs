@@ -46,13 +46,7 @@ namespace Game.Tests
         /// <summary>At phase 700 level 15 brings the ad steps, both closed (1000); then the cheats.</summary>
         static void ToLevel(int level, params string[] more)
         {
-            Scripts.Cheat("修改关卡号： 15");
-            Scripts.Do("wait 8", "tap " + Scripts.Ads + "AdsButtons/attackX2Button", "wait 2");
-            Scripts.CloseAd("AttackX2");
-            Scripts.Do("wait 2", "tap " + Scripts.Ads + "AdsButtons/autoMergeToggle", "wait 2");
-            Scripts.CloseAd("AutoMerge");
-            Host.Do("wait 1");
-            Assert.Equal(1000, SaveData.TUTORIAL_PHASE.VALUE);
+            Scripts.AdStepsTo1000();
             Scripts.Cheat(new[] { "修改关卡号： " + level }.Concat(more).ToArray());
             Listen();
             Host.Do("wait 2");

@@ -43,14 +43,8 @@ namespace Game.Tests
             Scripts.BootPastTheTutorial();
             Host.Do("wait 3");
             Cheat("ModifyCoin 100000", "ModifyLevel 31", "AddARandomCard 1", "AddARandomCard 1");
-            // Past level 18 the task tutorial holds the game until the task window has been seen.
-            Host.Do("tap " + Scripts.TaskButton);
-            Host.Do("tap " + Scripts.Tasks + "closeButton");
-            Host.Do("wait 5");
-            Host.Do("tap " + Buttons + "timeMachineButton");
-            Host.Do("wait 1");
-            Assert.Equal("x2", At<Text>("Main/Canvas/Windows/TimeMachine/cardAmountLabel").text);
-            Host.Do("tap " + Scripts.LeapButton);
+            Scripts.SeeTheTasks();
+            Scripts.TapTheLeapWithTwoCards();
             Assert.True(Scripts.Visible("Tip"));
             Host.Do("tap " + Scripts.Tip + "confirmButton");
             Host.Do("wait 8");
@@ -146,14 +140,27 @@ namespace Game.Tests
             });
         }
 
-        /// <summary>Job 3: the new-cards window credits its cards at once, turns them one touch at a time, and the cards count.</summary>
+        /// <summary>
+        /// Jobs 3 and 4: the leap clears the world, starts the next one at the next leap level + 1 and brings the
+        /// held cards back; the new-cards window credits them at once, turns them one touch at a time, and the
+        /// cards count.
+        /// </summary>
         [Fact]
-        public void Cards()
+        public void TimeLeapAndCards()
         {
             Fresh.Run(() =>
             {
                 LeapWithBackCards();
+                Assert.Equal(1, SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE);
+                Assert.Equal(GameSettings.GET_NEXT_LEAPT_THROUGH_TIME_LEVEL(0) + 1, SaveData.MISSION_LEVEL.VALUE);
+                Assert.False(Scripts.Visible("TimeMachine"));
+                Assert.False(Scripts.Visible("LeaptThroughTime"));
+                Assert.Equal("2", At<SuperTextMesh>("Battle/WorldTag/worldLabel").text);
+                Assert.Empty(GameManager.Instance.CubeManager.cubeList);
                 Assert.True(Scripts.Visible("GetNewCards"));
+                // The held cards left the back pile and came back opened.
+                Assert.Equal(0, SaveData.CARD.LOAD(Card.CubeDamage, Quality.Legendary, false));
+                Assert.Equal(1, SaveData.CARD.LOAD(Card.CubeUpgradeDiscount, Quality.Rare, true));
                 // Saved and credited before the first card turns.
                 Assert.Equal(1, SaveData.CARD.LOAD(Card.CubeDamage, Quality.Legendary, true));
                 Assert.Equal(2, UICards.currentCardsList.Count);
@@ -196,26 +203,6 @@ namespace Game.Tests
             {
                 Host.Do("wait 3");
                 Assert.Equal(20, GameSettings.CARDS_ADDITION(Card.CubeDamage));
-            });
-        }
-
-        /// <summary>Job 4: the leap clears the world, starts the next one at the next leap level + 1 and brings the held cards back.</summary>
-        [Fact]
-        public void TimeLeap()
-        {
-            Fresh.Run(() =>
-            {
-                LeapWithBackCards();
-                Assert.Equal(1, SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE);
-                Assert.Equal(GameSettings.GET_NEXT_LEAPT_THROUGH_TIME_LEVEL(0) + 1, SaveData.MISSION_LEVEL.VALUE);
-                Assert.False(Scripts.Visible("TimeMachine"));
-                Assert.False(Scripts.Visible("LeaptThroughTime"));
-                Assert.Equal("2", At<SuperTextMesh>("Battle/WorldTag/worldLabel").text);
-                Assert.True(Scripts.Visible("GetNewCards"));
-                // The held cards left the back pile and came back opened.
-                Assert.Equal(0, SaveData.CARD.LOAD(Card.CubeDamage, Quality.Legendary, false));
-                Assert.Equal(1, SaveData.CARD.LOAD(Card.CubeUpgradeDiscount, Quality.Rare, true));
-                Assert.Empty(GameManager.Instance.CubeManager.cubeList);
             });
         }
 

@@ -77,6 +77,32 @@ namespace Game.Tests
             Assert.Equal(700, SaveData.TUTORIAL_PHASE.VALUE);
         }
 
+        /// <summary>From phase 700: the console's level 15 brings the tutorial's two ad steps, both closed (1000).</summary>
+        public static void AdStepsTo1000()
+        {
+            Cheat("修改关卡号： 15");
+            Do("wait 8", "tap " + Ads + "AdsButtons/attackX2Button", "wait 2");
+            CloseAd("AttackX2");
+            Do("wait 2", "tap " + Ads + "AdsButtons/autoMergeToggle", "wait 2");
+            CloseAd("AutoMerge");
+            Host.Do("wait 1");
+            Assert.Equal(1000, SaveData.TUTORIAL_PHASE.VALUE);
+        }
+
+        /// <summary>Past level 18 the task tutorial holds the game until the task window has been seen.</summary>
+        public static void SeeTheTasks()
+        {
+            Do("tap " + TaskButton, "tap " + Tasks + "closeButton", "wait 5");
+        }
+
+        /// <summary>Two cards held: the time machine counts them, its leap button is tapped.</summary>
+        public static void TapTheLeapWithTwoCards()
+        {
+            Do("tap " + Buttons + "timeMachineButton", "wait 1");
+            Assert.Equal("x2", TextAt("Main/Canvas/Windows/TimeMachine/cardAmountLabel"));
+            Host.Do("tap " + LeapButton);
+        }
+
         /// <summary>Plays on a step at a time until the condition holds (the given seconds at most).</summary>
         public static void WaitFor(Func<bool> condition, float seconds, float step = 1f)
         {

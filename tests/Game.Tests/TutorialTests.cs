@@ -146,6 +146,35 @@ namespace Game.Tests
             });
         }
 
+        /// <summary>
+        /// Phases 1000 and 1100: at level 31 with two cards held the mask leads to the time machine; after the leap
+        /// and the new cards collected, the cards hint leads to Cards, and opening them ends the walk (2000).
+        /// </summary>
+        [Fact]
+        public void TimeMachineThenCards()
+        {
+            Fresh.Run(() =>
+            {
+                Scripts.TutorialTo700();
+                Scripts.AdStepsTo1000();
+                Scripts.Cheat("ModifyLevel 31", "AddARandomCard 1", "AddARandomCard 1");
+                Scripts.SeeTheTasks();
+                Assert.Equal(ScriptLocalization.GuideTipTimeMachine, Tip("MainButtonTip"));
+                AssertMaskOn(Scripts.Buttons + "timeMachineButton");
+
+                // The tutorial's leap needs no confirming.
+                Scripts.TapTheLeapWithTwoCards();
+                Assert.Equal(1100, SaveData.TUTORIAL_PHASE.VALUE);
+                Host.Do("wait 8");
+                Assert.True(Scripts.Visible("GetNewCards"));
+                Scripts.Do("touch", "wait 2", "touch", "wait 2", "touch", "wait 2", "touch", "wait 2");
+                Scripts.Do("tap Main/Canvas/Popup/GetNewCards/collectButton", "wait 1");
+                Assert.Equal(ScriptLocalization.GuideTipCardsView, Tip("MainButtonTip"));
+                AssertMaskOn(Scripts.Buttons + "cardsButton");
+                Step("tap " + Scripts.Buttons + "cardsButton", 2000);
+            });
+        }
+
         /// <summary>One player's action, a second to settle, then the phase it leads to.</summary>
         static void Step(string action, int phase)
         {
