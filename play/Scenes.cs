@@ -265,6 +265,8 @@ namespace Play
             for (int i = 1; i <= 3; i++)
             {
                 Ui("Popup/TaskAndAchieve/TaskList/Task" + i, typeof(TaskListItem));
+                Ui("Popup/TaskAndAchieve/TaskList/Task" + i + "/rewardButton", F);
+                Ui("Popup/TaskAndAchieve/TaskList/Task" + i + "/rewardButton/buttonText", F);
             }
         }
 

@@ -44,26 +44,6 @@ namespace Game.Tests
             }
         }
 
-        [Fact]
-        public void Tracking()
-        {
-            Fresh.Run(() =>
-            {
-                Host.Boot();
-                Assert.Contains("[analytics] Adjust YOUR_ADJUST_EVENT_TOKEN lev=1", Tracked("wait 5"));
-                PlaceTheTurret();
-
-                string[] wave = Tracked("wait 40");
-
-                Assert.Equal(2, SaveData.MISSION_LEVEL.VALUE);
-                int kills = SaveData.GetInt("exmonster_kills", 0) + SaveData.GetInt("exelite_kills", 0) + SaveData.GetInt("exboss_kills", 0);
-                Assert.True(kills > 0);
-                Assert.Equal(kills, wave.Count(l => l.StartsWith("[analytics] Adjust b1gl1i currency_type=金币&get_from=怪物掉落&amount=")));
-                Assert.Contains("[analytics] Adjust ADJUST_EVENT_TOKEN lev=1&method=闯关成功&get_exp=0&aflev=2", wave);
-                Host.Do("quit");
-            });
-        }
-
         /// <summary>Adjust starts as it is registered; the start-up resume reaches the services in registration order, once.</summary>
         [Fact]
         public void LifecycleOrder()
@@ -82,13 +62,18 @@ namespace Game.Tests
             });
         }
 
+        /// <summary>
+        /// Boot, the tutorial's board steps and the first wave, then waves up to the first lost one: the start-up,
+        /// the gold, the guide and level events, and Umeng's levels.
+        /// </summary>
         [Fact]
-        public void LevelsAndAdStartUp()
+        public void Tracking()
         {
             Fresh.Run(() =>
             {
                 Host.Boot();
                 string[] boot = Tracked("wait 5");
+                Assert.Contains("[analytics] Adjust YOUR_ADJUST_EVENT_TOKEN lev=1", boot);
                 string[] startUp =
                 {
                     "[analytics] TTAppLog init appId=YOUR_BU_APP_ID",
@@ -100,14 +85,23 @@ namespace Game.Tests
                 Assert.Equal(startUp, boot.Skip(at).Take(4));
                 Assert.Contains("[analytics] Umeng SetUserLevel level=1", boot);
 
-                string[] played = Tracked(() =>
+                string[] wave = Tracked(() =>
                 {
                     PlaceTheTurret();
                     Host.Do("wait 40");
+                });
+                Assert.Equal(2, SaveData.MISSION_LEVEL.VALUE);
+                int kills = SaveData.GetInt("exmonster_kills", 0) + SaveData.GetInt("exelite_kills", 0) + SaveData.GetInt("exboss_kills", 0);
+                Assert.True(kills > 0);
+                Assert.Equal(kills, wave.Count(l => l.StartsWith("[analytics] Adjust b1gl1i currency_type=金币&get_from=怪物掉落&amount=")));
+                Assert.Contains("[analytics] Adjust ADJUST_EVENT_TOKEN lev=1&method=闯关成功&get_exp=0&aflev=2", wave);
+
+                string[] played = wave.Concat(Tracked(() =>
+                {
                     // The tutorial holds the next wave until the turret is moved.
                     Host.Do(Scripts.MoveTurret);
                     Scripts.WaitFor(() => SaveData.LOST_COUNT_FOR_UFO.VALUE != 0, 600, 10);
-                });
+                })).ToArray();
 
                 int lost = SaveData.HISTORY_MAX_MISSION_LEVEL.VALUE;
                 Assert.Equal(1, SaveData.LOST_COUNT_FOR_UFO.VALUE);

@@ -117,10 +117,10 @@ quit");
                 Assert.Equal(4, tasks[1].progressNum);
 
                 Host.Do("tap " + TaskButton);
-                Assert.Equal("Collect", Scripts.TextAt(Tasks + "TaskList/Task1/buttonText"));
+                Assert.Equal("Collect", Scripts.TextAt(Tasks + "TaskList/Task1/rewardButton/buttonText"));
                 Host.Do("tap " + Tasks + "TaskList/Task1/rewardButton");
                 Assert.Equal(5, SaveData.GEM.VALUE);
-                Assert.Equal("Finished", Scripts.TextAt(Tasks + "TaskList/Task1/buttonText"));
+                Assert.Equal("Finished", Scripts.TextAt(Tasks + "TaskList/Task1/rewardButton/buttonText"));
                 Assert.Equal(1, SaveData.GetIntArray(8914)[0]);
 
                 // The next day: three new tasks, counters from zero.
@@ -129,6 +129,10 @@ quit");
                 Assert.All(tasks, t => Assert.False(t.rewarded || t.accomplished || t.progressNum != 0));
                 Assert.Equal(0, SaveData.GetLong(8903));
                 Assert.Equal(tasks.Select(t => t.taskDef.id), SaveData.GetIntArray(8913));
+                // Their rows show no label of yesterday's collected task.
+                Host.Do("tap " + TaskButton);
+                Assert.DoesNotContain("Finished", Scripts.Printed("print " + Tasks + "TaskList"));
+                Host.Do("tap " + Tasks + "closeButton");
 
                 // A premium player gets the tasks hidden from premium players replaced.
                 for (int day = 0; day < 30 && !tasks.Any(t => t.PremiumInvisible()); day++)

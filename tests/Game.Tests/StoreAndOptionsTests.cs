@@ -55,13 +55,21 @@ namespace Game.Tests
             Fresh.Run(() =>
             {
                 Scripts.Boot();
-                Tap(Buttons + "shopButton", Store + "buyPremiumUserButton");
+                Tap(Buttons + "shopButton", Store + "restoreButton");
+                Host.Do("wait 0.5");
+                Assert.Equal("No purchase to restore.", Scripts.TextAt(Tip));
+                Tap(Store + "buyPremiumUserButton");
                 Assert.True(Scripts.Shown(Window));
                 Tap(Window + "/buyButton");
                 Host.Do("wait 0.5");
                 Assert.False(SaveData.IS_PREMIUM_USER.VALUE);
                 Assert.Equal("The purchase failed.", Scripts.TextAt(Tip));
                 Assert.True(Scripts.Shown(Window));
+                // The unpaid answers leave no premium key in the save.
+                foreach (string key in new[] { "IS_PREMIUM_USER", "PREMIUM_ACTIVED_BEFORE", "PREMIUM_ACTIVE_TIME" })
+                {
+                    Assert.False(PlayerPrefs.HasKey(key), key);
+                }
 
                 AppStore.AnswerPaidForTest(true);
                 Tap(Window + "/buyButton");
@@ -235,24 +243,6 @@ namespace Game.Tests
                 Assert.Empty(GUI.Labels);
                 Host.Do("console FPS开关 true");
                 Assert.Equal(new[] { "FPS: 30" }, GUI.Labels);
-            });
-        }
-
-        [Fact]
-        public void UnpaidStoreLeavesPremiumKeysUnset()
-        {
-            Fresh.Run(() =>
-            {
-                Scripts.Boot();
-                Tap(Buttons + "shopButton", Store + "restoreButton");
-                Host.Do("wait 0.5");
-                Assert.Equal("No purchase to restore.", Scripts.TextAt(Tip));
-                Tap(Store + "buyPremiumUserButton", Window + "/buyButton");
-                Host.Do("wait 0.5");
-                foreach (string key in new[] { "IS_PREMIUM_USER", "PREMIUM_ACTIVED_BEFORE", "PREMIUM_ACTIVE_TIME" })
-                {
-                    Assert.False(PlayerPrefs.HasKey(key), key);
-                }
             });
         }
 
