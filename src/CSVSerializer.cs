@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
-using System.Text;
 
 /// <summary>
 /// Reads CSV text into objects. The first row names public fields of T; every other non-empty row
-/// becomes one T. Cells hold numbers, true/false, strings and enum names; array fields hold their
-/// values separated by '|'. A cell in double quotes may contain commas, line breaks and doubled
-/// quotes. Empty cells and columns that name no field leave the field at its default.
+/// becomes one T. Cells hold numbers, strings and enum names, separated by commas; array fields hold
+/// their values separated by '|'. Empty cells and columns that name no field leave the field at its
+/// default.
 /// </summary>
 public static class CSVSerializer
 {
@@ -65,66 +64,25 @@ public static class CSVSerializer
         {
             return Enum.Parse(type, cell, true);
         }
-        if (type == typeof(bool))
-        {
-            return cell == "1" || cell.Equals("true", StringComparison.OrdinalIgnoreCase);
-        }
         return Convert.ChangeType(cell, type, CultureInfo.InvariantCulture);
     }
 
     /// <summary>
-    /// Splits the text into rows of cells. Unquoted cells are trimmed; blank lines are skipped.
+    /// Splits the text into rows of trimmed cells; blank lines are skipped.
     /// </summary>
     private static List<List<string>> ParseRows(string text)
     {
         List<List<string>> rows = new List<List<string>>();
-        List<string> row = new List<string>();
-        StringBuilder cell = new StringBuilder();
-        bool quoted = false;
-        bool wasQuoted = false;
-
-        text = text.TrimStart('\uFEFF');
-        for (int i = 0; i <= text.Length; i++)
+        foreach (string line in text.Split('\n'))
         {
-            char ch = i < text.Length ? text[i] : '\n';
-            if (quoted)
+            if (line.Trim().Length > 0)
             {
-                if (ch == '"' && i + 1 < text.Length && text[i + 1] == '"')
+                List<string> row = new List<string>();
+                foreach (string cell in line.Split(','))
                 {
-                    cell.Append('"');
-                    i++;
+                    row.Add(cell.Trim());
                 }
-                else if (ch == '"')
-                {
-                    quoted = false;
-                }
-                else if (i < text.Length)
-                {
-                    cell.Append(ch);
-                }
-            }
-            else if (ch == '"')
-            {
-                quoted = true;
-                wasQuoted = true;
-            }
-            else if (ch == ',' || ch == '\n')
-            {
-                row.Add(wasQuoted ? cell.ToString() : cell.ToString().Trim());
-                cell.Clear();
-                wasQuoted = false;
-                if (ch == '\n')
-                {
-                    if (row.Count > 1 || row[0].Length > 0)
-                    {
-                        rows.Add(row);
-                    }
-                    row = new List<string>();
-                }
-            }
-            else if (ch != '\r')
-            {
-                cell.Append(ch);
+                rows.Add(row);
             }
         }
         return rows;

@@ -220,28 +220,18 @@ public class DailySignController : DLSingleton<DailySignController>
     }
 
     /// <summary>
-    /// The card table's entry for the type and quality; never null (the type's first entry, or the
-    /// table's first, when the pair is missing).
+    /// The card table's entry for the type and quality, or null when there is none.
     /// </summary>
     public CardsData.Data GetCardData(CardsData.CardType type, CardsData.Quality quality)
     {
-        var cards = DLSingleton<DataManager>.Instance.CardsData.m_Data;
-        CardsData.Data sameType = null;
-        foreach (var card in cards)
+        foreach (var card in DLSingleton<DataManager>.Instance.CardsData.m_Data)
         {
-            if (card.type == type)
+            if (card.type == type && card.quality == quality)
             {
-                if (card.quality == quality)
-                {
-                    return card;
-                }
-                if (null == sameType)
-                {
-                    sameType = card;
-                }
+                return card;
             }
         }
-        return null != sameType ? sameType : cards[0];
+        return null;
     }
 
     /// <summary>
