@@ -122,17 +122,22 @@ public class AdsManager : DLSingleton<AdsManager>
                 if (brivario.sdk.AdEventType.Completed == adEvent.evtType)
                 {
                     ShowAdPayload val = (ShowAdPayload)adEvent.payload;
-                    // Music is resumed only if it was playing when the ad began. This matches the
-                    // pause done in SHOW_REWARD_VIDEO, and the flag travels in the payload so each
-                    // ad keeps its own value.
-                    if (val.musicWasOn_ && null != UIManager.MusicAudioSource)
-                    {
-                        UIManager.MusicAudioSource.Play();
-                    }
                     OnWatchAd();
                     // The caller's callback runs only after a Completed rewarded event, so rewards
                     // are never given for a skipped or failed ad.
                     val.adFinishCallback_(val.adPid_);
+                }
+                else if (brivario.sdk.AdEventType.Closed == adEvent.evtType)
+                {
+                    ShowAdPayload val = (ShowAdPayload)adEvent.payload;
+                    // Music is resumed when the ad closes, completed or not, and only if it was
+                    // playing when the ad began. This matches the pause done in
+                    // SHOW_REWARD_VIDEO, and the flag travels in the payload so each ad keeps its
+                    // own value.
+                    if (val.musicWasOn_ && null != UIManager.MusicAudioSource)
+                    {
+                        UIManager.MusicAudioSource.Play();
+                    }
                 }
                 break;
         }
@@ -307,13 +312,13 @@ public class AdsManager : DLSingleton<AdsManager>
 				// only offers a boost whose icon is showing. The roll is 0..99: above 80 gives
 				// about 19% AttackX2, otherwise above 60 gives about 20% CoinX2, and the rest is
 				// Coin.
-				if (SaveData.ADS_DOUBLE_COIN_TIME.VALUE < 1 && randomOfCoinOrGem > 80 &&
+				if (SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE < 1 && randomOfCoinOrGem > 80 &&
                     PlayerController.Instance.ui_attackx2_icon.activeInHierarchy)
                 {
                     currentUFOAdType = AdsType.AttackX2;
                 }
 				else
-				if (SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE < 1 && randomOfCoinOrGem > 60 &&
+				if (SaveData.ADS_DOUBLE_COIN_TIME.VALUE < 1 && randomOfCoinOrGem > 60 &&
                     PlayerController.Instance.ui_coinx2_icon.activeInHierarchy)
                 {
                     currentUFOAdType = AdsType.CoinX2;

@@ -154,7 +154,6 @@ public class CacheController : DLSingleton<CacheController>
         {
             gameObject = entries[0].gameObject;
             entries.RemoveAtIndex(0);
-            gameObject.SetActive(true);
         }
         if (null == gameObject)
         {
@@ -162,6 +161,7 @@ public class CacheController : DLSingleton<CacheController>
         }
         else
         {
+            gameObject.SetActive(true);
             if (null != parent)
             {
                 // SetParent with worldPositionStays false, then the world position and rotation
@@ -192,6 +192,14 @@ public class CacheController : DLSingleton<CacheController>
         if (ai == null)
         {
             return;
+        }
+        // An object already waiting for ReclaimLoop is queued once only.
+        for (int i = 0, num = reclaimPending_.Count; i < num; i++)
+        {
+            if (reclaimPending_[i].instance == gameObject)
+            {
+                return;
+            }
         }
         // A full pool destroys the object at once. Otherwise it is deactivated and queued, and the
         // limit is checked again in ReclaimLoop.

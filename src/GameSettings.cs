@@ -851,7 +851,7 @@ public class GameSettings
                 SaveData.MISSION_LEVEL.VALUE = (GET_NEXT_LEAPT_THROUGH_TIME_LEVEL(SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE - 1)) + 1;
                 if (SaveData.GOLD.GetGold() < SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE * 5000)
                 {
-                    SaveData.GOLD.AddGold(SaveData.GOLD.GetGold() + (uint)(SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE * 5000), false, true);
+                    SaveData.GOLD.AddGold((uint)(SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE * 5000) - SaveData.GOLD.GetGold(), false, true);
                 }
             }
 

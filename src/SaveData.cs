@@ -573,7 +573,7 @@ public class SaveData
     public struct MAP_LEVEL
     {
         /// <summary>
-        /// MAP_LEVEL is read once by the container-level structs when they build their key names.
+        /// MAP_LEVEL is read by the container-level structs each time they build their key names.
         /// </summary>
         static int defaultValue = 1;
         static int encryptKey = 4;
@@ -788,11 +788,10 @@ public class SaveData
         static int defaultValue = GameSettings.NEW_USER_MERGE_COUNT;
         static int encryptKey = 5;
         /// <summary>
-        /// The key is built once, when this struct's statics first initialise, from MAP_LEVEL at
-        /// that moment. For example, with map level 2 the key is "CONTAINER_ON_MERGE_LEVEL_MAP_X2",
-        /// and later map changes in the same session do not change it.
+        /// The key is built on each use from the current MAP_LEVEL. For example, with map level 2
+        /// the key is "CONTAINER_ON_MERGE_LEVEL_MAP_X2".
         /// </summary>
-        static string saveKey = "CONTAINER_ON_MERGE_LEVEL_MAP_X" + SaveData.MAP_LEVEL.VALUE;
+        static string saveKey => "CONTAINER_ON_MERGE_LEVEL_MAP_X" + SaveData.MAP_LEVEL.VALUE;
 
         public static int VALUE
         {
@@ -814,10 +813,9 @@ public class SaveData
         static int defaultValue = GameSettings.NEW_USER_TURRET_COUNT;
         static int encryptKey = 8;
         /// <summary>
-        /// Same one-time key construction as the merge container, with the map level read when the
-        /// statics initialise.
+        /// Same key construction as the merge container, from the current map level.
         /// </summary>
-        static string saveKey = "CONTAINER_ON_TURRET_LEVEL_MAP_X" + SaveData.MAP_LEVEL.VALUE;
+        static string saveKey => "CONTAINER_ON_TURRET_LEVEL_MAP_X" + SaveData.MAP_LEVEL.VALUE;
 
         public static int VALUE
         {

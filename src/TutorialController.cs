@@ -327,10 +327,11 @@ public class TutorialController : MonoBehaviour {
 
     /// <summary>
     /// World-space finger that travels from start to target in 1.2s forever. A new call replaces
-    /// the old finger but does not kill its tween before Destroy, unlike RemoveFinger.
+    /// the old finger and kills its tween before Destroy, as RemoveFinger does.
     /// </summary>
     void CreateFinger(Transform startTF, Transform targetTF, Vector3 offset, LoopType loopType = LoopType.Restart) {
         if (null != myFinger) {
+            myFinger.transform.DOKill();
             Destroy( myFinger );
             myFinger = null;
         }

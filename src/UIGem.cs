@@ -73,6 +73,9 @@ public class UIGem : MonoBehaviour
 	void OnDisable()
 	{
 		Messenger<bool, int, int>.RemoveListener(DLEvents.UI_UPDATE_GEM_AMOUNT, this.UpdateGemAmount_Listener);
+		// OnEnable sets the label again, so a count still running is stopped here.
+		if (null != this.amountTween)
+			this.amountTween.Kill();
 
 		if (null != this.taskTip)
 		{

@@ -153,17 +153,16 @@ public class UIStore : MonoBehaviour
 
     void CheckPremiumButtonStatus(bool isPremiumUser)
     {
-        // The premium container is always hidden here, so the branch below always runs whatever
-        // isPremiumUser is.
+        // The premium container is always hidden here, whatever isPremiumUser is.
+        bool wasShown = premiumContainer.activeSelf;
         premiumContainer.SetActive(false);
 
-        if (premiumContainer.activeInHierarchy == false)
+        if (wasShown && premiumContainer.activeInHierarchy == false)
         {
             RectTransform rt = listView.GetComponent<RectTransform>();
             if (null != rt)
             {
-                // Each call adds 207 to the list height, so repeated calls (every enable and every
-                // premium broadcast) keep growing it.
+                // The list takes the 207 the container gave up, once, when it is first hidden.
                 rt.sizeDelta = new Vector2(rt.sizeDelta.x, rt.sizeDelta.y + 207);
             }
         }

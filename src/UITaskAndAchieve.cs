@@ -136,9 +136,9 @@ public class UITaskAndAchieve: MonoBehaviour
             TutorialController.Instance.EnableCanvas(false);
             TaskListItem anchorItem = null;
             foreach(var item in taskListItems) {
+                // Hidden slots hold no task of today's list.
+                if(!item.gameObject.activeSelf) continue;
                 var achievement = item.task;
-                // Every slot's task is read here, so each slot needs a task assigned, even the
-                // hidden ones.
                 if(achievement.accomplished && !achievement.rewarded) {
                     anchorItem = item;
                     break;
@@ -209,6 +209,10 @@ public class UITaskAndAchieve: MonoBehaviour
         int addGem = achievement.GetAwardGem();
         DLSingleton<AchievementController>.Instance.OnCollectAward(achievement);
         this.RefreshAchieveItem(item);
+        if (addGold > 0)
+        {
+            SaveData.GOLD.AddGold((uint)addGold, true, true);
+        }
         if (addGem > 0)
         {
             int n = SaveData.GEM.VALUE + addGem;
@@ -292,8 +296,8 @@ public class UITaskAndAchieve: MonoBehaviour
         }
         item.descLabel.text = descStr;
 
-        // AddListener runs on every refresh, so a button refreshed again after a click gets one
-        // more handler; extra calls are stopped by the rewarded check.
+        // The listener of an earlier refresh is dropped, so one click collects one phase.
+        item.rewardButton.onClick.RemoveAllListeners();
         item.rewardButton.onClick.AddListener(()=> {
             this.OnClickCollect(item);
         });

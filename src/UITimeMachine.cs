@@ -48,7 +48,7 @@ public class UITimeMachine : MonoBehaviour
 
     void OnClickedLeaptThroughTime_Listener()
     {
-        if(TutorialController.Instance.StartedPhase == 1000)
+        if(null != TutorialController.Instance && TutorialController.Instance.StartedPhase == 1000)
         {
             ScrollRect scollrectRT = leaptThroughTimeButton.GetComponentInParent<ScrollRect>();
             if(null != scollrectRT)

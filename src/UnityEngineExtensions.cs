@@ -8,9 +8,7 @@ public static class UnityEngineExtensions
     public static T GetOrAddComponent<T>(this GameObject gameObject) where T : Component
     {
         T component = gameObject.GetComponent<T>();
-        // The cast to object compares the bare reference and bypasses Unity's == overload, which
-        // AddComponentIfAbsence uses.
-        if (null == (object)component)
+        if (null == component)
         {
             component = gameObject.AddComponent<T>();
         }

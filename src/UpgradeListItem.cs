@@ -419,6 +419,7 @@ public class UpgradeListItem : MonoBehaviour
         }
         else
         {
+            progressBar.gameObject.SetActive(true);
             cubeCreaterTipText.gameObject.SetActive(false);
             cubeCreaterLevelText.gameObject.SetActive(false);
         }

@@ -66,8 +66,14 @@ namespace UnityEngine
     {
         public AudioClip clip;
 
+        /// <summary>
+        /// Set by Play and Pause; read by tests.
+        /// </summary>
+        public bool isPlaying { get; private set; }
+
         public void Play()
         {
+            isPlaying = true;
             if (clip != null)
             {
                 Console.WriteLine("[sound] " + clip.name);
@@ -76,6 +82,7 @@ namespace UnityEngine
 
         public void Pause()
         {
+            isPlaying = false;
         }
     }
 }

@@ -24,6 +24,11 @@ namespace UnityEngine.Events
             calls.RemoveAll(c => c.Equals(call));
         }
 
+        public void RemoveAllListeners()
+        {
+            calls.Clear();
+        }
+
         /// <summary>
         /// Listeners added or removed while invoking take effect from the next Invoke.
         /// </summary>

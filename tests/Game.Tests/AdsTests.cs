@@ -167,6 +167,8 @@ namespace Game.Tests
                 Host.Do("wait 1");
                 Assert.Equal(0, SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE);
                 Assert.Equal(0, Counter("exwatchad"));
+                // The music paused for the ad plays again.
+                Assert.True(DoozyUI.UIManager.MusicAudioSource.isPlaying);
             });
         }
 

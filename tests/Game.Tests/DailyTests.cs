@@ -81,14 +81,21 @@ quit");
                 Assert.Equal(SaveData.GetInt("exmonster_kills"), Controller.FindAchievement(1).progressNum);
 
                 // The cheat's 10,000,000 gold accomplish "collect gold" (13th in the list) in all five phases.
+                // A definition with a gold award pays it too.
                 const string item = Tasks + "listView/Viewport/Content/AchieveListItem(Clone)[13]/";
+                Controller.FindAchievement(13).acDef.goldAward = 100;
                 Play("tap " + TaskButton + "\nwait 1");
                 Assert.Equal("Collect", Scripts.TextAt(item + "rewardButton/Text"));
+                uint gold = SaveData.GOLD.GetGold();
                 Host.Do("tap " + item + "rewardButton");
                 Assert.Equal(10, SaveData.GEM.VALUE);
+                Assert.Equal(gold + 100, SaveData.GOLD.GetGold());
                 Assert.Equal(2, SaveData.GetAchievementPhase(13));
                 Assert.EndsWith("Step-2", Scripts.TextAt(item + "descLabel"));
-                for (int i = 0; i < 5; i++)
+                // Each tap collects one phase, though the next ones are already reached.
+                Host.Do("tap " + item + "rewardButton");
+                Assert.Equal(20, SaveData.GEM.VALUE);
+                for (int i = 0; i < 4; i++)
                 {
                     Host.Do("tap " + item + "rewardButton");
                 }

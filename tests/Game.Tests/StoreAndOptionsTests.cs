@@ -96,6 +96,10 @@ namespace Game.Tests
                 Assert.StartsWith("00:59:5", Scripts.TextAt(Store + "flushCardShopTimerText"));
                 Assert.True(Scripts.Shown(Store + "noCardShop") && Scripts.Shown(Store + "cardShop") && Scripts.Shown(Store + "gemsShopAD"));
                 Assert.False(Scripts.Shown(Store + "boxesShop") || Scripts.Shown(Store + "gemsShop"));
+                // The list takes the hidden premium container's room once, not again on the next opening.
+                float height = Host.Find(Store + "listView").GetComponent<RectTransform>().sizeDelta.y;
+                Tap(Buttons + "mainWindowCloseButton", Buttons + "shopButton");
+                Assert.Equal(height, Host.Find(Store + "listView").GetComponent<RectTransform>().sizeDelta.y);
                 Host.Do("quit");
             });
             Fresh.Restart(() =>

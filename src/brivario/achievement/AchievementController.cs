@@ -595,6 +595,8 @@ namespace brivario.achievement {
 				}
 				SaveData.SetIntArray(8913, tks);
 				SaveData.SetIntArray(8914, tksState);
+				// A new draw starts the day's free UFO count again; a load from save keeps it.
+				SaveData.FREE_UFO_AMOUNT_PER_DAY.VALUE = 0;
 
 				// reset save key if exist
 				foreach(Task ta in dailyTaskes) {
@@ -619,9 +621,6 @@ namespace brivario.achievement {
 			}
 
 			dailyTaskInited = true;
-			// This runs on every pass that is not the fast path: a load from save, a new draw, or
-			// the first initialisation.
-			SaveData.FREE_UFO_AMOUNT_PER_DAY.VALUE = 0;
 		}
 
 		public void ReplaceInvisibleTask() {
@@ -828,7 +827,7 @@ namespace brivario.achievement {
 				ac.accomplished = false;
 				UpdateAchievementState(ac);
 				int state = 0;
-				if(ac.accomplished) {
+				if(ac.progressNum >= ac.GetMaxProgress()) {
 					state |= 2;
 				}
 				SaveData.SetAchievementState(ac.acDef.id, state);
@@ -982,8 +981,7 @@ namespace brivario.achievement {
                 default:
                     return;
             }
-            // The counter is long but is narrowed to int here.
-            ac.progressNum = (int)num;
+            ac.progressNum = num;
         }
 
         void InitCardCollect(Achievement ac) {

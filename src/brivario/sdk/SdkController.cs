@@ -228,7 +228,11 @@ namespace brivario.sdk
                 // ShowAd, so they reflect the current show, or null after CancelCurrAdShow.
                 adEvent.payload = currAdPayload_;
                 adEvent.adTag = currAdTag_;
-                adEventListener(adEvent);
+                // Every listener may have unsubscribed since the event was queued.
+                if (null != adEventListener)
+                {
+                    adEventListener(adEvent);
+                }
             });
         }
 
