@@ -292,7 +292,7 @@ public class AdsManager : DLSingleton<AdsManager>
 			//打开老方案，即只有false了免费炸弹时才不免费提供炸弹
 			if (forceFreeUFO ||
                 ((yyy <= ufo_free_amount_per_day && SaveData.LOST_COUNT_FOR_UFO.VALUE > UnityEngine.Random.Range(1, 10))
-                || SaveData.GetInt("exclickufo", 0) < 1
+                || SaveData.GetInt(SaveData.KEY_CLICK_UFO, 0) < 1
                 )
                 )
             {
@@ -567,8 +567,8 @@ public class AdsManager : DLSingleton<AdsManager>
     {
         // Counts all completed rewarded ads in save data and broadcasts the new total as a game
         // event.
-        int ads_count = SaveData.GetInt("exwatchad", 0) + 1;
-        SaveData.SetInt("exwatchad", ads_count);
+        int ads_count = SaveData.GetInt(SaveData.KEY_WATCH_AD, 0) + 1;
+        SaveData.SetInt(SaveData.KEY_WATCH_AD, ads_count);
         Messenger<string, int>.Broadcast("game-event-0", "watch-ad", ads_count);
     }
 }

@@ -206,13 +206,13 @@ public class GameManager : DLSingleton<GameManager>
 
         // Keys 8919 and 8920 record the gold and gem totals the first time the scene loads, and
         // are never overwritten afterwards.
-        if (!SaveData.ContainsData (8919)) {
+        if (!SaveData.ContainsData (SaveData.IKEY_GOLD_SUM)) {
 			long currGold = SaveData.GOLD.GetGold ();
-			SaveData.SetLong (8919, currGold);
+			SaveData.SetLong (SaveData.IKEY_GOLD_SUM, currGold);
 		}
-		if (!SaveData.ContainsData (8920)) {
+		if (!SaveData.ContainsData (SaveData.IKEY_GEM_SUM)) {
 			long currGem = SaveData.GEM.VALUE;
-			SaveData.SetLong (8920, currGem);
+			SaveData.SetLong (SaveData.IKEY_GEM_SUM, currGem);
 		}
 
         // Containers from an earlier load are destroyed before new ones are made, so a reload does
@@ -363,11 +363,11 @@ public class GameManager : DLSingleton<GameManager>
                 CheckPremiumBonus();
                 AchievementController.Instance.InitAchievements();
 
-                int taskTutorPhase = SaveData.GetInt(8921, 0);
+                int taskTutorPhase = SaveData.GetInt(SaveData.IKEY_TASK_TUTORIAL, 0);
                 missionLevel = SaveData.MISSION_LEVEL.VALUE;
                 // The task tutorial starts only if key 8921 has not recorded progress and mission
                 // level is above 18.
-                if (taskTutorPhase <= 0 && missionLevel > 18)
+                if (taskTutorPhase <= 0 && missionLevel > GameSettings.TASK_TUTORIAL_START_LEVEL)
                 {
                     TutorialController.Instance.TryStartTaskTutor();
                 }
