@@ -121,20 +121,20 @@ public class AdsManager : DLSingleton<AdsManager>
             case brivario.sdk.AdType.Rewarded:
                 if (brivario.sdk.AdEventType.Completed == adEvent.evtType)
                 {
-                    ShowAdPayload val = (ShowAdPayload)adEvent.payload;
+                    ShowAdPayload payload = (ShowAdPayload)adEvent.payload;
                     OnWatchAd();
                     // The caller's callback runs only after a Completed rewarded event, so rewards
                     // are never given for a skipped or failed ad.
-                    val.adFinishCallback_(val.adPid_);
+                    payload.adFinishCallback_(payload.adPid_);
                 }
                 else if (brivario.sdk.AdEventType.Closed == adEvent.evtType)
                 {
-                    ShowAdPayload val = (ShowAdPayload)adEvent.payload;
+                    ShowAdPayload payload = (ShowAdPayload)adEvent.payload;
                     // Music is resumed when the ad closes, completed or not, and only if it was
                     // playing when the ad began. This matches the pause done in
                     // SHOW_REWARD_VIDEO, and the flag travels in the payload so each ad keeps its
                     // own value.
-                    if (val.musicWasOn_ && null != UIManager.MusicAudioSource)
+                    if (payload.musicWasOn_ && null != UIManager.MusicAudioSource)
                     {
                         UIManager.MusicAudioSource.Play();
                     }
@@ -244,12 +244,12 @@ public class AdsManager : DLSingleton<AdsManager>
 			if (SaveData.LOST_COUNT_FOR_UFO.VALUE > 0) {
 				// Recent losses shorten the wait by 1/count, floored at 0.3. Example: 2 losses
 				// halve 400 to 200; 5 or more losses give 0.3, so 400 becomes 120.
-				float adddiv = (1f/(float)SaveData.LOST_COUNT_FOR_UFO.VALUE);
-				adddiv = Mathf.Clamp01 (adddiv);
-				if (adddiv < 0.3f) {
-					adddiv = 0.3f;
+				float scale = (1f/SaveData.LOST_COUNT_FOR_UFO.VALUE);
+				scale = Mathf.Clamp01 (scale);
+				if (scale < 0.3f) {
+					scale = 0.3f;
 				}
-				nextUFOTime = (int)((float)nextUFOTime * adddiv);
+				nextUFOTime = (int)(nextUFOTime * scale);
 			}
 			// Keeps the wait at 10 ticks or more, so a UFO cannot appear on every tick even after
 			// halving or scaling.
@@ -266,7 +266,7 @@ public class AdsManager : DLSingleton<AdsManager>
 		//如果玩家还没有 任何起死回生 一次性消耗 类道具， 并且过了游戏第一个月（30级，启动后约 ）
 		if (SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE == 0 
 			&& SaveData.MISSION_LEVEL.VALUE < 30 
-			&& forceFreeUFO == false 
+			&& !forceFreeUFO 
 			&& SaveData.LOST_COUNT_FOR_UFO.VALUE > 0
 		) {
 			if (UFOAdTimer > 60) {
@@ -287,11 +287,11 @@ public class AdsManager : DLSingleton<AdsManager>
 			freeUFO = false;
 
 			//播放UFO动画
-			int yyy = SaveData.FREE_UFO_AMOUNT_PER_DAY.VALUE;
+			int freeUFOCount = SaveData.FREE_UFO_AMOUNT_PER_DAY.VALUE;
 			//----- for 适合广告 和 添加给玩家 一道具------------------------
 			//打开老方案，即只有false了免费炸弹时才不免费提供炸弹
 			if (forceFreeUFO ||
-                ((yyy <= ufo_free_amount_per_day && SaveData.LOST_COUNT_FOR_UFO.VALUE > UnityEngine.Random.Range(1, 10))
+                ((freeUFOCount <= ufo_free_amount_per_day && SaveData.LOST_COUNT_FOR_UFO.VALUE > UnityEngine.Random.Range(1, 10))
                 || SaveData.GetInt(SaveData.KEY_CLICK_UFO, 0) < 1
                 )
                 )
@@ -351,18 +351,18 @@ public class AdsManager : DLSingleton<AdsManager>
 
             //--正常UFO动画
 
-            int loopCount1 = 2;
-			float eachLoopTime1 = 6f;
-			float turnAroundTime1 = 2.2f;
-			float turnAroundPosX1 = 9.5f;
-			float startAndEndPosX1 = 20f;
+            int loopCount = 2;
+			float eachLoopTime = 6f;
+			float turnAroundTime = 2.2f;
+			float turnAroundPosX = 9.5f;
+			float startAndEndPosX = 20f;
 
 			// The UFO flies higher when DLUtils.IsDonkeyFace is set.
 			float posY = (DLUtils.IsDonkeyFace ? 8.5f : 7f);
 			float comeAndGoBackTime = 8.5f;
 
-			var tmpObj = Resources.Load<GameObject>(GameSettings.RES_UFO);
-			UFO = (Instantiate<GameObject>(tmpObj,new Vector3(startAndEndPosX1,posY,22),Quaternion.identity) as GameObject).GetComponent<Transform>();
+			var ufoPrefab = Resources.Load<GameObject>(GameSettings.RES_UFO);
+			UFO = Instantiate<GameObject>(ufoPrefab,new Vector3(startAndEndPosX,posY,22),Quaternion.identity).GetComponent<Transform>();
 
             var cardIconRoot = UFO.Find("CardIcon3D");
             // The 3D card icon is shown only on Card UFOs. A prefab without that child is allowed.
@@ -375,15 +375,15 @@ public class AdsManager : DLSingleton<AdsManager>
             // Flight path: glide from x=20 to -9.5, turn, sway between ±9.5 twice with a yoyo
             // while turning each step, then fly back out to x=20 and destroy itself.
             // SetUpdate(false) keeps these tweens on scaled time, so they stop during pause.
-            UFO.DOMoveX (-turnAroundPosX1,comeAndGoBackTime).SetUpdate (false).SetEase (Ease.OutSine).OnComplete(delegate() {
-				UFO.DOLocalRotate(new Vector3(0,-90,0), turnAroundTime1, RotateMode.Fast).SetUpdate (false).SetEase (Ease.OutQuint);
+            UFO.DOMoveX (-turnAroundPosX,comeAndGoBackTime).SetUpdate (false).SetEase (Ease.OutSine).OnComplete(delegate() {
+				UFO.DOLocalRotate(new Vector3(0,-90,0), turnAroundTime, RotateMode.Fast).SetUpdate (false).SetEase (Ease.OutQuint);
 				bool direction = true;
-				UFO.DOMoveX (turnAroundPosX1,eachLoopTime1).SetUpdate (false).SetLoops (loopCount1, LoopType.Yoyo).SetEase (Ease.OutQuint).OnStepComplete(
+				UFO.DOMoveX (turnAroundPosX,eachLoopTime).SetUpdate (false).SetLoops (loopCount, LoopType.Yoyo).SetEase (Ease.OutQuint).OnStepComplete(
 					delegate {
-						UFO.DOLocalRotate(new Vector3(0,direction ? 0 : -90,0), turnAroundTime1, RotateMode.Fast).SetUpdate (false).SetEase (Ease.OutQuint);
+						UFO.DOLocalRotate(new Vector3(0,direction ? 0 : -90,0), turnAroundTime, RotateMode.Fast).SetUpdate (false).SetEase (Ease.OutQuint);
 						direction = !direction;
 					}).OnComplete(delegate() {
-						UFO.DOMoveX (startAndEndPosX1,comeAndGoBackTime).SetUpdate (false).SetEase (Ease.InSine).OnComplete(DestroyUFO);
+						UFO.DOMoveX (startAndEndPosX,comeAndGoBackTime).SetUpdate (false).SetEase (Ease.InSine).OnComplete(DestroyUFO);
 				});
 			});
 		}
@@ -537,20 +537,20 @@ public class AdsManager : DLSingleton<AdsManager>
 	{
 		const int minTimeCheck = 60;
 		int interval = minTimeCheck * 10; //默认为10分钟
-		const string username = "RemoteUpdateInterval";
+		const string intervalKey = "RemoteUpdateInterval";
 		// The interval is read from the server only after a real server update, and it never drops
 		// below 60 seconds. Each callback schedules the next ForceUpdate, which keeps the refresh
 		// loop running. Without a server update it retries after 60 seconds.
 		if(wasUpdatedFromServer) {
-			if(RemoteSettings.HasKey(username)) {
-				interval = RemoteSettings.GetInt(username);
+			if(RemoteSettings.HasKey(intervalKey)) {
+				interval = RemoteSettings.GetInt(intervalKey);
 			}
 		}
 		if(interval < minTimeCheck) {
 			interval = minTimeCheck;
 		}
 		//否则第一次启动时即为  mintimeCheck,
-		float delay = wasUpdatedFromServer ? ((float) interval) : ((float) minTimeCheck);
+		float delay = wasUpdatedFromServer ? interval : minTimeCheck;
 		DOVirtual.DelayedCall(delay, delegate {
 			UnityEngine.RemoteSettings.ForceUpdate();
 		});											   
