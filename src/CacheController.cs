@@ -65,9 +65,9 @@ public class CacheController : DLSingleton<CacheController>
             foreach (KeyValuePair<int, NoOrderArray<CacheEntry>> pair in prefabCaches_)
             {
                 NoOrderArray<CacheEntry> entries = pair.Value;
-                int num = entries.Count;
+                int count = entries.Count;
                 int i = 0;
-                while (i < num)
+                while (i < count)
                 {
                     CacheEntry entry = entries[i];
                     entry.idleTimer += 1;
@@ -75,7 +75,7 @@ public class CacheController : DLSingleton<CacheController>
                     {
                         Destroy(entry.gameObject);
                         entries.RemoveAtIndex(i);
-                        num--;
+                        count--;
                     }
                     else
                     {
@@ -111,27 +111,27 @@ public class CacheController : DLSingleton<CacheController>
     {
         // Pending, active and pooled objects are all destroyed, so any reference a caller still
         // holds becomes a destroyed object.
-        int num = reclaimPending_.Count;
-        for (int i = 0; i < num; i++)
+        int count = reclaimPending_.Count;
+        for (int i = 0; i < count; i++)
         {
             Destroy(reclaimPending_[i].instance);
         }
-        if (num > 0)
+        if (count > 0)
         {
             reclaimPending_ = new NoOrderArray<PrefabCache>();
         }
-        num = instances_.Count;
-        for (int i = 0; i < num; i++)
+        count = instances_.Count;
+        for (int i = 0; i < count; i++)
         {
             Destroy(instances_[i].gameObject);
         }
-        if (num > 0)
+        if (count > 0)
         {
             instances_ = new NoOrderArray<ActiveInstance>();
         }
         foreach (NoOrderArray<CacheEntry> entries in prefabCaches_.Values)
         {
-            for (int i = 0, num3 = entries.Count; i < num3; i++)
+            for (int i = 0, entryCount = entries.Count; i < entryCount; i++)
             {
                 Destroy(entries[i].gameObject);
             }
@@ -149,54 +149,54 @@ public class CacheController : DLSingleton<CacheController>
         {
             return Object.Instantiate(origin, position, rotation, parent);
         }
-        GameObject gameObject = null;
+        GameObject instance = null;
         if (prefabCaches_.TryGetValue(origin.GetInstanceID(), out NoOrderArray<CacheEntry> entries) && entries.Count > 0)
         {
-            gameObject = entries[0].gameObject;
+            instance = entries[0].gameObject;
             entries.RemoveAtIndex(0);
         }
-        if (null == gameObject)
+        if (null == instance)
         {
-            gameObject = Instantiate(origin, position, rotation, parent);
+            instance = Instantiate(origin, position, rotation, parent);
         }
         else
         {
-            gameObject.SetActive(true);
+            instance.SetActive(true);
             if (null != parent)
             {
                 // SetParent with worldPositionStays false, then the world position and rotation
                 // are set explicitly. A null parent keeps whatever parent the pooled object last
                 // had.
-                gameObject.transform.SetParent(parent, false);
+                instance.transform.SetParent(parent, false);
             }
-            gameObject.transform.position = position;
-            gameObject.transform.rotation = rotation;
+            instance.transform.position = position;
+            instance.transform.rotation = rotation;
         }
         ActiveInstance ai = new ActiveInstance();
-        ai.gameObject = gameObject;
+        ai.gameObject = instance;
         ai.instanceId = origin.GetInstanceID();
         ai.cacheTag = cacheTag;
         instances_.Add(ai);
-        return gameObject;
+        return instance;
     }
 
-    public void ReclaimInstance(GameObject gameObject)
+    public void ReclaimInstance(GameObject instance)
     {
         if (!enableCache_)
         {
-            Destroy(gameObject);
+            Destroy(instance);
             return;
         }
-        ActiveInstance ai = GetActiveInstance(gameObject);
+        ActiveInstance ai = GetActiveInstance(instance);
         // Objects this cache did not create are ignored and left alive.
         if (ai == null)
         {
             return;
         }
         // An object already waiting for ReclaimLoop is queued once only.
-        for (int i = 0, num = reclaimPending_.Count; i < num; i++)
+        for (int i = 0, count = reclaimPending_.Count; i < count; i++)
         {
-            if (reclaimPending_[i].instance == gameObject)
+            if (reclaimPending_[i].instance == instance)
             {
                 return;
             }
@@ -205,13 +205,13 @@ public class CacheController : DLSingleton<CacheController>
         // limit is checked again in ReclaimLoop.
         if (prefabCaches_.TryGetValue(ai.instanceId, out NoOrderArray<CacheEntry> entries) && entries.Count >= GetCacheLimit(ai.cacheTag))
         {
-            RemoveInstance(gameObject);
-            Destroy(gameObject);
+            RemoveInstance(instance);
+            Destroy(instance);
             return;
         }
-        gameObject.SetActive(false);
+        instance.SetActive(false);
         PrefabCache pc = new PrefabCache();
-        pc.instance = gameObject;
+        pc.instance = instance;
         reclaimPending_.Add(pc);
         // Only one ReclaimLoop runs at a time; the flag is cleared when the loop ends.
         if (!reclaimStarted_)
@@ -238,11 +238,11 @@ public class CacheController : DLSingleton<CacheController>
 
     private void RemoveInstance(GameObject go)
     {
-        for (int i = instances_.Count, j = 0; j < i; j++)
+        for (int i = 0, count = instances_.Count; i < count; i++)
         {
-            if (instances_[j].gameObject == go)
+            if (instances_[i].gameObject == go)
             {
-                instances_.RemoveAtIndex(j);
+                instances_.RemoveAtIndex(i);
                 return;
             }
         }
@@ -250,11 +250,11 @@ public class CacheController : DLSingleton<CacheController>
 
     private void RemoveInstance(ActiveInstance ai)
     {
-        for (int i = instances_.Count, j = 0; j < i; j++)
+        for (int i = 0, count = instances_.Count; i < count; i++)
         {
-            if (instances_[j] == ai)
+            if (instances_[i] == ai)
             {
-                instances_.RemoveAtIndex(j);
+                instances_.RemoveAtIndex(i);
                 return;
             }
         }
@@ -262,11 +262,11 @@ public class CacheController : DLSingleton<CacheController>
 
     private ActiveInstance GetActiveInstance(GameObject go)
     {
-        for (int i = instances_.Count, j = 0; j < i; j++)
+        for (int i = 0, count = instances_.Count; i < count; i++)
         {
-            if (instances_[j].gameObject == go)
+            if (instances_[i].gameObject == go)
             {
-                return instances_[j];
+                return instances_[i];
             }
         }
         return null;
