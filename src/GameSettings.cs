@@ -204,11 +204,10 @@ public class GameSettings
 		{
 			value += System.Convert.ToUInt32(UnityEngine.Random.Range(0, value / 5 + 1));
 		}
-		double value2 = value;
-		double num = (double)CARDS_ADDITION(CardsData.CardType.CoinDropRate) / 100.0;
+		double coinDropRate = CARDS_ADDITION(CardsData.CardType.CoinDropRate) / 100.0;
 		// The card bonus percent applies after the random extra and is rounded up. At 10% on 41,
 		// the result is 41+5=46.
-		value += System.Convert.ToUInt32(System.Math.Ceiling((double)value2 * num));
+		value += System.Convert.ToUInt32(System.Math.Ceiling(value * coinDropRate));
 		return value;
 	}
 
@@ -315,12 +314,12 @@ public class GameSettings
 				// A random entry picks the card type. Its quality is then replaced by the rolled
 				// quality.
 				cardData = DLSingleton<DataManager>.Instance.CardsData.m_Data[UnityEngine.Random.Range(0, DLSingleton<DataManager>.Instance.CardsData.m_Data.Length)];
-				int temp = (int)GET_RANDOM_CARD_QUALITY(rate_value.Item1, rate_value.Item2, rate_value.Item3);
-				int original = (int)cardData.quality;
+				int rolledQuality = (int)GET_RANDOM_CARD_QUALITY(rate_value.Item1, rate_value.Item2, rate_value.Item3);
+				int pickedQuality = (int)cardData.quality;
 				// This works only while m_Data keeps each type's qualities next to each other,
 				// ordered by the Quality enum values. The index offset is the rolled quality minus
 				// the picked entry's quality.
-				int n = System.Array.IndexOf(DLSingleton<DataManager>.Instance.CardsData.m_Data, cardData) + temp - original;
+				int n = System.Array.IndexOf(DLSingleton<DataManager>.Instance.CardsData.m_Data, cardData) + rolledQuality - pickedQuality;
 				cardData = DLSingleton<DataManager>.Instance.CardsData.m_Data[n];
 				if (adsProduct && cardData.quality == CardsData.Quality.Legendary)
 				{
@@ -510,13 +509,13 @@ public class GameSettings
             // to 50%. It is then multiplied by 4.
             if (SaveData.MISSION_LEVEL.VALUE >= GET_NEXT_LEAPT_THROUGH_TIME_LEVEL(numberOfLeaptThroughTime))
             {
-                double cardPowerValue = 0.5;
-                double v = SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE * 0.1;
-                if (v > cardPowerValue)
+                double maxLeapBonus = 0.5;
+                double leapBonus = SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE * 0.1;
+                if (leapBonus > maxLeapBonus)
                 {
-                    v = cardPowerValue;
+                    leapBonus = maxLeapBonus;
                 }
-                value += value * v;
+                value += value * leapBonus;
             }
             return value * 4;
         }
@@ -532,10 +531,10 @@ public class GameSettings
     /// </summary>
     public static uint BUY_CUBE_PRICE(int cubeLevel)
 	{
-		float value = 2.0f;
-		uint ori = 4;
+		float exponent = 2.0f;
+		uint original = 4;
 		// Price = level² * 4, so level 5 costs 100.
-		return System.Convert.ToUInt32(Mathf.Pow(cubeLevel, value) * ori);
+		return System.Convert.ToUInt32(Mathf.Pow(cubeLevel, exponent) * original);
 	}
 
     /// <summary>
@@ -554,8 +553,7 @@ public class GameSettings
     /// </summary>
     public static uint UPGRADE_PRICE(UpgradeData.UpgradeDataType type)
 	{
-		float value;
-		value = 2f;
+		float exponent = 2f;
 		int level = SaveData.GET_UPGRADES_LEVEL(type);
 		uint original = 0;
 		uint basicCrystalPrice = 25;
@@ -565,7 +563,7 @@ public class GameSettings
 		case UpgradeData.UpgradeDataType.CubeCrater:
 			// The cube creator price grows with the cube of its level. The crystals use the
 			// square, with 25 added to their base price.
-			value = 3f;
+			exponent = 3f;
 			original = DLSingleton<DataManager>.Instance.UpgradeData.m_Data[0].basePrice;
 			percent = (double)CARDS_ADDITION(CardsData.CardType.CubeCreaterUpgradeDiscount) / 100.0;
 			break;
@@ -587,7 +585,7 @@ public class GameSettings
 			break;
 		}
 		// A type not handled in the switch keeps original 0, so its price is 0.
-		uint real_original_value = System.Convert.ToUInt32(Mathf.Pow(level, value) * original);
+		uint real_original_value = System.Convert.ToUInt32(Mathf.Pow(level, exponent) * original);
 		// The discount is cut to a whole number before it is subtracted. At 10% on 1005, the
 		// result is 1005-100=905.
 		return real_original_value - (uint)((real_original_value) * percent);
@@ -647,7 +645,7 @@ public class GameSettings
 		// The multiplier starts at 1 and adds the bonus of every key point reached.
 		uint rtn = 1;
 		UpgradeData.Data upgradeData = null;
-		int endIndex;
+		int maxLevel;
 		do
 		{
 			int keyPointsIndex = UPGRADE_ADDITION_INDEX(type, level);
@@ -663,10 +661,10 @@ public class GameSettings
 				}
 			}
 			upgradeData = DLSingleton<DataManager>.Instance.UpgradeData.m_Data[(int)type - 1];
-			endIndex = upgradeData.maxLevel;
+			maxLevel = upgradeData.maxLevel;
 			// Each pass takes maxLevel off the level. A level above maxLevel runs another pass and
 			// adds the bonuses again.
-			level -= endIndex;
+			level -= maxLevel;
 		}
 		while (level > 0);
 		return rtn;
