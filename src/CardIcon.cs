@@ -68,7 +68,7 @@ public class CardIcon : MonoBehaviour
         });
     }
 
-    public void SwithcAdditionTextVisible(bool visible)
+    public void SwitchAdditionTextVisible(bool visible)
     {
         additionText.gameObject.SetActive(visible);
     }

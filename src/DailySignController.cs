@@ -178,12 +178,12 @@ public class DailySignController : DLSingleton<DailySignController>
     }
 
     /// <summary>
-    /// Claims today. Returns 0 on success with delta set to the bonus option chosen for today (0
+    /// Claims today. Returns 0 on success with option set to the bonus option chosen for today (0
     /// when none was chosen); 1 when check-in is not enabled, 2 when today is already claimed.
     /// </summary>
-    public int Signup(out int delta)
+    public int Signup(out int option)
     {
-        delta = 0;
+        option = 0;
         if (!IsCheckInEnabled())
         {
             return 1;
@@ -194,7 +194,7 @@ public class DailySignController : DLSingleton<DailySignController>
             return 2;
         }
         state[IDX_CHECKED + day - 1] = 1;
-        delta = state[IDX_OPTION + day - 1];
+        option = state[IDX_OPTION + day - 1];
         return 0;
     }
 

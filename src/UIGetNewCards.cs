@@ -267,7 +267,7 @@ public class UIGetNewCards : MonoBehaviour
 
                 // Second tap files the card into its own container in the scroll view, then steps
                 // to the next card.
-                currentCardIcon.SwithcAdditionTextVisible(false);
+                currentCardIcon.SwitchAdditionTextVisible(false);
 
                 currentCardIcon.GetComponent<RectTransform>().SetParent(currentCardContainer.GetComponent<RectTransform>());
                 currentCardIcon.GetComponent<RectTransform>().DOScale(Vector3.one, 0.7f).SetUpdate(true);
