@@ -307,18 +307,18 @@ public class AdsManager : DLSingleton<AdsManager>
             currentUFOAdType = AdsType.Coin; //初始时强制设置为Coin
             if (freeUFO)
             {
-				int randomOfCoinOrGem = UnityEngine.Random.Range (0,100);
+				int boostRoll = UnityEngine.Random.Range (0,100);
 				// Both branches read a boost's remaining time and the matching icon, so a free UFO
 				// only offers a boost whose icon is showing. The roll is 0..99: above 80 gives
 				// about 19% AttackX2, otherwise above 60 gives about 20% CoinX2, and the rest is
 				// Coin.
-				if (SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE < 1 && randomOfCoinOrGem > 80 &&
+				if (SaveData.ADS_DOUBLE_ATTACK_TIME.VALUE < 1 && boostRoll > 80 &&
                     PlayerController.Instance.ui_attackx2_icon.activeInHierarchy)
                 {
                     currentUFOAdType = AdsType.AttackX2;
                 }
 				else
-				if (SaveData.ADS_DOUBLE_COIN_TIME.VALUE < 1 && randomOfCoinOrGem > 60 &&
+				if (SaveData.ADS_DOUBLE_COIN_TIME.VALUE < 1 && boostRoll > 60 &&
                     PlayerController.Instance.ui_coinx2_icon.activeInHierarchy)
                 {
                     currentUFOAdType = AdsType.CoinX2;

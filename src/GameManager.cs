@@ -240,28 +240,28 @@ public class GameManager : DLSingleton<GameManager>
         Transform enemysContainer = GameObject.FindGameObjectWithTag(GameSettings.TAG_ENEMY_CONTAINER).GetComponent<Transform>();
         Transform mergePlaneCenterPoint = GameObject.FindGameObjectWithTag(GameSettings.TAG_MERGE_PLANE_CENTER_POINT).GetComponent<Transform>();
 
-        List<Transform> tmpTList = new List<Transform>();
+        List<Transform> slots = new List<Transform>();
 
-        GameObject.FindGameObjectWithTag(GameSettings.TAG_CONTAINER_ON_MERGE).GetComponentsInChildren<Transform>(tmpTList);
+        GameObject.FindGameObjectWithTag(GameSettings.TAG_CONTAINER_ON_MERGE).GetComponentsInChildren<Transform>(slots);
         // GetComponentsInChildren also returns the parent itself, so it is removed to leave only
         // the slot children.
-        tmpTList.Remove(GameObject.FindGameObjectWithTag(GameSettings.TAG_CONTAINER_ON_MERGE).transform);
+        slots.Remove(GameObject.FindGameObjectWithTag(GameSettings.TAG_CONTAINER_ON_MERGE).transform);
         List<CubeContainer> containerOnMerge = new List<CubeContainer>();
-        foreach (Transform t in tmpTList)
+        foreach (Transform t in slots)
         {
             containerOnMerge.Add(t.gameObject.AddComponent<ContainerOnMerge>());
         }
 
         // This refills the same list; GetComponentsInChildren clears it before adding.
-        GameObject.FindGameObjectWithTag(GameSettings.TAG_CONTAINER_ON_TURRET).GetComponentsInChildren<Transform>(tmpTList);
-        tmpTList.Remove(GameObject.FindGameObjectWithTag(GameSettings.TAG_CONTAINER_ON_TURRET).transform);
+        GameObject.FindGameObjectWithTag(GameSettings.TAG_CONTAINER_ON_TURRET).GetComponentsInChildren<Transform>(slots);
+        slots.Remove(GameObject.FindGameObjectWithTag(GameSettings.TAG_CONTAINER_ON_TURRET).transform);
         List<CubeContainer> containerOnTurret = new List<CubeContainer>();
-        foreach (Transform t in tmpTList)
+        foreach (Transform t in slots)
         {
             containerOnTurret.Add(t.gameObject.AddComponent<ContainerOnTurret>());
         }
-        tmpTList.Clear();
-        tmpTList = null;
+        slots.Clear();
+        slots = null;
 
         Transform ashcanT = GameObject.FindGameObjectWithTag(GameSettings.TAG_CONTAINER_ON_ASHCAN).GetComponent<Transform>();
         ContainerOnAshcan ashcan = ashcanT.gameObject.AddComponent<ContainerOnAshcan>();
@@ -299,11 +299,11 @@ public class GameManager : DLSingleton<GameManager>
                     int dataTotal = SaveData.CARD.LOAD(data.type, data.quality, false);
                     if (dataTotal > 0)
                     {
-                        CardsData.Data tmpData = CardsData.GetCopy(data, dataTotal);
+                        CardsData.Data card = CardsData.GetCopy(data, dataTotal);
                         // Cards held after a time leap are cleared from the save and shown to the
                         // player as newly gained cards.
-                        SaveData.CARD.CLEAN_BACK_CARD(tmpData);
-                        gotCards.Add(tmpData);
+                        SaveData.CARD.CLEAN_BACK_CARD(card);
+                        gotCards.Add(card);
                     }
                 }
                 SaveData.IS_LEAPTING_THROUGH_TIME.VALUE = false;
