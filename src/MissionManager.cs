@@ -312,20 +312,20 @@ public class MissionManager
         // An enemy that is both elite and boss is counted only as an elite kill.
         if (enemy.IsElite)
         {
-            int totalCount = SaveData.GetInt("exelite_kills", 0) + 1;
-            SaveData.SetInt("exelite_kills", totalCount);
+            int totalCount = SaveData.GetInt(SaveData.KEY_ELITE_KILLS, 0) + 1;
+            SaveData.SetInt(SaveData.KEY_ELITE_KILLS, totalCount);
             Messenger<string, int, int>.Broadcast("g-kill-event", "elite", totalCount, 1);
         }
         else if (enemy.IsBoss)
         {
-            int totalCount = SaveData.GetInt("exboss_kills", 0) + 1;
-            SaveData.SetInt("exboss_kills", totalCount);
+            int totalCount = SaveData.GetInt(SaveData.KEY_BOSS_KILLS, 0) + 1;
+            SaveData.SetInt(SaveData.KEY_BOSS_KILLS, totalCount);
             Messenger<string, int, int>.Broadcast("g-kill-event", "boss", totalCount, 1);
         }
         else
         {
-            int totalCount = SaveData.GetInt("exmonster_kills", 0) + 1;
-            SaveData.SetInt("exmonster_kills", totalCount);
+            int totalCount = SaveData.GetInt(SaveData.KEY_MONSTER_KILLS, 0) + 1;
+            SaveData.SetInt(SaveData.KEY_MONSTER_KILLS, totalCount);
             Messenger<string, int, int>.Broadcast("g-kill-event", "monster", totalCount, 1);
         }
     }

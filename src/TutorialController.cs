@@ -614,9 +614,8 @@ public class TutorialController : MonoBehaviour {
             RemoveUIFinger();
             checkInTutorStarted = false;
 
-            // Key 8926 is set once check-in has been shown, through the raw-integer SaveData API
-            // rather than a named field.
-            SaveData.SetInt( 8926, 1 );
+            // IKEY_CHECKIN_TUTOR is set once check-in has been shown.
+            SaveData.SetInt( SaveData.IKEY_CHECKIN_TUTOR, 1 );
             AnalyticsHelper.TrackGuide( "七日签到" );
         }
 
@@ -1125,7 +1124,7 @@ public class TutorialController : MonoBehaviour {
             UIAds.Instance.EnableGodFingers( true );
         }
 
-        int taskTutorHasStarted = SaveData.GetInt( 8921, 0 );
+        int taskTutorHasStarted = SaveData.GetInt( SaveData.IKEY_TASK_TUTORIAL, 0 );
         int missionLevel = SaveData.MISSION_LEVEL.VALUE;
         // Uses level above 18 here while TryStartTaskTutor accepts 18, so level 18 starts the task
         // tutor only from OnBattleTipDone.
@@ -1342,10 +1341,10 @@ public class TutorialController : MonoBehaviour {
 
         if (this.startedPhase != 0) return false;
 
-        // Key 8921 being positive means the task tutorial already ran.
-        if (SaveData.GetInt(8921, 0) > 0) return false;
+        // A positive IKEY_TASK_TUTORIAL means the task tutorial already ran.
+        if (SaveData.GetInt(SaveData.IKEY_TASK_TUTORIAL, 0) > 0) return false;
 
-            int taskTutorHasStarted = SaveData.GetInt(8921, 0);
+            int taskTutorHasStarted = SaveData.GetInt(SaveData.IKEY_TASK_TUTORIAL, 0);
             int missionLevel = SaveData.MISSION_LEVEL.VALUE;
             if (0 >= taskTutorHasStarted && missionLevel >= 18) {
                 this.TaskTutorStarted = true;
