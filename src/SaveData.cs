@@ -802,7 +802,7 @@ public class SaveData
             set
             {
                 // Saved count is held between the new-user count and 16.
-                value = Mathf.Clamp(value, defaultValue, 16);
+                value = Mathf.Clamp(value, defaultValue, GameSettings.MAX_MERGE_CONTAINER_VALUE);
                 EzPrefs.Save(EzPrefs.Encrypt(value, encryptKey), saveKey);
             }
         }
@@ -826,7 +826,7 @@ public class SaveData
             set
             {
                 // Saved count is held between the new-user count and 12.
-                value = Mathf.Clamp(value, defaultValue, 12);
+                value = Mathf.Clamp(value, defaultValue, GameSettings.MAX_TURRET_CONTAINER_VALUE);
                 EzPrefs.Save(EzPrefs.Encrypt(value, encryptKey), saveKey);
             }
         }

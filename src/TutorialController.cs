@@ -828,12 +828,12 @@ public class TutorialController : MonoBehaviour {
             // has never upgraded.
             if (0 == SaveData.TUTORIAL_UPGRADE_CRYSTAL.VALUE &&
                 false == SaveData.UPGRADE_BEFORE.VALUE &&
-                 (int)param1 == 6) {
+                 (int)param1 == GameSettings.UPGRADE_TIP_STAGE) {
                 InitTutor_UPGRADE_CRYSTAL( true );
             }
             // From mission 15 onward each mission start re-prompts the attack x2 ad until phase
             // 700 is passed.
-            if (700 == SaveData.TUTORIAL_PHASE.VALUE && (int)param1 >= 15) {
+            if (700 == SaveData.TUTORIAL_PHASE.VALUE && (int)param1 >= GameSettings.ADS_TUTOR_MAX_STAGE) {
                 UICaller.SHOW_ADS_BUTTONS(true);
                 UIAds.Instance.EnableGodFingers( true );
                 UIManager.DisableButtonClicks();
@@ -991,7 +991,7 @@ public class TutorialController : MonoBehaviour {
     bool IsReady4Timemachine() {
         // Example: level 31 with zero jumps is ready; level 30, or any level after one jump, is
         // not.
-        return SaveData.MISSION_LEVEL.VALUE > 30 && SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE < 1;
+        return SaveData.MISSION_LEVEL.VALUE > GameSettings.LEAPT_THROUGH_TIME_NEED_LEVEL && SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE < 1;
     }
 
     bool IsReady4Cards() {
@@ -1128,7 +1128,7 @@ public class TutorialController : MonoBehaviour {
         int missionLevel = SaveData.MISSION_LEVEL.VALUE;
         // Uses level above 18 here while TryStartTaskTutor accepts 18, so level 18 starts the task
         // tutor only from OnBattleTipDone.
-        if (0 >= taskTutorHasStarted && missionLevel > 18) {
+        if (0 >= taskTutorHasStarted && missionLevel > GameSettings.TASK_TUTORIAL_START_LEVEL) {
             TryStartTaskTutor();
         }
 
@@ -1346,7 +1346,7 @@ public class TutorialController : MonoBehaviour {
 
             int taskTutorHasStarted = SaveData.GetInt(SaveData.IKEY_TASK_TUTORIAL, 0);
             int missionLevel = SaveData.MISSION_LEVEL.VALUE;
-            if (0 >= taskTutorHasStarted && missionLevel >= 18) {
+            if (0 >= taskTutorHasStarted && missionLevel >= GameSettings.TASK_TUTORIAL_START_LEVEL) {
                 this.TaskTutorStarted = true;
                 UIManager.DisableButtonClicks();
                 GameSettings.GAME_PAUSED_UI = true;
