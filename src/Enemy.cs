@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// An enemy of a wave: walks from where it was spawned straight to the end point, and stands still
-/// while GameManager.HaltTroops is set. It calls MissionManager.KilleEnemy when its life runs out
+/// while GameManager.HaltTroops is set. It calls MissionManager.KillEnemy when its life runs out
 /// and LostMission when it reaches the end, each at most once and only while the mission still
 /// lists it (an earlier kill or a lost wave in the same frame has already removed it).
 /// </summary>
@@ -69,6 +69,6 @@ public class Enemy : MonoBehaviour
         dead = true;
         MissionManager missionMgr = GameManager.Instance.MissionManager;
         if (missionMgr.enemyList.Contains(this))
-            missionMgr.KilleEnemy(this);
+            missionMgr.KillEnemy(this);
     }
 }

@@ -34,7 +34,7 @@ public class MissionManager
         var delayTime = GameSettings.MISSION_INTERVAL * 0.5f;
         StartMission(delayTime, GameSettings.ENEMY_UNIT_INTERVAL);
     }
-    public bool IsMissonStarted()
+    public bool IsMissionStarted()
     {
         return missionStarted;
     }
@@ -110,7 +110,7 @@ public class MissionManager
                 {
                     AddEnemy(isElite);
                 }, false);
-                // Removing the tween once it has fired is what lets KilleEnemy treat an empty
+                // Removing the tween once it has fired is what lets KillEnemy treat an empty
                 // addEnemyTweenList as "no more enemies to come"; without it a wave could never be
                 // won.
                 t.OnComplete(() =>
@@ -160,7 +160,7 @@ public class MissionManager
 
         // Only one weather effect runs at a time; a new one can start only after the previous
         // tween has stopped the effects and reset the field to null.
-        if (watherTween == null)
+        if (weatherTween == null)
         {
             // Weather is forced at level 3 before the first time leap, and after leap n (1 to 3)
             // at n levels past the leap level given for n - 1; otherwise it has a 10% chance per
@@ -196,18 +196,18 @@ public class MissionManager
                 }
                 // The weather stops after a random 40 to 60 s, whatever the wave is doing at that
                 // point.
-                watherTween = DOVirtual.DelayedCall(UnityEngine.Random.Range(40f, 60f), () =>
+                weatherTween = DOVirtual.DelayedCall(UnityEngine.Random.Range(40f, 60f), () =>
                 {
                     // 停止天气
                     VideoEffectManager.Instance.StopAllEffects();
-                    watherTween.Kill();
-                    watherTween = null;
+                    weatherTween.Kill();
+                    weatherTween = null;
                 });
             }
         }
     }
 
-    private Tween watherTween;
+    private Tween weatherTween;
     //============================= 打boss
     public void BossFight()
     {
@@ -331,7 +331,7 @@ public class MissionManager
     }
 
     //============================= 击杀怪物
-    public void KilleEnemy(Enemy enemy)
+    public void KillEnemy(Enemy enemy)
     {
         OnEnemyKilled(enemy); // 统计击杀数量
         var goldTotalNum = GameSettings.DROP_GOLD_VALUE(enemy.IsElite, enemy.IsBoss);

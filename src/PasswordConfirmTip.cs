@@ -25,7 +25,7 @@ public class PasswordConfirmTip : MonoBehaviour
         confirmButton.onClick.RemoveListener(OnClickedConfirmButton);
     }
 
-    public void Initializ(string password, Action onConfirmed)
+    public void Initialize(string password, Action onConfirmed)
     {
         this.password = password;
         this.onConfirmed = onConfirmed;

@@ -185,7 +185,7 @@ public class TutorialController : MonoBehaviour {
         Messenger<Cube, bool>.AddListener("turret-settled", OnTurretSettled);
 
         Messenger<string, GameObject>.AddListener("panel-will-open", OnPanelWillOpen);
-        Messenger<string, GameObject>.AddListener("panel-opened", OnPanelOpended);
+        Messenger<string, GameObject>.AddListener("panel-opened", OnPanelOpened);
         Messenger<string, GameObject>.AddListener("panel-will-close", OnPanelWillClose);
         Messenger<string, GameObject>.AddListener("panel-closed", OnPanelClosed);
 
@@ -194,7 +194,7 @@ public class TutorialController : MonoBehaviour {
 
         Messenger<string, object, object>.AddListener( "simple-trigger", OnSimpleTrigger );
         Messenger<uint, bool, uint>.AddListener(DLEvents.UI_ADD_GOLD, OnGoldNumUpdated);
-        Messenger<int, int>.AddListener("mission-level-update", OnMissonLevelUpdated);
+        Messenger<int, int>.AddListener("mission-level-update", OnMissionLevelUpdated);
         Messenger<bool>.AddListener(DLEvents.UI_PREMIUM_USER, OnPremiumStateChanged);
 
         Messenger<List<CardsData.Data>>.AddListener("g-cards-launch", OnCardsLaunch);
@@ -212,7 +212,7 @@ public class TutorialController : MonoBehaviour {
         Messenger<Cube, bool>.RemoveListener( "turret-settled", OnTurretSettled);
 
         Messenger<string, GameObject>.RemoveListener("panel-will-open", OnPanelWillOpen);
-        Messenger<string, GameObject>.RemoveListener("panel-opened", OnPanelOpended);
+        Messenger<string, GameObject>.RemoveListener("panel-opened", OnPanelOpened);
         Messenger<string, GameObject>.RemoveListener("panel-will-close", OnPanelWillClose);
         Messenger<string, GameObject>.RemoveListener("panel-closed", OnPanelClosed);
 
@@ -221,7 +221,7 @@ public class TutorialController : MonoBehaviour {
 
         Messenger<string, object, object>.RemoveListener("simple-trigger", OnSimpleTrigger);
         Messenger<uint, bool, uint>.RemoveListener(DLEvents.UI_ADD_GOLD, OnGoldNumUpdated);
-        Messenger<int, int>.RemoveListener("mission-level-update", OnMissonLevelUpdated);
+        Messenger<int, int>.RemoveListener("mission-level-update", OnMissionLevelUpdated);
         Messenger<bool>.RemoveListener(DLEvents.UI_PREMIUM_USER, OnPremiumStateChanged);
 
         Messenger<List<CardsData.Data>>.RemoveListener( "g-cards-launch", OnCardsLaunch );
@@ -621,7 +621,7 @@ public class TutorialController : MonoBehaviour {
 
     }
 
-    void OnPanelOpended( string name, GameObject win ) {
+    void OnPanelOpened( string name, GameObject win ) {
         if (!tutorsEnabled) return;
 
         int phase = SaveData.TUTORIAL_PHASE.VALUE;
@@ -907,7 +907,7 @@ public class TutorialController : MonoBehaviour {
         }
     }
 
-    void OnMissonLevelUpdated(int prevLevel, int newLevel) {
+    void OnMissionLevelUpdated(int prevLevel, int newLevel) {
         if (!TutorialEnabled) return;
     }
 
@@ -1265,7 +1265,7 @@ public class TutorialController : MonoBehaviour {
         
     }
 
-    void InitTuor_SETTLE_TURRET() {
+    void InitTutor_SETTLE_TURRET() {
         
     }
 
@@ -1277,7 +1277,7 @@ public class TutorialController : MonoBehaviour {
         
     }
 
-    void InitTuor_UPGRADE_TURRET() {
+    void InitTutor_UPGRADE_TURRET() {
         
     }
 

@@ -185,7 +185,7 @@ public class UIOptions : MonoBehaviour
 		// server.
 		if (gameObject.activeInHierarchy == true && wasUpdatedFromServer == true)
 		{
-			passwordTip.Initializ(RemoteSettings.GetString("CheatPassWord"), ShowTouchConsole);
+			passwordTip.Initialize(RemoteSettings.GetString("CheatPassWord"), ShowTouchConsole);
 		}
 	}
 
