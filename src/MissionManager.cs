@@ -133,11 +133,11 @@ public class MissionManager
         }
 
 
-        var eff = GameObject.Find("Directional Light");
+        var lightObject = GameObject.Find("Directional Light");
         Light light = null;
-        if (eff)
+        if (lightObject)
         {
-            light = eff.GetComponent<Light>();
+            light = lightObject.GetComponent<Light>();
         }
 
         // Boss战背景准备
@@ -165,16 +165,16 @@ public class MissionManager
             // Weather is forced at level 3 before the first time leap, and after leap n (1 to 3)
             // at n levels past the leap level given for n - 1; otherwise it has a 10% chance per
             // wave once past level 2.
-            bool a = SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE == 0 && missionData.MissionLevel == 3;
-            bool b = SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE == 1 &&
+            bool forcedBeforeLeaps = SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE == 0 && missionData.MissionLevel == 3;
+            bool forcedAfterLeap1 = SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE == 1 &&
                 missionData.MissionLevel == GameSettings.GET_NEXT_LEAPT_THROUGH_TIME_LEVEL(SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE - 1) + 1;
-            bool c = SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE == 2 &&
+            bool forcedAfterLeap2 = SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE == 2 &&
                 missionData.MissionLevel == GameSettings.GET_NEXT_LEAPT_THROUGH_TIME_LEVEL(SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE - 1) + 2;
-            bool d = SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE == 3 &&
+            bool forcedAfterLeap3 = SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE == 3 &&
                 missionData.MissionLevel == GameSettings.GET_NEXT_LEAPT_THROUGH_TIME_LEVEL(SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE - 1) + 3;
 
 
-            if (missionData.MissionLevel > 2 && (UnityEngine.Random.Range(0, 100) < 10 || a || b || c || d))
+            if (missionData.MissionLevel > 2 && (UnityEngine.Random.Range(0, 100) < 10 || forcedBeforeLeaps || forcedAfterLeap1 || forcedAfterLeap2 || forcedAfterLeap3))
             {
                 int code = GameSettings.GET_SCENE_AND_WAY_CODE().Item2;
 
@@ -469,7 +469,7 @@ public class MissionManager
                       var next_boss = GameSettings.IS_BOSS_MISSION(missionData.MissionLevel + 1);
                       // The level goes up unless a boss challenge is pending and the next level is
                       // a boss level; then the player stays and the boss prompt is shown.
-                      if (!(boss_ready_challenge) || !next_boss)
+                      if (!boss_ready_challenge || !next_boss)
                       {
                           var src = missionData.MissionLevel;
                           var dst = missionData.MissionLevel + 1;
@@ -512,10 +512,10 @@ public class MissionManager
         {
             enemyList.Remove(enemy);
         }
-        var go = UnityEngine.Object.Instantiate(Resources.Load<ParticleSystem>(GameSettings.RES_ENEMY_EXPLOSION));
-        go.transform.position = enemy.transform.position;
-        go.transform.SetParent(GameManager.Instance.BulletContainer);
-        ParticleSystem.MainModule particleMain = go.main;
+        var explosion = UnityEngine.Object.Instantiate(Resources.Load<ParticleSystem>(GameSettings.RES_ENEMY_EXPLOSION));
+        explosion.transform.position = enemy.transform.position;
+        explosion.transform.SetParent(GameManager.Instance.BulletContainer);
+        ParticleSystem.MainModule particleMain = explosion.main;
         particleMain.stopAction = ParticleSystemStopAction.Destroy;
         float explosionScale = 1.1f;
         if (enemy.IsElite)
@@ -526,7 +526,7 @@ public class MissionManager
         {
             explosionScale = 2f;
         }
-        go.transform.localScale = Vector3.one * explosionScale;
+        explosion.transform.localScale = Vector3.one * explosionScale;
         UnityEngine.Object.Destroy(enemy.gameObject);
     }
 

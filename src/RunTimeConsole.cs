@@ -319,7 +319,7 @@ public class RuntimeConsole : MonoBehaviour
 
     #region 重加载当前场景
 
-    private static void ReloadScene(int sceneCode)
+    private static void ReloadScene(int worldCode)
     {
         // Indexing [0] requires at least one MissionInfo_Panel element registered under MainUI.
         DoozyUI.UIManager.GetUiElements("MissionInfo_Panel", "MainUI")[0].GetComponent<UIMissionInfo>().ResetAllItems();

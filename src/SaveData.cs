@@ -154,13 +154,13 @@ public class SaveData
     /// </summary>
     public static int GetInt(string key, int defValue = 0)
     {
-        int tmpKey;
-        if (!ENCRYPT_KEYS.TryGetValue(key, out tmpKey))
+        int encryptKey;
+        if (!ENCRYPT_KEYS.TryGetValue(key, out encryptKey))
         {
             Debug.LogErrorFormat("Failed to get encrypt key: {0}", key);
             return defValue;
         }
-        return GetInt(key, defValue, tmpKey);
+        return GetInt(key, defValue, encryptKey);
     }
 
     static void SetInt(string key, int value, int encryptKey)
@@ -172,14 +172,14 @@ public class SaveData
     /// </summary>
     public static void SetInt(string key, int value)
     {
-        int tmpKey;
-        if (!ENCRYPT_KEYS.TryGetValue(key, out tmpKey))
+        int encryptKey;
+        if (!ENCRYPT_KEYS.TryGetValue(key, out encryptKey))
         {
             Debug.LogErrorFormat("Failed to get encrypt key: {0}", key);
             return;
         }
 
-        SetInt(key, value, tmpKey);
+        SetInt(key, value, encryptKey);
     }
 
 

@@ -360,7 +360,7 @@ public class TutorialController : MonoBehaviour {
     /// Picking any cube hides the drag hint; the settle handlers show it again if the step is still
     /// open.
     /// </summary>
-    void OnCubePicked( Cube cube, int nouse ) {
+    void OnCubePicked( Cube cube, int cubeNum ) {
         RemoveFinger();
     }
 
@@ -532,9 +532,9 @@ public class TutorialController : MonoBehaviour {
                 // The watch-ad icon is hidden during the guided ad step and restored in
                 // OnPanelClosed. The child path is hard-coded, so renaming the prefab hierarchy
                 // silently skips both steps.
-                var transform = win.transform.Find( "UIE - AttackX2/Container/Background/WachAd_BT/Image" );
-                if ( transform ) {
-                    transform.gameObject.SetActive( false );
+                var adIcon = win.transform.Find( "UIE - AttackX2/Container/Background/WachAd_BT/Image" );
+                if ( adIcon ) {
+                    adIcon.gameObject.SetActive( false );
                 }
                 RemoveUIFinger();
                 UICaller.SHOW_OR_HIDE_TUTORIAL_TIP_AD_BUTTON(false, Vector3.zero, "");
@@ -543,9 +543,9 @@ public class TutorialController : MonoBehaviour {
             }
         } else if ( 800 == phase ) {
             if ( "automerge" == name ) {
-                var transform = win.transform.Find( "UIE - AutoMerge/Container/Background/WachAd_BT/Image" );
-                if ( transform ) {
-                    transform.gameObject.SetActive( false );
+                var adIcon = win.transform.Find( "UIE - AutoMerge/Container/Background/WachAd_BT/Image" );
+                if ( adIcon ) {
+                    adIcon.gameObject.SetActive( false );
                 }
                 RemoveUIFinger();
                 UICaller.SHOW_OR_HIDE_TUTORIAL_TIP_AD_BUTTON(false, Vector3.zero, "");
@@ -697,14 +697,14 @@ public class TutorialController : MonoBehaviour {
         // Restored in any phase, so an icon hidden by the tutorial returns even if the phase moved
         // on while the panel was open.
         if ("attackx2-panel" == name) {
-            var transform = win.transform.Find( "UIE - AttackX2/Container/Background/WachAd_BT/Image" );
-            if ( transform && !transform.gameObject.activeSelf ) {
-                transform.gameObject.SetActive( true );
+            var adIcon = win.transform.Find( "UIE - AttackX2/Container/Background/WachAd_BT/Image" );
+            if ( adIcon && !adIcon.gameObject.activeSelf ) {
+                adIcon.gameObject.SetActive( true );
             }
         }else if ("automerge" == name) {
-            var transform = win.transform.Find( "UIE - AutoMerge/Container/Background/WachAd_BT/Image" );
-            if ( transform && !transform.gameObject.activeSelf ) {
-                transform.gameObject.SetActive( true );
+            var adIcon = win.transform.Find( "UIE - AutoMerge/Container/Background/WachAd_BT/Image" );
+            if ( adIcon && !adIcon.gameObject.activeSelf ) {
+                adIcon.gameObject.SetActive( true );
             }
         }
         
@@ -1136,17 +1136,17 @@ public class TutorialController : MonoBehaviour {
     }
 
     bool ShouldShowAdsButtons() {
-        bool rlt = false;
+        bool result = false;
 
         // Example: phase 800 shows the buttons; phase 600 shows them only for a former premium
         // player.
         if (SaveData.TUTORIAL_PHASE.VALUE > 700) {
-            rlt = true;
+            result = true;
         } else if (SaveData.PREMIUM_ACTIVED_BEFORE.VALUE) {
-            rlt = true;
+            result = true;
         }
 
-        return rlt;
+        return result;
     }
 
     bool CheckAdsTutorSkip() {
@@ -1168,22 +1168,20 @@ public class TutorialController : MonoBehaviour {
 
     public void WorldPosToUI( Vector3 wpos, RectTransform uiTarget ) {
         RectTransform canvasRect = UIManager.GetMasterCanvas(true).Canvas.transform as RectTransform;
-        // Despite the variable name this is a screen point, which
-        // ScreenPointToLocalPointInRectangle expects.
-        Vector3 viewportPosition = GameManager.MainCamera.WorldToScreenPoint( wpos );
+        Vector3 screenPosition = GameManager.MainCamera.WorldToScreenPoint( wpos );
         Camera uiCamera = UICamera.Instance.uiCamera;
         Vector2 uiPos;
-        RectTransformUtility.ScreenPointToLocalPointInRectangle( canvasRect, viewportPosition, uiCamera, out uiPos );
+        RectTransformUtility.ScreenPointToLocalPointInRectangle( canvasRect, screenPosition, uiCamera, out uiPos );
 
         uiTarget.anchoredPosition = uiPos;
     }
 
     public Vector2 WorldPosToUIPos( Vector3 wpos ) {
         RectTransform canvasRect = UIManager.GetMasterCanvas(true).Canvas.transform as RectTransform;
-        Vector3 viewportPosition = GameManager.MainCamera.WorldToScreenPoint( wpos );
+        Vector3 screenPosition = GameManager.MainCamera.WorldToScreenPoint( wpos );
         Camera uiCamera = UICamera.Instance.uiCamera;
         Vector2 uiPos;
-        RectTransformUtility.ScreenPointToLocalPointInRectangle( canvasRect, viewportPosition, uiCamera, out uiPos );
+        RectTransformUtility.ScreenPointToLocalPointInRectangle( canvasRect, screenPosition, uiCamera, out uiPos );
         return uiPos;
     }
 
