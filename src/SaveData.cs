@@ -403,13 +403,13 @@ public class SaveData
 
         if( cube.Container is ContainerOnMerge )
         {
-            _type = 1;
+            _type = (int)CONTAINER_DATA_TYPE.MERGE;
             _index = DLSingleton<GameManager>.Instance.CubeManager.ContainerIndexOnMerge( cube.Container );
             return new Tuple<int, int>( _type, _index );
         }
         else if( cube.Container is ContainerOnTurret )
         {
-            _type = 2;
+            _type = (int)CONTAINER_DATA_TYPE.TURRET;
             _index = DLSingleton<GameManager>.Instance.CubeManager.ContainerIndexOnTurret( cube.Container );
             return new Tuple<int, int>( _type, _index );
         }
@@ -453,13 +453,13 @@ public class SaveData
         // null.
         int     _cube_level = 1;
 
-        int value = (int)containerType;
+        int type = (int)containerType;
 
         // load
-        _cube_level = EzPrefs.Load( _cube_level, GET_SAVE_KEY_LEVEL( value, containerIndex ), true, CubeEncryptKey_level );
+        _cube_level = EzPrefs.Load( _cube_level, GET_SAVE_KEY_LEVEL( type, containerIndex ), true, CubeEncryptKey_level );
         // The color is stored as the string form of the ColorType and converted back with
         // ColorTypeFromString.
-        _cube_color = EzPrefs.Load( _cube_color, GET_SAVE_KEY_COLOR( value, containerIndex ), true, CubeEncryptKey_color );
+        _cube_color = EzPrefs.Load( _cube_color, GET_SAVE_KEY_COLOR( type, containerIndex ), true, CubeEncryptKey_color );
 
         // check
         if( _cube_level > 0 && _cube_color != "" )  // None, Empty 가 있다면 위험
@@ -486,15 +486,13 @@ public class SaveData
     {
         if (!Enum.IsDefined(typeof(CONTAINER_DATA_TYPE), containerType)) return;
 
-        int value = containerType;
-
         // 타입이 None(0) 일 때는 pref 를 save 하지 않는다..
-        EzPrefs.Save( EzPrefs.Encrypt( 0, CubeEncryptKey_type ),          GET_SAVE_KEY_TYPE( value, containerIndex )  );   // Type
+        EzPrefs.Save( EzPrefs.Encrypt( 0, CubeEncryptKey_type ),          GET_SAVE_KEY_TYPE( containerType, containerIndex )  );   // Type
         // The cleared slot is overwritten rather than deleted. Level 0 is what makes
         // CONTAINER_CUBE_DATA_LOAD return null for it.
-        EzPrefs.Save( EzPrefs.Encrypt( 1000, CubeEncryptKey_index ),      GET_SAVE_KEY_INDEX( value, containerIndex ) );   // Index 는 1000 번대 ( 강제 ). merge, turret 이었음
-        EzPrefs.Save( EzPrefs.Encrypt( 0, CubeEncryptKey_level ),         GET_SAVE_KEY_LEVEL( value, containerIndex ) );   // level 은 강제
-        EzPrefs.Save( EzPrefs.Encrypt( "no_color", CubeEncryptKey_color ),GET_SAVE_KEY_COLOR( value, containerIndex ) );  // color 는 string
+        EzPrefs.Save( EzPrefs.Encrypt( 1000, CubeEncryptKey_index ),      GET_SAVE_KEY_INDEX( containerType, containerIndex ) );   // Index 는 1000 번대 ( 강제 ). merge, turret 이었음
+        EzPrefs.Save( EzPrefs.Encrypt( 0, CubeEncryptKey_level ),         GET_SAVE_KEY_LEVEL( containerType, containerIndex ) );   // level 은 강제
+        EzPrefs.Save( EzPrefs.Encrypt( "no_color", CubeEncryptKey_color ),GET_SAVE_KEY_COLOR( containerType, containerIndex ) );  // color 는 string
     }
 
 
