@@ -382,7 +382,7 @@ public class UIDailyCheckin : MonoBehaviour
     {
         // 0 means never asked; confirm stores 1 and cancel stores -1, so either answer stops the
         // prompt.
-        var noti = SaveData.GetInt(8923, 0);
+        var noti = SaveData.GetInt(SaveData.IKEY_CHECKIN_NOTIFICATION, 0);
         if (0 != noti)
             return;
 
@@ -395,7 +395,7 @@ public class UIDailyCheckin : MonoBehaviour
 
     void OnConfirmNotify()
     {
-        SaveData.SetInt(8923, 1);
+        SaveData.SetInt(SaveData.IKEY_CHECKIN_NOTIFICATION, 1);
         ShowNotifyTipView(false);
 
         EasyMobile.Notifications.Init();
@@ -403,7 +403,7 @@ public class UIDailyCheckin : MonoBehaviour
 
     void OnCancelNotify()
     {
-        SaveData.SetInt(8923, -1);
+        SaveData.SetInt(SaveData.IKEY_CHECKIN_NOTIFICATION, -1);
         ShowNotifyTipView(false);
     }
 

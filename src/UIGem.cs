@@ -45,8 +45,8 @@ public class UIGem : MonoBehaviour
 
 		if(null != this.taskBtn)
 		{
-			// Shows the task button if saved key 8921 is positive or the task tutorial has begun.
-			if (0 < SaveData.GetInt(8921, 0) ||
+			// Shows the task button once the task tutorial has been finished or has begun.
+			if (0 < SaveData.GetInt(SaveData.IKEY_TASK_TUTORIAL, 0) ||
 				TutorialController.Instance.TaskTutorStarted )
 			{
 				this.taskBtn.gameObject.SetActive(true);

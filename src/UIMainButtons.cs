@@ -447,8 +447,8 @@ public class UIMainButtons : DLSingleton<UIMainButtons>
             }
             // A running total of purchases is kept in save data and broadcast after each
             // successful add.
-            int totalBuy = SaveData.GetInt("exbuycube", 0) + 1;
-            SaveData.SetInt("exbuycube", totalBuy);
+            int totalBuy = SaveData.GetInt(SaveData.KEY_COUNT_BUY_CUBE, 0) + 1;
+            SaveData.SetInt(SaveData.KEY_COUNT_BUY_CUBE, totalBuy);
             Messenger<string, int>.Broadcast("game-event-0", "buycube", totalBuy);
         }
     }

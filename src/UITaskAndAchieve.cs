@@ -166,7 +166,7 @@ public class UITaskAndAchieve: MonoBehaviour
     {
         AnalyticsHelper.TrackGuide("成就任务");
         TutorialController.Instance.EnableCanvas(false);
-        SaveData.SetInt(8921, 1);
+        SaveData.SetInt(SaveData.IKEY_TASK_TUTORIAL, 1);
         TutorialController.Instance.TaskTutorStarted = false;
         GameSettings.GAME_PAUSED_UI = false;
     }
