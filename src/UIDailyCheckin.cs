@@ -269,7 +269,7 @@ public class UIDailyCheckin : MonoBehaviour
 
         for (var g = 0; g < amount; ++g)
         {
-            var go = (GameObject)Instantiate(Resources.Load<GameObject>(GameSettings.RES_GEM_ICON), DoozyUI.UIManager.GetMasterCanvas(true).RectTransform);
+            var go = Instantiate(Resources.Load<GameObject>(GameSettings.RES_GEM_ICON), DoozyUI.UIManager.GetMasterCanvas(true).RectTransform);
             var rt = go.GetComponent<RectTransform>();
             var canvas = go.AddComponent<Canvas>();
             // 设置Canvas 排序

@@ -22,9 +22,7 @@ public class UILeaptThroughTime : MonoBehaviour
             DLSingleton<GameManager>.Instance.MissionManager.ClearGameWinTween();
             DLSingleton<CacheController>.Instance.DestroyAll();
 
-            UIBattle uib = DoozyUI.UIManager.GetUiElements("Battle_Panel", "MainUI")[0].GetComponent<UIBattle>();
-
-            uib.CleanAllItems();
+            DoozyUI.UIManager.GetUiElements("Battle_Panel", "MainUI")[0].GetComponent<UIBattle>().CleanAllItems();
 
             DLSingleton<AdsManager>.Instance.DestroyUFO();
 

@@ -157,10 +157,8 @@ public class UIMainButtons : DLSingleton<UIMainButtons>
         if (null != cubeCountLabel)
             cubeCountLabel.gameObject.SetActive(active);
 
-        // This uses the non-short-circuit & on the first pair, so both sides are evaluated, but
-        // the result is the same as && here. The bounce plays only when the count is positive and
-        // both the label and the icon exist.
-        if (active & null != cubeCountLabel && null != CubeCreaterIcon)
+        // The bounce plays only when the count is positive and both the label and the icon exist.
+        if (active && null != cubeCountLabel && null != CubeCreaterIcon)
         {
             // Killing the running tweens first stops overlapping pulses from leaving the scale
             // somewhere other than 1.
@@ -228,7 +226,7 @@ public class UIMainButtons : DLSingleton<UIMainButtons>
             if (!GameSettings.CAN_OVERAGE_CUBE_BY_CLICK && cubeCreaterBar.valueCurrent >= cubeCreaterBar.valueMax
                 && GameManager.Instance.CubeManager.CountNormalCubes()
                 >= GameManager.Instance.CubeManager.CountUnlockedMergeCell())
-                cubeCreaterTimerLabel.text = (cubeCreaterTimer).ToString("#0.0");
+                cubeCreaterTimerLabel.text = cubeCreaterTimer.ToString("#0.0");
             else
             {
                 cubeCreaterTimerLabel.text = cubeCreaterTimer.ToString("#0.0");

@@ -183,7 +183,7 @@ public class UIOptions : MonoBehaviour
 		Debug.Log("DLAC +++++ CheatPassWordUpdated! | UpdatedFromServer: " + wasUpdatedFromServer + " | SettingsChanged: " + settingsChanged + " | ServerResponse: " + serverResponse);
 		// The password prompt opens only when the panel is still shown and the value came from the
 		// server.
-		if (gameObject.activeInHierarchy == true && wasUpdatedFromServer == true)
+		if (gameObject.activeInHierarchy && wasUpdatedFromServer)
 		{
 			passwordTip.Initialize(RemoteSettings.GetString("CheatPassWord"), ShowTouchConsole);
 		}
@@ -204,7 +204,7 @@ public class UIOptions : MonoBehaviour
 	{
 		// Taps on the block are ignored while the console is visible. The UI is restored only
 		// after the console is closed.
-		if (DebugConsole.IsVisible == true)
+		if (DebugConsole.IsVisible)
 			return;
 
 		UIManager.EnableButtonClicks();

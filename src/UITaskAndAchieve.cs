@@ -75,7 +75,7 @@ public class UITaskAndAchieve: MonoBehaviour
             Achievement achievement = item.achievement;
             if(achievement.accomplished && !achievement.rewarded) {
                 // Percent is only logged; ScrollTo positions by the item's own transform instead.
-                float percent = ((float)i) / (float)mAchievements.Count;
+                float percent = (float)i / mAchievements.Count;
                 Debug.LogFormat("Scroll to: {0} {1}", i, percent);
                 ScrollTo(item, percent);
                 return true;

@@ -78,8 +78,7 @@ public class UITimeMachine : MonoBehaviour
         if (null != DLSingleton<GameManager>.Instance.Card3DContainer) totalCardAmount -= DLSingleton<GameManager>.Instance.Card3DContainer.childCount;
         cardAmountLabel.text = "x" + totalCardAmount;
         
-        string mDecription = I2.Loc.ScriptLocalization.CurrentBackCardsDescription;
-        descriptionLabel.text = mDecription.Replace("|CardAmount|", totalCardAmount.ToString());
+        descriptionLabel.text = I2.Loc.ScriptLocalization.CurrentBackCardsDescription.Replace("|CardAmount|", totalCardAmount.ToString());
 
         int needLevel = GameSettings.GET_NEXT_LEAPT_THROUGH_TIME_LEVEL(SaveData.NUMBER_OF_LEAPT_THROUGH_TIME.VALUE);
         // Strictly greater: reaching exactly the needed level still leaves the button disabled.
@@ -93,8 +92,7 @@ public class UITimeMachine : MonoBehaviour
         {
             leaptThroughTimeButton.interactable = false;
             leaptThroughTimeButton.GetComponent<CanvasGroup>().alpha = 0.25f;
-            string mLeapt = ScriptLocalization.ParallelWorldDescription_disable;
-            leaptDescriptionLabel.text = mLeapt.Replace("|level|", needLevel.ToString());
+            leaptDescriptionLabel.text = ScriptLocalization.ParallelWorldDescription_disable.Replace("|level|", needLevel.ToString());
         }
     }
 

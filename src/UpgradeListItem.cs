@@ -333,7 +333,7 @@ public class UpgradeListItem : MonoBehaviour
     {
         uint price = GetUpgradePrice(data.upgradeDataType);
         // 金币不足，不能点击
-        upgradeButton.interactable = (price == 0 || price <= SaveData.GOLD.GetGold());
+        upgradeButton.interactable = price == 0 || price <= SaveData.GOLD.GetGold();
     }
 
     private void FlushKeyPointsText()
@@ -425,7 +425,7 @@ public class UpgradeListItem : MonoBehaviour
         }
 
         // 超过多少级开启
-        bool unlock = (SaveData.UNLOCKED_CUBE.VALUE + 1 >= (int)data.upgradeDataType);
+        bool unlock = SaveData.UNLOCKED_CUBE.VALUE + 1 >= (int)data.upgradeDataType;
 
         // 解锁的等级
         levelContainer.SetActive(unlock);

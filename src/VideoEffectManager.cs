@@ -27,8 +27,7 @@ public class VideoEffectManager : DLSingleton<VideoEffectManager>
     {
         foreach (GameObject go in effects)
         {
-            // go.gameObject is go itself.
-            go.gameObject.SetActive(true);
+            go.SetActive(true);
         }
     }
 
@@ -36,7 +35,7 @@ public class VideoEffectManager : DLSingleton<VideoEffectManager>
     {
         foreach (GameObject go in effects)
         {
-            go.gameObject.SetActive(false);
+            go.SetActive(false);
         }
     }
 
