@@ -135,9 +135,9 @@ public class UIMissionInfo : MonoBehaviour
 		if (!isBossMission && missionLevel % (GameSettings.BOSS_MISSION_COUNT / 2) == 0)
 			isEliteMission = true;
 
-		GameObject normalContainer = missionLabel.Find("IconElite").gameObject;
+		GameObject eliteContainer = missionLabel.Find("IconElite").gameObject;
 		GameObject bossContainer = missionLabel.Find("IconBoss").gameObject;
-		normalContainer.SetActive(false);
+		eliteContainer.SetActive(false);
 		bossContainer.SetActive(false);
 		Image background = missionLabel.GetComponent<Image>();
 
@@ -150,7 +150,7 @@ public class UIMissionInfo : MonoBehaviour
 		else if (isEliteMission)
 		{
 			background.color = colorElite;
-			normalContainer.SetActive(true);
+			eliteContainer.SetActive(true);
 		}
 		else
 		{

@@ -138,8 +138,8 @@ public class UITaskAndAchieve: MonoBehaviour
             foreach(var item in taskListItems) {
                 // Hidden slots hold no task of today's list.
                 if(!item.gameObject.activeSelf) continue;
-                var achievement = item.task;
-                if(achievement.accomplished && !achievement.rewarded) {
+                var task = item.task;
+                if(task.accomplished && !task.rewarded) {
                     anchorItem = item;
                     break;
                 }
@@ -151,8 +151,8 @@ public class UITaskAndAchieve: MonoBehaviour
                 return;
             }
 
-            var ta = anchorItem.rewardButton.gameObject.AddComponent<TutorialAnchor>();
-            ta.anchorName = "task-bonus";
+            var anchor = anchorItem.rewardButton.gameObject.AddComponent<TutorialAnchor>();
+            anchor.anchorName = "task-bonus";
 
             // Short delay lets the anchor component register before the mask looks it up by name.
             DOVirtual.DelayedCall(0.1f, () => {
@@ -215,12 +215,12 @@ public class UITaskAndAchieve: MonoBehaviour
         }
         if (addGem > 0)
         {
-            int n = SaveData.GEM.VALUE + addGem;
-            SaveData.GEM.VALUE = n;
-            Messenger<bool, int, int>.Broadcast(DLEvents.UI_UPDATE_GEM_AMOUNT, true, addGem, n);
+            int gem = SaveData.GEM.VALUE + addGem;
+            SaveData.GEM.VALUE = gem;
+            Messenger<bool, int, int>.Broadcast(DLEvents.UI_UPDATE_GEM_AMOUNT, true, addGem, gem);
             Messenger<int>.Broadcast("g-add-gem", addGem);
             this.PlayGemAnim(addGem);
-            AnalyticsHelper.TrackAddCoin("钻石", "成就奖励", addGem, (uint)n);
+            AnalyticsHelper.TrackAddCoin("钻石", "成就奖励", addGem, (uint)gem);
         }
         Messenger<string>.Broadcast("g-ach-signal", "reward");
 
@@ -313,18 +313,18 @@ public class UITaskAndAchieve: MonoBehaviour
             FinishTaskTutor();
         }
         StopAutoScroll();
-        Task achievement = item.task;
-        if (!achievement.accomplished || achievement.rewarded)
+        Task task = item.task;
+        if (!task.accomplished || task.rewarded)
         {
             return;
         }
         // Marked rewarded before payout so a second click returns early.
-        achievement.rewarded = true;
-        DLSingleton<AchievementController>.Instance.AppendTaskState(achievement, 1);
+        task.rewarded = true;
+        DLSingleton<AchievementController>.Instance.AppendTaskState(task, 1);
         this.RefreshTaskItem(item);
 
         //Coin
-        int addGold = achievement.GetAwardGold();
+        int addGold = task.GetAwardGold();
         if (addGold > 0)
         {
             SaveData.GOLD.AddGold((uint)addGold, true, true);
@@ -333,31 +333,31 @@ public class UITaskAndAchieve: MonoBehaviour
         }
 
         //Gem
-        int addGem = achievement.GetAwardGem();
+        int addGem = task.GetAwardGem();
         if (addGem > 0)
         {
-            int n = SaveData.GEM.VALUE + addGem;
-            SaveData.GEM.VALUE = n;
-            Messenger<bool, int, int>.Broadcast(DLEvents.UI_UPDATE_GEM_AMOUNT, true, addGem, n);
+            int gem = SaveData.GEM.VALUE + addGem;
+            SaveData.GEM.VALUE = gem;
+            Messenger<bool, int, int>.Broadcast(DLEvents.UI_UPDATE_GEM_AMOUNT, true, addGem, gem);
             this.PlayGemAnim(addGem);
             Messenger<int>.Broadcast("g-add-gem", addGem);
-            AnalyticsHelper.TrackAddCoin("钻石", "每日任务奖励", addGem, (uint)n);
+            AnalyticsHelper.TrackAddCoin("钻石", "每日任务奖励", addGem, (uint)gem);
         }
         Messenger<string>.Broadcast("g-ach-signal", "reward");
     }
 
     private void RefreshTaskItem(TaskListItem item)
     {
-        Task achievement = item.task;
-        TaskDef def = achievement.taskDef;
+        Task task = item.task;
+        TaskDef def = task.taskDef;
         
-        if (achievement.accomplished && !achievement.rewarded)
+        if (task.accomplished && !task.rewarded)
         {
             item.rewardButton.gameObject.SetActive(true);
             item.rewardButton.interactable = true;
             item.buttonText.text = ScriptLocalization.Collect;
         }
-        else if(achievement.accomplished && achievement.rewarded)
+        else if(task.accomplished && task.rewarded)
         {
             item.rewardButton.gameObject.SetActive(true);
             item.rewardButton.interactable = false;
@@ -366,20 +366,20 @@ public class UITaskAndAchieve: MonoBehaviour
         {
             item.rewardButton.gameObject.SetActive(false);
         }
-        long value = achievement.GetMaxProgress();
+        long value = task.GetMaxProgress();
         item.progressBar.SetValueMax((int)value);
-        item.progressBar.SetValueCurrent((int)achievement.progressNum);
-        if (achievement.GetAwardGold() > 0)
+        item.progressBar.SetValueCurrent((int)task.progressNum);
+        if (task.GetAwardGold() > 0)
         {
             item.coinBonusView.SetActive(true);
             item.gemBonusView.SetActive(false);
-            item.valueLabel.text = string.Format("x{0}", DLUtils.ConvertIntToString(achievement.GetAwardGold(), 2));
+            item.valueLabel.text = string.Format("x{0}", DLUtils.ConvertIntToString(task.GetAwardGold(), 2));
         }
         else
         {
             item.coinBonusView.SetActive(false);
             item.gemBonusView.SetActive(true);
-            item.valueLabel.text = string.Format("x{0}", DLUtils.ConvertIntToString(achievement.GetAwardGem(), 2));
+            item.valueLabel.text = string.Format("x{0}", DLUtils.ConvertIntToString(task.GetAwardGem(), 2));
         }
         var valueStr = string.Format("<color=white>{0}</color>", value);
         item.descLabel.text = string.Format(LocalizationManager.GetTranslation(def.desc_fmt), valueStr);

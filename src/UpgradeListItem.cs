@@ -190,10 +190,10 @@ public class UpgradeListItem : MonoBehaviour
         }
     }
 
-    private uint GetUpgradePrice(UpgradeData.UpgradeDataType ut)
+    private uint GetUpgradePrice(UpgradeData.UpgradeDataType type)
     {
         // While the tutorial runs, yellow crystal upgrades cost nothing.
-        if (guideStarted && ut == UpgradeData.UpgradeDataType.YellowCrystal)
+        if (guideStarted && type == UpgradeData.UpgradeDataType.YellowCrystal)
         {
             return 0;
         }
@@ -248,20 +248,20 @@ public class UpgradeListItem : MonoBehaviour
         uint price = GetUpgradePrice(data.upgradeDataType);
         priceText.text = DLUtils.ConvertIntToString(price, 2);
         // 优惠
-        int moreGoldData;
+        int discount;
         if (data.upgradeDataType == UpgradeData.UpgradeDataType.CubeCrater)
         {
-            moreGoldData = GameSettings.CARDS_ADDITION(CardsData.CardType.CubeCreaterUpgradeDiscount);
+            discount = GameSettings.CARDS_ADDITION(CardsData.CardType.CubeCreaterUpgradeDiscount);
         }
         else
         {
-            moreGoldData = GameSettings.CARDS_ADDITION(CardsData.CardType.CubeUpgradeDiscount);
+            discount = GameSettings.CARDS_ADDITION(CardsData.CardType.CubeUpgradeDiscount);
         }
-        bool showSaleStatus = moreGoldData > 0;
+        bool showSaleStatus = discount > 0;
         saleTag.SetActive(showSaleStatus);
         if (showSaleStatus)
         {
-            saleAdditionText.text = moreGoldData.ToString() + "%";
+            saleAdditionText.text = discount.ToString() + "%";
         }
 
         // 魔组升级数值特殊处理
@@ -353,44 +353,44 @@ public class UpgradeListItem : MonoBehaviour
 
         int additionIndex = GameSettings.UPGRADE_ADDITION_INDEX(data.upgradeDataType, selfLevel);
 
-        string enable = "<color=#9d9d9d>";
+        string colorTag = "<color=#9d9d9d>";
         string suffix = "";
         string tab = "  ";
-        string tabTm = tab;
+        string padding = tab;
 
 
         keyPointsText.text = "";
         for (int i = 0; i < data.levelKeyPoints.Length; i++)
         {
-            enable = "<color=#9d9d9d>";
+            colorTag = "<color=#9d9d9d>";
             suffix = "";
-            tabTm = tab;
+            padding = tab;
 
             // Pads short numbers so the columns line up: level 5 gets three tabs, 50 gets two, 500
             // gets one.
             if (preLevel + data.levelKeyPoints[i] < 10)
             {
-                tabTm += tab;
+                padding += tab;
             }
             if (preLevel + data.levelKeyPoints[i] < 100)
             {
-                tabTm += tab;
+                padding += tab;
             }
 
             // Key points up to additionIndex are coloured and ticked. Here additionIndex is not
             // wrapped as it is in FlushUpgradeInfo.
             if (additionIndex >= i)
             {
-                enable = "<color=#01f6ff>";
+                colorTag = "<color=#01f6ff>";
                 suffix = "  ✓";
             }
-            string tmp = enable + LocalizationManager.GetTranslation(data.keyPointsTerm) + suffix + "</color>" + "\n";
-            tmp = tmp.Replace("|level|", (preLevel + data.levelKeyPoints[i]).ToString());
-            tmp = tmp.Replace("|tab|", tabTm);
+            string line = colorTag + LocalizationManager.GetTranslation(data.keyPointsTerm) + suffix + "</color>" + "\n";
+            line = line.Replace("|level|", (preLevel + data.levelKeyPoints[i]).ToString());
+            line = line.Replace("|tab|", padding);
             // The stored bonus gets "00" appended as text, so 3 is shown as 300.
-            tmp = tmp.Replace("|bonus|", data.levelKeyPointBonus[i] + "00");
+            line = line.Replace("|bonus|", data.levelKeyPointBonus[i] + "00");
 
-            keyPointsText.text += tmp;
+            keyPointsText.text += line;
         }
 
     }
