@@ -64,7 +64,7 @@ public class UIGem : MonoBehaviour
 		// condition.
 		if(null != this.taskTip)
 		{
-			Messenger<string>.AddListener("g-ach-signal", this.OnAchieTaskInit);
+			Messenger<string>.AddListener("g-ach-signal", this.OnAchievementSignal);
 			Messenger<Achievement,string>.AddListener("g-achi-state", this.OnAchieveState);
 			Messenger<Task, string>.AddListener("g-task-state", this.OnTaskState);
 		}
@@ -79,7 +79,7 @@ public class UIGem : MonoBehaviour
 
 		if (null != this.taskTip)
 		{
-			Messenger<string>.RemoveListener("g-ach-signal", this.OnAchieTaskInit);
+			Messenger<string>.RemoveListener("g-ach-signal", this.OnAchievementSignal);
 			Messenger<Achievement, string>.RemoveListener("g-achi-state", this.OnAchieveState);
 			Messenger<Task, string>.RemoveListener("g-task-state", this.OnTaskState);
 		}
@@ -106,7 +106,7 @@ public class UIGem : MonoBehaviour
 		}
 	}
 
-	void OnAchieTaskInit(string evt)
+	void OnAchievementSignal(string evt)
 	{
 		if (null != this.taskTip)
 		{

@@ -33,11 +33,11 @@ public class UIGetNewCards : MonoBehaviour
     CardIcon currentCardIcon;
     GameObject currentCardContainer;
 
-    bool allCardOpendCompleted = false;
+    bool allCardsOpened = false;
 
     public void StartOpenCard(List<CardsData.Data> cList)
     {
-        allCardOpendCompleted = false;
+        allCardsOpened = false;
 
         collectButton.gameObject.SetActive(false);
 
@@ -53,7 +53,7 @@ public class UIGetNewCards : MonoBehaviour
         currentCardContainer = null;
         CleanAllContentChildren();
 
-        int valueLog = 0;
+        int gemTotal = 0;
 
         // All rewards are granted and saved before any card is revealed, so closing mid-reveal
         // loses nothing.
@@ -70,7 +70,7 @@ public class UIGetNewCards : MonoBehaviour
                 //统计
                 AnalyticsHelper.TrackAddCoin("钻石", "钻石卡片", data.GemAmount, (uint)SaveData.GEM.VALUE);
 
-                valueLog += data.GemAmount;
+                gemTotal += data.GemAmount;
             }
             else
             {
@@ -83,7 +83,7 @@ public class UIGetNewCards : MonoBehaviour
 
         // One broadcast with the pack's total gems, e.g. two gem cards of 5 and 3 send 8; it is
         // sent even when the total is 0.
-        Messenger<int>.Broadcast("g-add-gem", valueLog);
+        Messenger<int>.Broadcast("g-add-gem", gemTotal);
 
         SaveData.SAVE_ALL_TO_PLAYER_PREFS();
         Debug.Log("DLAC +++++ Open Cards Completed! Total Amount: " + cList.Count);
@@ -173,7 +173,7 @@ public class UIGetNewCards : MonoBehaviour
     /// </summary>
     void StepToShowCards()
     {
-        if (allCardOpendCompleted)
+        if (allCardsOpened)
         {
             return;
         }
@@ -226,7 +226,7 @@ public class UIGetNewCards : MonoBehaviour
 
     void Update()
     {
-        if (allCardOpendCompleted)
+        if (allCardsOpened)
         {
             return;
         }
@@ -314,7 +314,7 @@ public class UIGetNewCards : MonoBehaviour
     {
         Debug.Log("DLAC +++++ AllCardOpenCompleted!");
 
-        allCardOpendCompleted = true;
+        allCardsOpened = true;
 
         // Restores global tween speed, which the tap speed-up may have raised.
         DOTween.timeScale = 1.0f;

@@ -27,7 +27,7 @@ public class UIOptions : MonoBehaviour
 	[SerializeField] Button buyPremiumUserButton;
 	[SerializeField] Button isPremiumUserButton;
 
-	bool updateingPassword;
+	bool updatingPassword;
 
 	int cheatTouchCounter;
 	#endregion
@@ -56,7 +56,7 @@ public class UIOptions : MonoBehaviour
 	{
 		// The debug-console unlock resets each time the panel opens: the tap count starts again
 		// and the password tip and block overlay are hidden.
-		updateingPassword = false;
+		updatingPassword = false;
 		cheatTouchCounter = 0;
 		passwordTip.gameObject.SetActive(false);
 		cheatBlockButton.gameObject.SetActive(false);
@@ -159,14 +159,14 @@ public class UIOptions : MonoBehaviour
 
 	private void ClickedCheatButton()
 	{
-		if (updateingPassword) return;
+		if (updatingPassword) return;
 
 		cheatTouchCounter++;
 		// Six taps on the hidden button fetch the console password from Remote Settings.
-		// updateingPassword blocks a second request until the first completes.
+		// updatingPassword blocks a second request until the first completes.
 		if (cheatTouchCounter >= 6)
 		{
-			updateingPassword = true;
+			updatingPassword = true;
 			cheatTouchCounter = 0;
 
 			RemoteSettings.Completed += OnCheatPassWordUpdated;
@@ -176,7 +176,7 @@ public class UIOptions : MonoBehaviour
 
 	private void OnCheatPassWordUpdated(bool wasUpdatedFromServer, bool settingsChanged, int serverResponse)
 	{
-		updateingPassword = false;
+		updatingPassword = false;
 		// The handler removes itself so each forced update is handled once.
 		RemoteSettings.Completed -= OnCheatPassWordUpdated;
 

@@ -31,12 +31,12 @@ public class UITimeMachine : MonoBehaviour
         // button stays where the tutorial points.
         if(null != TutorialController.Instance && TutorialController.Instance.StartedPhase == 1000)
         {
-            ScrollRect scollrectRT = leaptThroughTimeButton.GetComponentInParent<ScrollRect>();
-            if(null != scollrectRT)
+            ScrollRect scrollRect = leaptThroughTimeButton.GetComponentInParent<ScrollRect>();
+            if(null != scrollRect)
             {
-                scollrectRT.StopMovement();
-                scollrectRT.verticalNormalizedPosition = 0;
-                scollrectRT.enabled = false;
+                scrollRect.StopMovement();
+                scrollRect.verticalNormalizedPosition = 0;
+                scrollRect.enabled = false;
             }
         }
     }
@@ -50,11 +50,11 @@ public class UITimeMachine : MonoBehaviour
     {
         if(null != TutorialController.Instance && TutorialController.Instance.StartedPhase == 1000)
         {
-            ScrollRect scollrectRT = leaptThroughTimeButton.GetComponentInParent<ScrollRect>();
-            if(null != scollrectRT)
+            ScrollRect scrollRect = leaptThroughTimeButton.GetComponentInParent<ScrollRect>();
+            if(null != scrollRect)
             {
                 // Scrolling is unlocked again before the tutorial moves on.
-                scollrectRT.enabled = true;
+                scrollRect.enabled = true;
             }
             TutorialController.Instance.DoTimeMachine();
         }

@@ -41,12 +41,12 @@ public class UIUpgrades : MonoBehaviour
             return;
         }
 
-        LoopListViewItem2 mYellowItem = null;
+        LoopListViewItem2 yellowItem = null;
 
         // Only items currently shown are searched, so the yellow crystal entry must be scrolled
         // into view first.
-        int mCount = this.mLoopListView.ShownItemCount;
-        for (int i = 0; i < mCount; ++i)
+        int shownCount = mLoopListView.ShownItemCount;
+        for (int i = 0; i < shownCount; ++i)
         {
             LoopListViewItem2 item = mLoopListView.GetShownItemByIndex(i);
             if (null != item)
@@ -54,32 +54,32 @@ public class UIUpgrades : MonoBehaviour
                 UpgradeListItem itemScript = item.GetComponent<UpgradeListItem>();
                 if(null != itemScript)
                 {
-                    UpgradeData.Data mData = itemScript.ItemData;
-                    if(null != mData && mData.upgradeDataType == UpgradeData.UpgradeDataType.YellowCrystal)
+                    UpgradeData.Data itemData = itemScript.ItemData;
+                    if(null != itemData && itemData.upgradeDataType == UpgradeData.UpgradeDataType.YellowCrystal)
                     {
-                        mYellowItem = item;
+                        yellowItem = item;
                         break;
                     }
                 }
             }
         }
 
-        if(null == mYellowItem)
+        if(null == yellowItem)
         {
             return;
         }
 
-        Transform mTr = mYellowItem.transform.Find("Upgrade_BT");
-        if(null != mTr)
+        Transform upgradeButton = yellowItem.transform.Find("Upgrade_BT");
+        if(null != upgradeButton)
         {
-            TutorialAnchor mAnchor = mTr.GetComponent<TutorialAnchor>();
-            if(null != mAnchor)
+            TutorialAnchor anchor = upgradeButton.GetComponent<TutorialAnchor>();
+            if(null != anchor)
             {
                 // Any old anchor is removed first so a recycled item never carries two anchors.
-                Destroy(mAnchor);
+                Destroy(anchor);
             }
-            mAnchor = mTr.gameObject.AddComponent<TutorialAnchor>();
-            mAnchor.anchorName = "Upgrade_BT_Yellow";
+            anchor = upgradeButton.gameObject.AddComponent<TutorialAnchor>();
+            anchor.anchorName = "Upgrade_BT_Yellow";
         }
     }
     
@@ -89,11 +89,11 @@ public class UIUpgrades : MonoBehaviour
         {
             return;
         }
-        ScrollRect mScrollView = mLoopListView.GetComponent<ScrollRect>();
-        if(null == mScrollView)
+        ScrollRect scrollRect = mLoopListView.GetComponent<ScrollRect>();
+        if(null == scrollRect)
         {
             return;
         }
-        mScrollView.enabled = enable;
+        scrollRect.enabled = enable;
     }
 }

@@ -60,16 +60,16 @@ public static class UnityEngineExtensions
     }
 
     /** 重新播放粒子效果 */
-    public static void RestartPartcleSystems(this GameObject gameObject)
+    public static void RestartParticleSystems(this GameObject gameObject)
     {
         // This includes the object itself but skips inactive children.
-        ParticleSystem[] pss = gameObject.GetComponentsInChildren<ParticleSystem>();
-        if (null == pss || pss.Length <= 0)
+        ParticleSystem[] particleSystems = gameObject.GetComponentsInChildren<ParticleSystem>();
+        if (null == particleSystems || particleSystems.Length <= 0)
         {
             return;
         }
 
-        foreach (var ps in pss)
+        foreach (var ps in particleSystems)
         {
             // Rewinding to 0 before Play restarts the effect from the start instead of resuming a
             // paused system.
