@@ -133,9 +133,9 @@ public class UIGetNewCards : MonoBehaviour
 
                 for (int i = 0; i < spriteAmount; i++)
                 {
-                    GameObject o = Instantiate(Resources.Load<GameObject>(GameSettings.RES_GEM_ICON), UIManager.GetMasterCanvas(true).RectTransform);
+                    GameObject gemIcon = Instantiate(Resources.Load<GameObject>(GameSettings.RES_GEM_ICON), UIManager.GetMasterCanvas(true).RectTransform);
 
-                    RectTransform rt = o.GetComponent<RectTransform>();
+                    RectTransform rt = gemIcon.GetComponent<RectTransform>();
 
                     rt.anchoredPosition = Vector3.zero;
 
@@ -183,7 +183,7 @@ public class UIGetNewCards : MonoBehaviour
 
         if (cardList.Count > 0)
         {
-            CardsData.Data d = cardList[0];
+            CardsData.Data card = cardList[0];
 
             currentCardContainer = new GameObject("CardContainer");
             currentCardContainer.AddComponent<RectTransform>().SetParent(scrollView.content);
@@ -191,7 +191,7 @@ public class UIGetNewCards : MonoBehaviour
 
             //创造
             currentCardIcon = GameObject.Instantiate(Resources.Load<CardIcon>(GameSettings.RES_CARD_ICON), GetComponent<RectTransform>());
-            currentCardIcon.InitializeCard(d);
+            currentCardIcon.InitializeCard(card);
             currentCardIcon.GetComponent<RectTransform>().anchoredPosition = Vector3.zero;
             currentCardIcon.GetComponent<RectTransform>().DOAnchorPosY(40.0f, 1.4f).SetEase(Ease.InOutSine).SetUpdate(true).SetLoops(-1, LoopType.Yoyo);
             DoRandomRotation(currentCardIcon.GetComponent<RectTransform>());
