@@ -112,8 +112,8 @@ namespace brivario.achievement {
         void OnAddGem(int delta) {
             // Only gains are counted. Spending never lowers the lifetime gem counter.
             if(delta > 0) {
-                long num = SaveData.GetLong(8920) + delta;
-                SaveData.SetLong(8920, num);
+                long num = SaveData.GetLong(SaveData.IKEY_GEM_SUM) + delta;
+                SaveData.SetLong(SaveData.IKEY_GEM_SUM, num);
                 CondExec("collect", num, "gem");
             }
         }
@@ -121,8 +121,8 @@ namespace brivario.achievement {
         void OnAddGold(int delta) {
             // Only gains are counted. Spending never lowers the lifetime gold counter.
             if(delta > 0) {
-                long num = SaveData.GetLong(8919) + delta;
-                SaveData.SetLong(8919, num);
+                long num = SaveData.GetLong(SaveData.IKEY_GOLD_SUM) + delta;
+                SaveData.SetLong(SaveData.IKEY_GOLD_SUM, num);
                 CondExec("collect", num, "gold");
             }
         }
@@ -139,16 +139,16 @@ namespace brivario.achievement {
                     CondExec("upgrade", DLSingleton<GameManager>.Instance.CubeManager.GetCubeMaxLevel(), "cube");  // make sure sending upgrade
                     // The task counter counts events one by one and is zeroed when a new task is
                     // drawn. The achievement instead uses n from the event.
-                    long num = SaveData.GetLong(8917) + 1;
-                    SaveData.SetLong(8917, num);
+                    long num = SaveData.GetLong(SaveData.IKEY_MERGE_CUBE_DAILY) + 1;
+                    SaveData.SetLong(SaveData.IKEY_MERGE_CUBE_DAILY, num);
                     CondExecTask("merge", num, "cube");
                     break;
                 }
                 case "buycube": {
                     CondExec("buy", n, "cube");
                     CondExec("upgrade", DLSingleton<GameManager>.Instance.CubeManager.GetCubeMaxLevel(), "cube");  // make sure sending upgrade
-                    long num = SaveData.GetLong(8916) + 1;
-                    SaveData.SetLong(8916, num);
+                    long num = SaveData.GetLong(SaveData.IKEY_BUY_CUBE_DAILY) + 1;
+                    SaveData.SetLong(SaveData.IKEY_BUY_CUBE_DAILY, num);
                     CondExecTask("buy", num, "cube");
                     break;
                 }
@@ -156,8 +156,8 @@ namespace brivario.achievement {
                 case "clickufo":
                     CondExec("click", n, "ufo");
                     {
-                        long num = SaveData.GetLong(8915) + 1;
-                        SaveData.SetLong(8915, num);
+                        long num = SaveData.GetLong(SaveData.IKEY_CLICK_UFO_DAILY) + 1;
+                        SaveData.SetLong(SaveData.IKEY_CLICK_UFO_DAILY, num);
                         CondExecTask("click", num, "ufo");
                     }
                     break;
@@ -165,8 +165,8 @@ namespace brivario.achievement {
                 case "watch-ad":
                     CondExec("watch", n, "ad");
                     {
-                        long num = SaveData.GetLong(8906) + 1;
-                        SaveData.SetLong(8906, num);
+                        long num = SaveData.GetLong(SaveData.IKEY_WATCH_AD_DAILY) + 1;
+                        SaveData.SetLong(SaveData.IKEY_WATCH_AD_DAILY, num);
                         CondExecTask("watch", num, "ad");
                     }
                     break;
@@ -174,16 +174,16 @@ namespace brivario.achievement {
                 case "active-speedx2":
                     CondExec("use_function", n, "speedx2");
                     {
-                        long num = SaveData.GetLong(8918) + 1;
-                        SaveData.SetLong(8918, num);
+                        long num = SaveData.GetLong(SaveData.IKEY_ACTIVE_SPEEDX2_DAILY) + 1;
+                        SaveData.SetLong(SaveData.IKEY_ACTIVE_SPEEDX2_DAILY, num);
                         CondExecTask("use_function", num, "speedx2");
                     }
                     break;
 
                 case "active-automerge": {
                     CondExec("use_function", n, "automerge");
-                    long num = SaveData.GetLong(8907) + 1;
-                    SaveData.SetLong(8907, num);
+                    long num = SaveData.GetLong(SaveData.IKEY_ACTIVE_AUTOMERGE_DAILY) + 1;
+                    SaveData.SetLong(SaveData.IKEY_ACTIVE_AUTOMERGE_DAILY, num);
                     CondExecTask("use_function", num, "automerge");
                     break;
                 }
@@ -209,17 +209,17 @@ namespace brivario.achievement {
             if("monster" == killType) {
                 strTarget = "monster";
                 CondExec("kill", total, strTarget);
-                key = 8903;
+                key = SaveData.IKEY_MONSTER_KILL_DAILY;
 
             } else if("elite" == killType) {
                 strTarget = "elite";
                 CondExec("kill", total, strTarget);
-                key = 8904;
+                key = SaveData.IKEY_ELITE_KILL_DAILY;
 
             } else if("boss" == killType) {
                 strTarget = "boss";
                 CondExec("kill", total, strTarget);
-                key = 8905;
+                key = SaveData.IKEY_BOSS_KILL_DAILY;
             }
 
             // key stays -1 for unknown kill types, so those kills update neither achievements nor
@@ -480,15 +480,15 @@ namespace brivario.achievement {
 			bool isDirty = false;
 			// No stored task date means the game has never chosen tasks. That state also enables
 			// the first-round-only definitions below.
-			bool firstRound = !SaveData.ContainsData(8901);
+			bool firstRound = !SaveData.ContainsData(SaveData.IKEY_DAILYTASK_START_DATE);
 			if(firstRound) {
 				taskDate = now;
-				SaveData.SetLong(8901, taskDate.ToBinary());
+				SaveData.SetLong(SaveData.IKEY_DAILYTASK_START_DATE, taskDate.ToBinary());
 				isDirty = true;
 				Debug.Log("InitTaskState>> first round");
 
 			} else {	// not first time turn on the game
-				long dd = SaveData.GetLong(8901);
+				long dd = SaveData.GetLong(SaveData.IKEY_DAILYTASK_START_DATE);
 				taskDate = DateTime.FromBinary(dd);
 				
 				// The comparison is against the stored day of the last draw, so the first resume
@@ -497,7 +497,7 @@ namespace brivario.achievement {
 					Debug.LogFormat("InitTaskState>> diff date: {0} vs {1}", now, taskDate);
 					isDirty = true;
 					taskDate = now;
-					SaveData.SetLong(8901, taskDate.ToBinary());
+					SaveData.SetLong(SaveData.IKEY_DAILYTASK_START_DATE, taskDate.ToBinary());
 				} else {
 					Debug.Log("InitTaskState>> same date, skipped.");
 				}
@@ -513,8 +513,8 @@ namespace brivario.achievement {
 			dailyTaskes.Clear();
 			if(!isDirty) {
 				
-				int[] tks = SaveData.GetIntArray(8913);
-				int[] tksState = SaveData.GetIntArray(8914);
+				int[] tks = SaveData.GetIntArray(SaveData.IKEY_CURR_TASK_LIST);
+				int[] tksState = SaveData.GetIntArray(SaveData.IKEY_CURR_TASK_STATE);
 				// A valid save holds exactly three ids and three states. Any other length drops
 				// the save and a new set of tasks is drawn.
 				if(tks.Length != 3 || tksState.Length != 3) {
@@ -593,8 +593,8 @@ namespace brivario.achievement {
 					tks[i] = dailyTaskes[i].taskDef.id;
 					tksState[i] = 0;
 				}
-				SaveData.SetIntArray(8913, tks);
-				SaveData.SetIntArray(8914, tksState);
+				SaveData.SetIntArray(SaveData.IKEY_CURR_TASK_LIST, tks);
+				SaveData.SetIntArray(SaveData.IKEY_CURR_TASK_STATE, tksState);
 				// A new draw starts the day's free UFO count again; a load from save keeps it.
 				SaveData.FREE_UFO_AMOUNT_PER_DAY.VALUE = 0;
 
@@ -660,12 +660,12 @@ namespace brivario.achievement {
 			newTask.taskDef = restTasks[UnityEngine.Random.Range(0, restTasks.Count)];
 			dailyTaskes[idx] = newTask;
 			// This relies on the saved id and state arrays being in the same order as dailyTaskes.
-			int[] tks = SaveData.GetIntArray(8913);
-			int[] tksState = SaveData.GetIntArray(8914);
+			int[] tks = SaveData.GetIntArray(SaveData.IKEY_CURR_TASK_LIST);
+			int[] tksState = SaveData.GetIntArray(SaveData.IKEY_CURR_TASK_STATE);
 			tks[idx] = newTask.taskDef.id;
 			tksState[idx] = 0;
-			SaveData.SetIntArray(8913, tks);
-			SaveData.SetIntArray(8914, tksState);
+			SaveData.SetIntArray(SaveData.IKEY_CURR_TASK_LIST, tks);
+			SaveData.SetIntArray(SaveData.IKEY_CURR_TASK_STATE, tksState);
 
 			// The replacement starts with a zeroed counter, as freshly drawn tasks do.
 			int key = GetTaskSaveKey(newTask);
@@ -693,48 +693,48 @@ namespace brivario.achievement {
                 case "kill":
                     switch(task.taskDef.target) {
                         case "monster":
-						return 8903;
+						return SaveData.IKEY_MONSTER_KILL_DAILY;
                         case "elite":
-						return 8904;
+						return SaveData.IKEY_ELITE_KILL_DAILY;
                         case "boss":
-						return 8905;
+						return SaveData.IKEY_BOSS_KILL_DAILY;
                     }
                     break;
 
                 case "click":
                     switch(task.taskDef.target) {
                         case "ufo":
-					return 8915;
+					return SaveData.IKEY_CLICK_UFO_DAILY;
                     }
                     break;
 
                 case "watch":
                     switch(task.taskDef.target) {
                         case "ad":
-					return 8906;
+					return SaveData.IKEY_WATCH_AD_DAILY;
                     }
                     break;
 
                 case "buy":
                     switch(task.taskDef.target) {
                         case "cube":
-					return 8916;
+					return SaveData.IKEY_BUY_CUBE_DAILY;
                     }
                     break;
 
                 case "merge":
                     switch(task.taskDef.target) {
                         case "cube":
-					return 8917;
+					return SaveData.IKEY_MERGE_CUBE_DAILY;
                     }
                     break;
 
                 case "use_function":
                     switch(task.taskDef.target) {
                         case "automerge":
-					return 8907;
+					return SaveData.IKEY_ACTIVE_AUTOMERGE_DAILY;
                         case "speedx2":
-					return 8918;
+					return SaveData.IKEY_ACTIVE_SPEEDX2_DAILY;
                     }
                     break;
             }
@@ -839,7 +839,7 @@ namespace brivario.achievement {
 		}
 
 		public void AppendTaskState(Task task, int state) {
-			int[] tksState = SaveData.GetIntArray(8914);
+			int[] tksState = SaveData.GetIntArray(SaveData.IKEY_CURR_TASK_STATE);
 			// If the saved states do not line up with the current list, the call does nothing.
 			if(tksState.Length != dailyTaskes.Count) {
 				return;
@@ -848,7 +848,7 @@ namespace brivario.achievement {
 				// Tasks are matched by reference, so a Task object replaced earlier is not found.
 				if(dailyTaskes[i] == task) {
 					tksState[i] |= state;
-					SaveData.SetIntArray(8914, tksState);
+					SaveData.SetIntArray(SaveData.IKEY_CURR_TASK_STATE, tksState);
 					break;
 				}
 			}
@@ -971,11 +971,11 @@ namespace brivario.achievement {
                     return;
 
                 case "gold":
-                    num = SaveData.GetLong(8919);
+                    num = SaveData.GetLong(SaveData.IKEY_GOLD_SUM);
                     break;
 
                 case "gem":
-                    num = SaveData.GetLong(8920);
+                    num = SaveData.GetLong(SaveData.IKEY_GEM_SUM);
                     break;
 
                 default:
