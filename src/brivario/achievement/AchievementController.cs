@@ -445,7 +445,7 @@ namespace brivario.achievement {
 				ac.acDef = achDefs[i];
 				int state = SaveData.GetAchievementState(ac.acDef.id);
 				// Bit 1 of the saved state marks the reward as collected.
-				if((state & 1) != 0) {
+				if((state & Achievement.STATE_REWARDED) != 0) {
 					ac.rewarded = true;
 				}
 				ac.phase = SaveData.GetAchievementPhase(ac.acDef.id);
@@ -814,8 +814,8 @@ namespace brivario.achievement {
 			if(ac.IsMaxLevel()) {
 				ac.rewarded = true;
 				int state = SaveData.GetAchievementState(ac.acDef.id);
-				state |= 1;
-				state |= 2;
+				state |= Achievement.STATE_REWARDED;
+				state |= Achievement.STATE_ACCOMPLISHED;
 				SaveData.SetAchievementState(ac.acDef.id, state);
 
 			} else {
@@ -828,7 +828,7 @@ namespace brivario.achievement {
 				UpdateAchievementState(ac);
 				int state = 0;
 				if(ac.progressNum >= ac.GetMaxProgress()) {
-					state |= 2;
+					state |= Achievement.STATE_ACCOMPLISHED;
 				}
 				SaveData.SetAchievementState(ac.acDef.id, state);
 				long maxPro = ac.GetMaxProgress();
@@ -859,15 +859,15 @@ namespace brivario.achievement {
             int ret = 0;
             switch(ac.acDef.target) {
                 case "monster":
-                ret = SaveData.GetInt("exmonster_kills");
+                ret = SaveData.GetInt(SaveData.KEY_MONSTER_KILLS);
                 break;
 
                 case "elite":
-                ret = SaveData.GetInt("exelite_kills");
+                ret = SaveData.GetInt(SaveData.KEY_ELITE_KILLS);
                 break;
 
                 case "boss":
-                ret = SaveData.GetInt("exboss_kills");
+                ret = SaveData.GetInt(SaveData.KEY_BOSS_KILLS);
                 break;
 
                 default:
@@ -921,7 +921,7 @@ namespace brivario.achievement {
             int ret = 0;
             switch(ac.acDef.target) {
                 case "ad":
-                    ret = SaveData.GetInt("exwatchad");                    
+                    ret = SaveData.GetInt(SaveData.KEY_WATCH_AD);                    
                 break;
 
                 default:
@@ -938,7 +938,7 @@ namespace brivario.achievement {
         void InitAcClick(Achievement ac) {
             switch(ac.acDef.target) {
                 case "ufo":
-                    ac.progressNum = SaveData.GetInt("exclickufo");                    
+                    ac.progressNum = SaveData.GetInt(SaveData.KEY_CLICK_UFO);                    
                     break;
             }
         }
@@ -946,11 +946,11 @@ namespace brivario.achievement {
         void InitAcUseFunc(Achievement ac) {
             switch(ac.acDef.target) {
                 case "automerge":
-                    ac.progressNum = SaveData.GetInt("exactam2");
+                    ac.progressNum = SaveData.GetInt(SaveData.KEY_ACTIVE_AUTOMERGE);
                     break;
 
                 case "speedx2":
-                    ac.progressNum = SaveData.GetInt("exacspd2");
+                    ac.progressNum = SaveData.GetInt(SaveData.KEY_ACTIVE_SPEEDX2);
                     break;
 
                 case "attackx2":
@@ -1012,7 +1012,7 @@ namespace brivario.achievement {
         void InitAcBuy(Achievement ac) {
             switch(ac.acDef.target) {
                 case "cube":
-                ac.progressNum = SaveData.GetInt("exbuycube");                    
+                ac.progressNum = SaveData.GetInt(SaveData.KEY_COUNT_BUY_CUBE);                    
                 break;
             }
         }
@@ -1020,7 +1020,7 @@ namespace brivario.achievement {
         void InitAcMerge(Achievement ac) {
             switch(ac.acDef.target) {
                 case "cube":
-                ac.progressNum = SaveData.GetInt("excount_cube_merges");
+                ac.progressNum = SaveData.GetInt(SaveData.KEY_COUNT_CUBE_MERGES);
                 break;
             }
         }
