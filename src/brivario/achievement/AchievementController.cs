@@ -227,9 +227,9 @@ namespace brivario.achievement {
             if(key > 0) {
                 // The achievement uses the total reported by the game, while the daily task counts
                 // one per event.
-                long extra2 = 1 + SaveData.GetLong(key);
-                SaveData.SetLong(key, extra2);
-                CondExecTask("kill", extra2, strTarget);
+                long dailyKills = 1 + SaveData.GetLong(key);
+                SaveData.SetLong(key, dailyKills);
+                CondExecTask("kill", dailyKills, strTarget);
             }
         }
         #endregion
@@ -308,23 +308,23 @@ namespace brivario.achievement {
 				return;
 			}
 			for(int i = 0, N = dailyTaskes.Count; i < N; ++i) {
-				Task ac = dailyTaskes[i];
-				TaskDef taskDef = ac.taskDef;
+				Task task = dailyTaskes[i];
+				TaskDef taskDef = task.taskDef;
 				if(taskDef.cond != cond) continue;
-				if(ac.rewarded || ac.accomplished) continue;
+				if(task.rewarded || task.accomplished) continue;
 				if(taskDef.target != target) continue;
 				if(taskDef.argColor != null && "" != taskDef.argColor && taskDef.argColor != argColor) continue;
 				if(taskDef.argType != null && "" != taskDef.argType && taskDef.argType != argType) continue;
 				if(taskDef.argQuality != null && "" != taskDef.argQuality && taskDef.argQuality != argQuality) continue;
 				// done filtering.
-				bool wasAccomplished = ac.accomplished;
-				long prevNum = ac.progressNum;
-				ac.progressNum = num;
-				long maxProgress = ac.GetMaxProgress();
+				bool wasAccomplished = task.accomplished;
+				long prevNum = task.progressNum;
+				task.progressNum = num;
+				long maxProgress = task.GetMaxProgress();
 				if(0 == maxProgress || maxProgress <= num) {	// 0 for infinite trophy
-					ac.accomplished = true;
+					task.accomplished = true;
 				}
-				exec(ac, num, wasAccomplished, prevNum);
+				exec(task, num, wasAccomplished, prevNum);
 			}
 		}
 
@@ -488,8 +488,7 @@ namespace brivario.achievement {
 				Debug.Log("InitTaskState>> first round");
 
 			} else {	// not first time turn on the game
-				long dd = SaveData.GetLong(SaveData.IKEY_DAILYTASK_START_DATE);
-				taskDate = DateTime.FromBinary(dd);
+				taskDate = DateTime.FromBinary(SaveData.GetLong(SaveData.IKEY_DAILYTASK_START_DATE));
 				
 				// The comparison is against the stored day of the last draw, so the first resume
 				// after the day changes triggers a new draw.
