@@ -143,12 +143,12 @@ namespace brivario.sdk
         {
             // Tag and payload are cleared first so a failed or unsupported show leaves no stale
             // values for later events.
-            this.currAdTag_ = null;
-            this.currAdPayload_ = null;
+            currAdTag_ = null;
+            currAdPayload_ = null;
             if (null != currAdSdk)
             {
-                this.currAdTag_ = adTag;
-                this.currAdPayload_ = data;
+                currAdTag_ = adTag;
+                currAdPayload_ = data;
                 // Where ads are unsupported, a Completed event is faked after a delay and Success
                 // is returned, so reward flows still run.
                 if (!currAdSdk.IsSupported())
@@ -250,10 +250,10 @@ namespace brivario.sdk
             }
             else
             {
-                BaseAnalytics analytics;
-                if (this.analytics.TryGetValue(sdkName, out analytics))
+                BaseAnalytics service;
+                if (analytics.TryGetValue(sdkName, out service))
                 {
-                    analytics.TrackSimpleEvent(name, data);
+                    service.TrackSimpleEvent(name, data);
                 }
             }
         }
@@ -271,10 +271,10 @@ namespace brivario.sdk
             }
             else
             {
-                BaseAnalytics analytics;
-                if (this.analytics.TryGetValue(sdkName, out analytics))
+                BaseAnalytics service;
+                if (analytics.TryGetValue(sdkName, out service))
                 {
-                    analytics.TrackJsonEvent(name, jsonObject);
+                    service.TrackJsonEvent(name, jsonObject);
                 }
             }
         }
@@ -291,10 +291,10 @@ namespace brivario.sdk
             }
             else
             {
-                BaseAnalytics analytics;
-                if (this.analytics.TryGetValue(sdkName, out analytics))
+                BaseAnalytics service;
+                if (analytics.TryGetValue(sdkName, out service))
                 {
-                    analytics.TrackSimpleJsonEvent(name, jsonObject);
+                    service.TrackSimpleJsonEvent(name, jsonObject);
                 }
             }
         }
