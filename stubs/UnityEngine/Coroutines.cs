@@ -112,7 +112,7 @@ namespace StubEngine
             switch (c.kind)
             {
                 case Wait.ScaledTime:
-                    return Time.timeD + 1e-6 >= c.until;
+                    return Time.timeAsDouble + 1e-6 >= c.until;
                 case Wait.Routine:
                     return ((Coroutine)c.waitOn).done;
                 case Wait.Operation:
@@ -171,7 +171,7 @@ namespace StubEngine
                 if (y is WaitForSeconds w)
                 {
                     c.kind = Wait.ScaledTime;
-                    c.until = Time.timeD + w.seconds;
+                    c.until = Time.timeAsDouble + w.seconds;
                     return;
                 }
                 if (y is Coroutine other)

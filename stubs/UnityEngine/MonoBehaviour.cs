@@ -429,7 +429,7 @@ namespace StubEngine
         {
             if (t > 0f)
             {
-                timedDestroys.Add(new KeyValuePair<double, UnityEngine.Object>(Time.timeD + t, obj));
+                timedDestroys.Add(new KeyValuePair<double, UnityEngine.Object>(Time.timeAsDouble + t, obj));
                 return;
             }
             if (!obj.destroyPending)
@@ -443,7 +443,7 @@ namespace StubEngine
         {
             for (int i = 0; i < timedDestroys.Count; i++)
             {
-                if (timedDestroys[i].Key <= Time.timeD + 1e-6)
+                if (timedDestroys[i].Key <= Time.timeAsDouble + 1e-6)
                 {
                     QueueDestroy(timedDestroys[i].Value, 0f);
                     timedDestroys.RemoveAt(i);

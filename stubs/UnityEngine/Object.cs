@@ -324,15 +324,15 @@ namespace StubEngine
             for (int i = 1; i < source.components.Count; i++)
             {
                 Component c = source.components[i];
-                Component n = (Component)New(c.GetType());
+                Component copy = (Component)New(c.GetType());
                 if (c is Behaviour b)
                 {
-                    ((Behaviour)n).enabledFlag = b.enabledFlag;
+                    ((Behaviour)copy).enabledFlag = b.enabledFlag;
                 }
-                go.Attach(n);
-                map[c] = n;
+                go.Attach(copy);
+                map[c] = copy;
                 pairs.Add(c);
-                pairs.Add(n);
+                pairs.Add(copy);
             }
             foreach (Transform child in st.children)
             {

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static double timeD;
+        internal static double timeAsDouble;
         private static float scale = 1f;
 
         public static float deltaTime { get; private set; }
@@ -25,7 +25,7 @@ namespace UnityEngine
             frameCount++;
             unscaledDeltaTime = frameTime;
             deltaTime = frameTime * scale;
-            timeD += deltaTime;
+            timeAsDouble += deltaTime;
         }
     }
 }
