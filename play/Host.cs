@@ -12,7 +12,7 @@ namespace Play
 {
     /// <summary>
     /// The host's part: builds the scenes (Scenes), starts the game and plays the action lines of
-    /// HOST.md "The start" on it.
+    /// the README's "Start" on it.
     /// </summary>
     public static class Host
     {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Issue 7: rewarded-ad boosts, the UFO and offline earnings.</summary>
+    /// <summary>Rewarded-ad boosts, the UFO and offline earnings.</summary>
     public class AdsTests
     {
         const string AdButtons = Scripts.Ads + "AdsButtons/";
@@ -17,7 +17,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A save past the tutorial and the task tutorial (their own issue plays them; no cheat sets
+        /// A save past the tutorial and the task tutorial (their own tests play them; no cheat sets
         /// them) at the given level; the game starts.
         /// </summary>
         static void Boot(int level)
@@ -33,7 +33,7 @@ namespace Game.Tests
             Scripts.WaitFor(() => Host.Find("Battle/UFO(Clone)") != null, 600, 5);
         }
 
-        /// <summary>Job 1: the boost buttons, their panels, the rewarded ad, the switches and the countdown.</summary>
+        /// <summary>The boost buttons, their panels, the rewarded ad, the switches and the countdown.</summary>
         [Fact]
         public void Boosts()
         {
@@ -96,7 +96,7 @@ namespace Game.Tests
             });
         }
 
-        /// <summary>Job 2: a UFO that is not free: tapped, it is counted and gone; its coins come after the ad.</summary>
+        /// <summary>A UFO that is not free: tapped, it is counted and gone; its coins come after the ad.</summary>
         [Fact]
         public void UFO()
         {
@@ -132,7 +132,7 @@ namespace Game.Tests
             });
         }
 
-        /// <summary>Job 3: two hours away at level 50 pay 50*120/12 gold and bank 120/5 cubes.</summary>
+        /// <summary>Two hours away at level 50 pay 50*120/12 gold and bank 120/5 cubes.</summary>
         [Fact]
         public void OfflineEarnings()
         {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Issue 10: analytics and the SDK layer, seen in the collectors' `[analytics]` lines.</summary>
+    /// <summary>Analytics and the SDK layer, seen in the collectors' `[analytics]` lines.</summary>
     public class AnalyticsTests
     {
         /// <summary>Runs the actions and returns the `[analytics]` lines they printed.</summary>

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Issue 4: the battle. Saves are made by playing the tutorial, then by console cheats.</summary>
+    /// <summary>The battle. Saves are made by playing the tutorial, then by console cheats.</summary>
     public class BattleTests
     {
         const string Buttons = "tap " + Scripts.Buttons;

@@ -6,7 +6,7 @@ namespace Game.Tests
 {
     public class BootTests
     {
-        /// <summary>Issue 2: a new player boots into the tutorial; a restart on that save boots to the same point.</summary>
+        /// <summary>A new player boots into the tutorial; a restart on that save boots to the same point.</summary>
         [Fact]
         public void Booting()
         {

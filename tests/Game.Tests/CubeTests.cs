@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Issue 3: cubes: buying, the cube maker, dragging, merging, turrets, selling, auto merge, the kept board.</summary>
+    /// <summary>Cubes: buying, the cube maker, dragging, merging, turrets, selling, auto merge, the kept board.</summary>
     public class CubeTests
     {
         /// <summary>What the board broadcast; static, so it lives in the fresh engine.</summary>

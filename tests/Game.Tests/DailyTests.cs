@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Issue 6: achievements, daily tasks, the gem counter and the task button's dot, daily check-in.</summary>
+    /// <summary>Achievements, daily tasks, the gem counter and the task button's dot, daily check-in.</summary>
     public class DailyTests
     {
         const string Buttons = Scripts.Buttons;

@@ -9,7 +9,7 @@ using Upgrade = UpgradeData.UpgradeDataType;
 
 namespace Game.Tests
 {
-    /// <summary>Issue 5: the main windows, crystal upgrades, cards and the time leap.</summary>
+    /// <summary>The main windows, crystal upgrades, cards and the time leap.</summary>
     public class ProgressionTests
     {
         const string Buttons = Scripts.Buttons;
@@ -57,7 +57,7 @@ namespace Game.Tests
             Assert.Equal(!shown, Host.Find(Buttons + "buyCubeButton").activeSelf);
         }
 
-        /// <summary>Job 1: the main windows open from their buttons, one at a time, and swap the buy and close buttons.</summary>
+        /// <summary>The main windows open from their buttons, one at a time, and swap the buy and close buttons.</summary>
         [Fact]
         public void MainWindows()
         {
@@ -88,7 +88,7 @@ namespace Game.Tests
             });
         }
 
-        /// <summary>Job 2: upgrades cost gold, show their new level, value and price, and count on the board.</summary>
+        /// <summary>Upgrades cost gold, show their new level, value and price, and count on the board.</summary>
         [Fact]
         public void CrystalUpgrades()
         {
@@ -141,7 +141,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Jobs 3 and 4: the leap clears the world, starts the next one at the next leap level + 1 and brings the
+        /// The leap clears the world, starts the next one at the next leap level + 1 and brings the
         /// held cards back; the new-cards window credits them at once, turns them one touch at a time, and the
         /// cards count.
         /// </summary>

@@ -8,7 +8,7 @@ using Toggle = UnityEngine.UI.Toggle;
 
 namespace Game.Tests
 {
-    // Issue 8: premium, the store, options, rating, the cheat console, FPS.
+    // Premium, the store, options, rating, the cheat console, FPS.
     public class StoreAndOptionsTests
     {
         const string Store = "Main/Canvas/Windows/Store/";

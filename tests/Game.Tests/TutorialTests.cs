@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Issue 9: the tutorial, from a new player on, played with taps and drags.</summary>
+    /// <summary>The tutorial, from a new player on, played with taps and drags.</summary>
     public class TutorialTests
     {
         /// <summary>The walk 100 → 600: each step's hint, then the first wave.</summary>
