@@ -23,7 +23,7 @@ namespace Game.Tests
         static void Boot(int level)
         {
             Scripts.BootPastTheTutorial();
-            SaveData.SetInt(8921, 1);
+            SaveData.SetInt(SaveData.IKEY_TASK_TUTORIAL, 1);
             SaveData.MISSION_LEVEL.VALUE = level;
             Host.Do("wait 3");
         }

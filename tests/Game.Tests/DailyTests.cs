@@ -118,7 +118,7 @@ quit");
                 var tasks = Controller.GetDailyTaskes();
                 Assert.Equal(new[] { 1, 2 }, tasks.Take(2).Select(t => t.taskDef.id));
                 Assert.Equal(3, tasks.Count);
-                Assert.Equal(SaveData.GetInt("exmonster_kills"), SaveData.GetLong(8903));
+                Assert.Equal(SaveData.GetInt("exmonster_kills"), SaveData.GetLong(SaveData.IKEY_MONSTER_KILL_DAILY));
                 Assert.Equal(20, tasks[0].progressNum);
                 Assert.True(tasks[0].accomplished);
                 Assert.Equal(4, tasks[1].progressNum);
@@ -128,14 +128,14 @@ quit");
                 Host.Do("tap " + Tasks + "TaskList/Task1/rewardButton");
                 Assert.Equal(5, SaveData.GEM.VALUE);
                 Assert.Equal("Finished", Scripts.TextAt(Tasks + "TaskList/Task1/rewardButton/buttonText"));
-                Assert.Equal(1, SaveData.GetIntArray(8914)[0]);
+                Assert.Equal(1, SaveData.GetIntArray(SaveData.IKEY_CURR_TASK_STATE)[0]);
 
                 // The next day: three new tasks, counters from zero.
                 Play("tap " + Tasks + "closeButton\nclock +1d\npause\nresume");
                 Assert.Equal(1, tasks[0].taskDef.id);
                 Assert.All(tasks, t => Assert.False(t.rewarded || t.accomplished || t.progressNum != 0));
-                Assert.Equal(0, SaveData.GetLong(8903));
-                Assert.Equal(tasks.Select(t => t.taskDef.id), SaveData.GetIntArray(8913));
+                Assert.Equal(0, SaveData.GetLong(SaveData.IKEY_MONSTER_KILL_DAILY));
+                Assert.Equal(tasks.Select(t => t.taskDef.id), SaveData.GetIntArray(SaveData.IKEY_CURR_TASK_LIST));
                 // Their rows show no label of yesterday's collected task.
                 Host.Do("tap " + TaskButton);
                 Assert.DoesNotContain("Finished", Scripts.Printed("print " + Tasks + "TaskList"));
@@ -152,7 +152,7 @@ quit");
                     + "tap Main/Canvas/Popup/Premium/buyButton\nwait 2\npause\nresume\npause\nresume");
                 Assert.True(SaveData.IS_PREMIUM_USER.VALUE);
                 Assert.DoesNotContain(tasks, t => t.PremiumInvisible());
-                Assert.Equal(tasks.Select(t => t.taskDef.id), SaveData.GetIntArray(8913));
+                Assert.Equal(tasks.Select(t => t.taskDef.id), SaveData.GetIntArray(SaveData.IKEY_CURR_TASK_LIST));
             });
         }
 
@@ -242,9 +242,9 @@ quit");
             {
                 Host.Boot();
                 Host.Do("wait 5");
-                Assert.Equal(3, SaveData.GetIntArray(8913).Length);
-                SaveData.SetIntArray(8913, new[] { 1, 3 });
-                SaveData.SetLong(8903, 7);
+                Assert.Equal(3, SaveData.GetIntArray(SaveData.IKEY_CURR_TASK_LIST).Length);
+                SaveData.SetIntArray(SaveData.IKEY_CURR_TASK_LIST, new[] { 1, 3 });
+                SaveData.SetLong(SaveData.IKEY_MONSTER_KILL_DAILY, 7);
                 Host.Do("quit");
             });
             Fresh.Restart(() =>
@@ -254,7 +254,7 @@ quit");
                 var tasks = Controller.GetDailyTaskes();
                 Assert.Equal(3, tasks.Count);
                 Assert.Equal(1, tasks[0].taskDef.id);
-                Assert.Equal(tasks.Select(t => t.taskDef.id), SaveData.GetIntArray(8913));
+                Assert.Equal(tasks.Select(t => t.taskDef.id), SaveData.GetIntArray(SaveData.IKEY_CURR_TASK_LIST));
                 Assert.Equal(0, tasks[0].progressNum);
             });
         }
