@@ -10,7 +10,7 @@ namespace Game.Tests
     /// <summary>The battle. Saves are made by playing the tutorial, then by console cheats.</summary>
     public class BattleTests
     {
-        const string Buttons = "tap " + Scripts.Buttons;
+        const string TapButton = "tap " + Scripts.Buttons;
 
         // Broadcasts since Listen().
         static List<Enemy> spawned;
@@ -61,9 +61,9 @@ namespace Game.Tests
         /// <summary>The yellow crystal raised in the upgrades window.</summary>
         static void UpgradeYellow(int levels)
         {
-            Scripts.Do(Buttons + "upgradesButton", "wait 1");
+            Scripts.Do(TapButton + "upgradesButton", "wait 1");
             Scripts.Do(Enumerable.Repeat("tap " + Scripts.UpgradeItems + "UpgradeItem_1/Upgrade_BT", levels).ToArray());
-            Scripts.Do(Buttons + "mainWindowCloseButton");
+            Scripts.Do(TapButton + "mainWindowCloseButton");
         }
 
         static void WaitFor(Func<bool> condition, float seconds) => Scripts.WaitFor(condition, seconds, 0.1f);
