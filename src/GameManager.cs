@@ -204,7 +204,7 @@ public class GameManager : DLSingleton<GameManager>
             UmengSDKController.Instance.SetUserMaxLevel(1);
         }
 
-        // Keys 8919 and 8920 record the gold and gem totals the first time the scene loads, and
+        // IKEY_GOLD_SUM and IKEY_GEM_SUM record the gold and gem totals the first time the scene loads, and
         // are never overwritten afterwards.
         if (!SaveData.ContainsData (SaveData.IKEY_GOLD_SUM)) {
 			long currGold = SaveData.GOLD.GetGold ();
@@ -365,8 +365,8 @@ public class GameManager : DLSingleton<GameManager>
 
                 int taskTutorPhase = SaveData.GetInt(SaveData.IKEY_TASK_TUTORIAL, 0);
                 missionLevel = SaveData.MISSION_LEVEL.VALUE;
-                // The task tutorial starts only if key 8921 has not recorded progress and mission
-                // level is above 18.
+                // The task tutorial starts only if IKEY_TASK_TUTORIAL has not recorded progress and
+                // the mission level is above TASK_TUTORIAL_START_LEVEL.
                 if (taskTutorPhase <= 0 && missionLevel > GameSettings.TASK_TUTORIAL_START_LEVEL)
                 {
                     TutorialController.Instance.TryStartTaskTutor();
